@@ -1,0 +1,37 @@
+using UnityEngine;
+using LorroVel.nVariousUtils;
+using LorroVel.nStations.Controllers;
+using LorroVel.nStations.Units;
+using LorroVel.nStations.Others;
+using LorroVel.nStations.PlayerStats;
+using LorroVel.nStations.Managers;
+using UnityEngine.EventSystems;
+using TMPro;
+/// <summary>
+/// Scene-wide access point; Awake stores the last instance that woke up.
+/// </summary>
+public class BuildingUIManager : MonoBehaviour
+{
+    public static BuildingUIManager instance;
+    public float offsetY;
+    /// <summary>
+    /// Shows or hides a building's highlight in the given colour. When shown, the width is fixed at
+    /// 4.
+    /// </summary>
+    public void SetLayer(BaseUnit baseUnit, Color color, bool isHighlight)
+    {
+        if (!isHighlight)
+        {
+            baseUnit.buildingFXUnit.HideHighlightBuilding(color);
+        }
+        else
+        {
+            baseUnit.buildingFXUnit.HighlightBuilding(color, 4);
+        }
+    }
+
+    void Awake()
+    {
+        instance = this;
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LoadingNode : MonoBehaviour
+{
+	public BuildingFXUnit buildingFXUnit;
+	public GameObject loadingRoot;
+}

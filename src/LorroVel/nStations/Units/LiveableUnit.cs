@@ -1,0 +1,158 @@
+using LorroVel.nStations.Controllers;
+using LorroVel.nStations.Persons;
+using System.Collections.Generic;
+
+namespace LorroVel.nStations.Units
+{
+    /// <summary>
+    /// A multi-floor housing unit that holds its residents as a list of apartments, each apartment
+    /// being a list of people.
+    /// </summary>
+    public class LiveableUnit : MultiFloorUnit
+    {
+        public int m_MinimalIncome;
+        public int m_MaxOccupation;
+        public int m_UnHappinessIncome = 0;
+        public int m_NumOfApartmentsPerFloor;
+
+        private List<List<Human>> m_Apartments;
+        /// <summary>
+        /// Counts only apartments that exist in the list; empty apartments are removed, so this is
+        /// the number holding at least one person.
+        /// </summary>
+        public int m_NumOfOccupiedApartments { get { return m_Apartments.Count; } }
+        public List<List<Human>> Apartments { get { return m_Apartments; } }
+
+        /// <summary>
+        /// Kept by hand alongside the apartment lists; AddHuman and Clear do not update it, so it
+        /// can drift from the real head count.
+        /// </summary>
+        public int m_NumOfPersons = 0;
+
+        public LiveableUnit(
+            UnitManager.UnitTypes unitType,
+            UnityEngine.Vector3 destination,
+            UnityEngine.Vector3 origin,
+            System.Collections.Generic.List<int> uiPathKeys,
+            System.EventHandler<RequestGameObjectArgs> onRequestGameObject,
+            System.EventHandler<RequestDestroyArgs> onRequestGameObjectDestruction,
+            System.EventHandler<StateChangeArgs> onChangingState,
+            System.EventHandler<StateChangeArgs> onChangedState,
+            System.EventHandler onAddedFloor
+        ) : base(
+                unitType,
+                destination, origin,
+                uiPathKeys,
+                onRequestGameObject, onRequestGameObjectDestruction,
+                onChangingState, onChangedState,
+                onAddedFloor,
+                UnitManager.GroupTypes.Liveable,
+                100
+        )
+        {
+            m_NumOfApartmentsPerFloor = DefaultUnitSettings.GetInstance()
+                .m_LiveableSettings[unitType].m_NumOfApartments;
+            m_MaxOccupation = DefaultUnitSettings.GetInstance()
+                .m_LiveableSettings[unitType].m_MaxApartmentOccupation;
+            m_Apartments = new List<List<Human>>();
+        }
+
+        /// <summary>
+        /// This hides the base Remove rather than overriding it, so a call made through a
+        /// base-class reference will not reach this method.
+        /// </summary>
+        public new void Remove(Human human)
+        {
+            List<Human> toRemove = null;
+            foreach (List<Human> apto in m_Apartments)
+            {
+                if (apto.Contains(human))
+                {
+                    apto.Remove(human);
+                    m_NumOfPersons--;
+                    // An apartment left empty is dropped from the list, which shifts the positions
+                    // of the apartments that come after it.
+                    if (apto.Count == 0)
+                    {
+                        toRemove = apto;
+                    }
+                    // Stops after the first apartment holding the person, so at most one entry is
+                    // removed even if the person appears twice.
+                    break;
+                }
+            }
+            if (toRemove != null)
+            {
+                m_Apartments.Remove(toRemove);
+            }
+        }
+
+        public void AddApto(List<Human> apto)
+        {
+            m_Apartments.Add(apto);
+            m_NumOfPersons += apto.Count;
+            foreach (Human human in apto)
+            {
+                human.m_House = this;
+                // Numbers are one-based positions at the time of adding, e.g. the third apartment
+                // added gives number 3; a later removal can make them stale.
+                human.m_AptoNumber = m_Apartments.Count;
+            }
+        }
+
+        /// <summary>
+        /// aptoNumber is one-based and must name an existing apartment, or the indexing throws; the
+        /// person counter is not changed.
+        /// </summary>
+        public void AddHuman(Human human, int aptoNumber)
+        {
+            human.m_House = this;
+            human.m_AptoNumber = aptoNumber;
+            Apartments[aptoNumber - 1].Add(human);
+        }
+
+        /// <summary>
+        /// Returns every resident with their house unset and empties the list, but leaves
+        /// m_NumOfPersons and each person's apartment number unchanged.
+        /// </summary>
+        public List<Human> Clear()
+        {
+            List<Human> allPeople = new List<Human>();
+            foreach (List<Human> apto in Apartments)
+            {
+                allPeople.AddRange(apto);
+                foreach (Human human in apto)
+                {
+                    human.m_House = null;
+                }
+            }
+            Apartments.Clear();
+            return allPeople;
+        }
+
+        public override string ToString()
+        {
+            string info = base.ToString();
+            info += "\nNumOfApartments: " + m_NumOfApartmentsPerFloor;
+            info += "\nOccupied: " + m_NumOfOccupiedApartments;
+            int ap = 1;
+            // largestPerson is worked out during the loop but never appears in the text that is
+            // returned.
+            int largestPerson = 0;
+            foreach (List<Human> apto in Apartments)
+            {
+                info += "\nApto Number: " + ap++;
+                int p = 1;
+                if (apto.Count > largestPerson)
+                {
+                    largestPerson = apto.Count;
+                }
+                foreach (Human human in apto)
+                {
+                    info += "\nHuman: " + p++ + " -> " + human.m_Oid;
+                }
+            }
+            return info;
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// Elastic punch: the scale starts at maxScale and wobbles back to it.
+/// </summary>
+public class ScaleSin : MonoBehaviour
+{
+    [SerializeField] public UnityEvent onScale;
+
+    public float maxScale;
+    public float timeOfScalePlay;
+    public float elasticScaleSpeed;
+
+    // Update is called once per frame
+    private void Update()
+    {
+        // Space triggers the effect.
+        if (UnityEngine.Input.GetKeyDown(KeyCode.Space))
+        {
+            MissionAccomplished();
+        }
+    }
+
+    public void MissionAccomplished()
+    {
+        if (onScale != null)
+        {
+            onScale.Invoke();
+        }
+        StopCoroutine(Scale());
+        StartCoroutine(Scale());
+    }
+
+    IEnumerator Scale()
+    {
+        transform.localScale = maxScale * Vector3.one;
+        float temp = 0;
+        // temp runs from -timeOfScalePlay up to 0. The scale is maxScale + temp*sin(temp), so the
+        // wobble shrinks towards 0. Example with timeOfScalePlay 3: 3*sin(3) is about 0.42 above
+        // maxScale at the start.
+        temp = -timeOfScalePlay;
+        while (temp <= 0)
+        {
+            temp += elasticScaleSpeed * Time.deltaTime;
+            transform.localScale = Vector3.one * (maxScale + temp * Mathf.Sin(temp));
+            yield return null;
+        }
+    }
+}

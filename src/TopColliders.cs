@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class TopColliders : MonoBehaviour
+{
+    public Vector3 point;
+    // Update is called once per frame
+    void Update()
+    {
+        if (UnityEngine.Input.GetKeyDown(KeyCode.Space))
+        {
+            Debug.LogError(GetTopGO());
+        }
+    }
+
+    /// <summary>
+    /// Casts 100 units up from point and returns the last hit in the array, or null when nothing is
+    /// hit.
+    /// </summary>
+    public GameObject GetTopGO()
+    {
+
+        RaycastHit[] hit;
+        hit = Physics.RaycastAll(point, Vector3.up,100);
+        if (hit.Length > 0)
+        {
+            return hit[hit.Length - 1].collider.gameObject;
+        }
+        return null;
+    }
+}
