@@ -1,7 +1,7 @@
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.GUI;
-using LorroVel.nStations.Localization.LocalizationData.Message;
-using LorroVel.nStations.Persons.Human;
+using static LorroVel.nStations.Localization.LocalizationData.Message;
+using LorroVel.nStations.Persons;
 using LorroVel.nStations.Units;
 using UnityEngine;
 
@@ -58,11 +58,6 @@ public class BuildingFXUnit : MonoBehaviour
 
         switch (optionType)
         {
-            case GameMenu.OptionType.Pollution:
-                barsNode.pollutionBar.gameObject.SetActive(true);
-                barsNode.pollutionBar.SetScale(ownerBuilding.TotalAverageHumanData.Pollution);
-                messageNode.ShowMessage(Messages.HUD_Bar_Pollution);
-               break;
             case GameMenu.OptionType.PublicServices:
                 switch (publicServicesKind)
                 {
@@ -146,7 +141,7 @@ public class BuildingFXUnit : MonoBehaviour
             case GameMenu.OptionType.Goods:
                 switch (goodsKind)
                 {
-                    case GameMenu.GoodsKind.Food:
+                    case GameMenu.GoodsKind.Farm:
                         if (ownerBuilding.m_Group == UnitManager.GroupTypes.Liveable)
                         {
                             if (unitManager.m_Unlocked.Contains(UnitManager.UnitTypes.GrainsFarm))

@@ -1,10 +1,6 @@
 using UnityEngine;
-using LorroVel.nVariousUtils;
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.Units;
-using LorroVel.nStations.Others;
-using LorroVel.nStations.PlayerStats;
-using LorroVel.nStations.Managers;
 using UnityEngine.EventSystems;
 using TMPro;
 /// <summary>
@@ -18,7 +14,7 @@ public class BuildingUIManager : MonoBehaviour
     /// Shows or hides a building's highlight in the given colour. When shown, the width is fixed at
     /// 4.
     /// </summary>
-    public void SetLayer(BaseUnit baseUnit, Color color, bool isHighlight)
+    public void SetLayer(BaseUnit baseUnit, Color color, bool isHighlight = false)
     {
         if (!isHighlight)
         {

@@ -134,7 +134,7 @@ public class EcommerceManager : MonoBehaviour
                             Debug.Log("ServerResponse was: " + www.downloadHandler.text);
                         }
                         
-                        ServerResponse serverResponse = JsonReader.Deserialize<ServerResponse>(www.downloadHandler.text);
+                        ServerResponse serverResponse = JsonFx.Json.JsonReader.Deserialize<ServerResponse>(www.downloadHandler.text);
 
                         OnFinished(serverResponse.response);
                     }

@@ -1,6 +1,6 @@
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.GUI;
-using LorroVel.nStations.Persons.Human;
+using static LorroVel.nStations.Persons.Human;
 using LorroVel.nStations.Units;
 using TMPro;
 using UnityEngine;

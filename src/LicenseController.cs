@@ -411,7 +411,7 @@ public class Response
     {
     }
 
-    public Response(bool status, string msg, List<object> data)
+    public Response(bool status, string msg, List<object> data = null)
     {
         this.status = status;
         this.msg = msg;

@@ -1,6 +1,4 @@
-using Extensions;
 using LorroVel.nStations.Controllers;
-using LorroVel.nStations.Others;
 using LorroVel.nStations.Units;
 using System;
 using System.Collections.Generic;

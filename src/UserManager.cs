@@ -384,7 +384,7 @@ public class BackendManager : MonoBehaviour
                         Debug.Log("CallAPI with url: " + screenShotURL + "  using httpMethod: " + "Post");
                         Debug.Log("ServerResponse was: " + www.downloadHandler.text);
                     }
-                    ServerResponse serverResponse = JsonReader.Deserialize<ServerResponse>(www.downloadHandler.text);
+                    ServerResponse serverResponse = JsonFx.Json.JsonReader.Deserialize<ServerResponse>(www.downloadHandler.text);
 
                     OnFinished(serverResponse.response);
                 }
@@ -438,7 +438,7 @@ public class BackendManager : MonoBehaviour
                             Debug.Log("ServerResponse was: " + www.downloadHandler.text);
                         }
 
-                        ServerResponse serverResponse = JsonReader.Deserialize<ServerResponse>(www.downloadHandler.text);
+                        ServerResponse serverResponse = JsonFx.Json.JsonReader.Deserialize<ServerResponse>(www.downloadHandler.text);
 
                         OnFinished(serverResponse.response);
                     }

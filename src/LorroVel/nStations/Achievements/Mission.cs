@@ -1,5 +1,6 @@
 using LorroVel.nStations.Controllers;
-using LorroVel.nStations.Localization.LocalizationData.Message;
+using LorroVel.nStations.Localization;
+using static LorroVel.nStations.Localization.LocalizationData.Message;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,8 +1,8 @@
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.DataManagement;
 using LorroVel.nStations.FrameWork;
-using LorroVel.nStations.Localization.LocalizationData;
-using LorroVel.nStations.Localization.LocalizationData.Message;
+using static LorroVel.nStations.Localization.LocalizationData;
+using static LorroVel.nStations.Localization.LocalizationData.Message;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

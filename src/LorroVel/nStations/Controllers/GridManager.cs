@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using LorroVel.nStations.DataManagement.GameData;
+using static LorroVel.nStations.DataManagement.GameData;
 using LorroVel.nStations.FrameWork;
 using LorroVel.nStations.GUI;
 using LorroVel.nStations.Persons;

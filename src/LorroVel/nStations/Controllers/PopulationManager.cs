@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using LorroVel.nStations.DataManagement.GameData;
+using static LorroVel.nStations.DataManagement.GameData;
 using LorroVel.nStations.GUI;
 using LorroVel.nStations.Persons;
 using LorroVel.nStations.Units;
@@ -504,7 +504,7 @@ namespace LorroVel.nStations.Controllers
 								case Human.UpdateReasons.HealthChanged:
 									if (human.m_House != null)
 									{
-										if (human.m_Ill == Human.IllnessState.Ok)
+										if (human.m_Ill == Human.IllnessStates.Healthy)
 										{
 											if (human.m_House.m_SickPersons.Contains(human))
 											{
@@ -745,13 +745,7 @@ namespace LorroVel.nStations.Controllers
 					}
 				}
 			}
-			// Infrastructure and Crime units do not get their full flag set from linked humans
-			// here.
-			if (unit.m_Group != UnitManager.GroupTypes.Infrastructure
-				&& unit.m_Group != UnitManager.GroupTypes.Crime)
-			{
 				unit.m_IsFullCapacity = unit.m_LinkedHumansCapacity.Count >= unit.m_Capacity;
-			}
 		}
 
 		private void ShareApartments(LiveableUnit liveableUnit)

@@ -6,7 +6,7 @@ using LorroVel.nStations.Persons;
 using LorroVel.nStations.Units;
 using LorroVel.nStations.GUI;
 using LorroVel.nStations.DataManagement;
-using static IncomeManager;
+using static LorroVel.nStations.Controllers.IncomeManager;
 using Messages = LorroVel.nStations.Localization.LocalizationData.Message.Messages;
 
 namespace LorroVel.nStations.Controllers
@@ -1451,11 +1451,11 @@ namespace LorroVel.nStations.Controllers
 			}
 
 			servicesList[(int)GameMenu.PublicServicesKind.Education] = educationBuildings; // 0
-			servicesList[(int)GameMenu.PublicServicesKind.Joy] = joyBuildings; // 1
+			servicesList[(int)GameMenu.PublicServicesKind.Recreation] = joyBuildings; // 1
 			servicesList[(int)GameMenu.PublicServicesKind.Health] = healthBuildings; // 2
-			servicesList[(int)GameMenu.PublicServicesKind.Wastes] = wasteBuildings; // 3
-			servicesList[(int)GameMenu.PublicServicesKind.Protection] = secureBuildings; // 4
-			servicesList[(int)GameMenu.PublicServicesKind.FireFighting] = fireBuildings; // 5
+			servicesList[(int)GameMenu.PublicServicesKind.Waste] = wasteBuildings; // 3
+			servicesList[(int)GameMenu.PublicServicesKind.Security] = secureBuildings; // 4
+			servicesList[(int)GameMenu.PublicServicesKind.Fire] = fireBuildings; // 5
 
 			TreeUnit services = new TreeUnit(servicesList, null);
 
@@ -1484,7 +1484,7 @@ namespace LorroVel.nStations.Controllers
 				goodsRange.Add(new TreeUnit(null, null));
 			}
 
-			goodsRange[(int)GameMenu.GoodsKind.Food] = farmBuildings; // 0
+			goodsRange[(int)GameMenu.GoodsKind.Farm] = farmBuildings; // 0
 			goodsRange[(int)GameMenu.GoodsKind.Commerce] = commerceBuildings; // 1
 
 			TreeUnit goods = new TreeUnit(goodsRange, null);
@@ -1500,9 +1500,9 @@ namespace LorroVel.nStations.Controllers
 
 			listOptionType[(int)GameMenu.OptionType.Resources] = resourceBuildings; // 0
 			listOptionType[(int)GameMenu.OptionType.Power] = powerBuildings; // 1
-			listOptionType[(int)GameMenu.OptionType.Administration] = administrationBuildings; // 2
-			listOptionType[(int)GameMenu.OptionType.Buildings] = colonyBuildings; // 3
-			listOptionType[(int)GameMenu.OptionType.Services] = services; // 4
+			listOptionType[(int)GameMenu.OptionType.Admin] = administrationBuildings; // 2
+			listOptionType[(int)GameMenu.OptionType.Colony] = colonyBuildings; // 3
+			listOptionType[(int)GameMenu.OptionType.PublicServices] = services; // 4
 			listOptionType[(int)GameMenu.OptionType.Goods] = goods; // 5
 
 			buildingTreeUnit = new TreeUnit(listOptionType, null);
@@ -1871,7 +1871,7 @@ namespace LorroVel.nStations.Controllers
 
 				foreach (List<Human> ap in lUnit.Apartments) {
 					foreach (Human h in ap) {
-						if (h.m_Ill != Human.Illness.None) {
+						if (h.m_Ill != Human.IllnessStates.Healthy) {
 							lUnit.m_SickPersons.Add(h);
 						}
 					}

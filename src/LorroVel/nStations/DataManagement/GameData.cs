@@ -6,13 +6,7 @@ using System.IO;
 using LorroVel.nStations.Persons;
 using LorroVel.nStations.Units;
 using LorroVel.nStations.Controllers;
-using LorroVel.nStations.Controllers.FamilyManagement;
-using LorroVel.nStations.Trading;
-using LorroVel.nStations.Controllers.Research;
 using System;
-using LorroVel.nStations.WorldEntityModule;
-using LorroVel.nStations.WorldEntityModule.Edges;
-using LorroVel.nStations.Controllers.Research.ActionableElements;
 using LorroVel.nStations.Achievements;
 using static LorroVel.nStations.Controllers.GridManager;
 

@@ -5,7 +5,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using LorroVel.nStations.Units;
 using LorroVel.nStations.Controllers;
-using LorroVel.nStations.Controllers.BuildingManager;
 
 namespace LorroVel.nStations.DataManagement
 {

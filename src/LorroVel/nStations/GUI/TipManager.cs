@@ -1,4 +1,3 @@
-using LorroVel.nStations.Localization.JSONClasses;
 using UnityEngine;
 using UnityEngine.UI;
 

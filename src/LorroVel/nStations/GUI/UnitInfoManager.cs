@@ -1,6 +1,5 @@
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.Localization;
-using LorroVel.nStations.Localization.JSONClasses;
 using LorroVel.nStations.Units;
 using System.Text;
 using UnityEngine;
@@ -109,7 +108,7 @@ namespace LorroVel.nStations.GUI
                 ProductionUnit pu = (ProductionUnit)bu;
                 // For non-productive states the message id is HUD_Power plus the state value minus
                 // one, so those HUD messages must follow the ProductionStates order.
-                sb.AppendLine("<b>" + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Producing, false).Text + ":</b> " + ((pu.m_CurrentProductionState == ProductionUnit.ProductionStates.Productive) ? LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Active, false).Text : LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Power + (int)pu.m_CurrentProductionState - 1, false).Text) + 
+                sb.AppendLine("<b>" + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Producing, false).Text + ":</b> " + ((pu.m_CurrentProductionState == ProductionUnit.ProductionStates.OK) ? LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Active, false).Text : LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Power + (int)pu.m_CurrentProductionState - 1, false).Text) + 
                                                                   " " + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_FoodPoints, false).Text + ": " + pu.m_FoodPoints.ToString());
             }
 

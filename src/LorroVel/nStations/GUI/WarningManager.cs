@@ -1,6 +1,5 @@
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.Localization;
-using LorroVel.nStations.Localization.JSONClasses;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using LorroVel.nStations.Controllers;
-using LorroVel.nStations.Controllers.Managers;
-using LorroVel.nStations.DataManagement.GameData;
-using LorroVel.nStations.UI;
+using static LorroVel.nStations.DataManagement.GameData;
 using LorroVel.nStations.Units;
 using UnityEngine;
 using static LorroVel.nStations.Controllers.UnitManager;

@@ -1,6 +1,6 @@
 using LorroVel.nStations.Controllers;
 using UnityEngine;
-using static DefaultUnitSettings;
+using static LorroVel.nStations.Units.DefaultUnitSettings;
 
 namespace LorroVel.nStations.Units
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.Persons;
-using LorroVel.nStations.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using static LorroVel.nStations.Controllers.UnitManager;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using LorroVel.nStations.Controllers;
-using LorroVel.nStations.UI;
 using LorroVel.nStations.Persons;
 using System.Collections.Generic;
 using static LorroVel.nStations.Controllers.UnitManager;
