@@ -250,7 +250,7 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray ray)
         {
             var hits = new List<RaycastHit>();
-            foreach (GameObject go in Player.AllObjects().Where(g => g.activeInHierarchy))
+            foreach (GameObject go in EngineLoop.AllObjects().Where(g => g.activeInHierarchy))
             {
                 foreach (Collider c in go.GetComponents<Collider>())
                 {

@@ -39,7 +39,7 @@ namespace UnityEngine
 
         internal void Send(string message)
         {
-            MethodInfo m = Player.Message(GetType(), message);
+            MethodInfo m = EngineLoop.Message(GetType(), message);
             if (m == null) return;
             try { m.Invoke(this, null); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }

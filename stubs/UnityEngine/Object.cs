@@ -37,9 +37,9 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t)
         {
             if (IsNull(obj)) return;
-            Player.QueueDestroy(obj, Time.time + t);
+            EngineLoop.QueueDestroy(obj, Time.time + t);
         }
-        public static void DestroyImmediate(Object obj) { Player.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -49,7 +49,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Player.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components).OfType<T>().FirstOrDefault();
+            return EngineLoop.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components).OfType<T>().FirstOrDefault();
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
@@ -78,7 +78,7 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy;
-            using (Player.Deferring())
+            using (EngineLoop.Deferring())
             {
                 copy = CopyObjects(source, map);
                 copy.name = source.name + "(Clone)";
@@ -195,7 +195,7 @@ namespace UnityEngine
             m_Transform.m_GameObject = this;
             m_Components.Add(m_Transform);
             m_Scene = SceneManagement.SceneManager.s_Current;
-            Player.Register(this);
+            EngineLoop.Register(this);
         }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
@@ -209,7 +209,7 @@ namespace UnityEngine
             if (m_ActiveSelf == value) return;
             bool was = activeInHierarchy;
             m_ActiveSelf = value;
-            if (was != activeInHierarchy) Player.ActiveChanged(this, !was);
+            if (was != activeInHierarchy) EngineLoop.ActiveChanged(this, !was);
         }
 
         public bool CompareTag(string t) { return tag == t; }
@@ -218,7 +218,7 @@ namespace UnityEngine
         public Component AddComponent(Type t)
         {
             Component c = AddComponentOfType(t);
-            Player.Added(c);
+            EngineLoop.Added(c);
             return c;
         }
         internal Component AddComponentOfType(Type t)
@@ -248,19 +248,19 @@ namespace UnityEngine
             if (name.Contains('/'))
             {
                 string[] parts = name.Trim('/').Split('/', 2);
-                foreach (GameObject root in Player.AllObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
+                foreach (GameObject root in EngineLoop.AllObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
                 {
                     Transform t = root.transform.Find(parts[1]);
                     if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                 }
                 return null;
             }
-            return Player.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            return EngineLoop.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
         public static GameObject FindWithTag(string tag)
         {
-            return Player.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
+            return EngineLoop.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         }
     }
 
@@ -320,7 +320,7 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
-                if (gameObject.activeInHierarchy && m_Awoken) Player.EnabledChanged(this, value);
+                if (gameObject.activeInHierarchy && m_Awoken) EngineLoop.EnabledChanged(this, value);
             }
         }
         public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }

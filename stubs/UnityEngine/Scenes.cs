@@ -54,14 +54,14 @@ namespace UnityEngine.SceneManagement
             if (s_Pending < 0) return;
             int index = s_Pending;
             s_Pending = -1;
-            foreach (GameObject go in Player.AllObjects().Where(g => g.transform.parent == null && g.m_Scene != -1))
+            foreach (GameObject go in EngineLoop.AllObjects().Where(g => g.transform.parent == null && g.m_Scene != -1))
             {
-                Player.DestroyNow(go);
+                EngineLoop.DestroyNow(go);
             }
             s_Current = index;
             if (s_Operation != null) { s_Operation.m_Done = true; s_Operation = null; }
             Debug.Log("Scene " + index + " " + s_Scenes[index].name);
-            using (Player.Deferring())
+            using (EngineLoop.Deferring())
             {
                 s_Scenes[index].build();
             }

@@ -28,7 +28,7 @@ namespace UnityEngine
             m_Parent = p;
             if (p != null) { p.m_Children.Add(this); gameObject.m_Scene = p.gameObject.m_Scene; }
             if (worldPositionStays) { position = pos; rotation = rot; }
-            if (was != gameObject.activeInHierarchy) Player.ActiveChanged(gameObject, !was);
+            if (was != gameObject.activeInHierarchy) EngineLoop.ActiveChanged(gameObject, !was);
         }
 
         /// <summary>A child by name, or a path of names separated by '/'.</summary>

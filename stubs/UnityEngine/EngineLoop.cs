@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public static class Player
+    public static class EngineLoop
     {
         public const float FrameTime = 1f / 60f;
 
@@ -30,7 +30,8 @@ namespace UnityEngine
         }
 
         internal static void Register(GameObject go) { s_Objects.Add(go); }
-        internal static IEnumerable<GameObject> AllObjects() { return s_Objects.Where(g => !g.m_Destroyed).ToList(); }
+        /// <summary>Every live object, in creation order.</summary>
+        public static IEnumerable<GameObject> AllObjects() { return s_Objects.Where(g => !g.m_Destroyed).ToList(); }
 
         internal static MethodInfo Message(Type t, string name)
         {
@@ -218,13 +219,13 @@ namespace UnityEngine
     public static class Time
     {
         public static float timeScale = 1f;
-        public static float deltaTime { get; private set; } = Player.FrameTime;
-        public static float unscaledDeltaTime { get { return Player.FrameTime; } }
+        public static float deltaTime { get; private set; } = EngineLoop.FrameTime;
+        public static float unscaledDeltaTime { get { return EngineLoop.FrameTime; } }
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float time { get; private set; }
         public static int frameCount { get; private set; }
 
-        internal static void Reset() { timeScale = 1f; time = 0f; frameCount = 0; deltaTime = Player.FrameTime; }
+        internal static void Reset() { timeScale = 1f; time = 0f; frameCount = 0; deltaTime = EngineLoop.FrameTime; }
         internal static void Advance(float step)
         {
             deltaTime = step * timeScale;

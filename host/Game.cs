@@ -1,0 +1,158 @@
+// The host: plays the engine's part for the game's scripts. It registers the scenes in build
+// order, runs frames of 1/60 s, turns typed lines into input and prints what the screen shows.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class Game
+    {
+        public static readonly List<string> Log = new List<string>();
+        public static Action<string> Output = Console.WriteLine;
+
+        /// <summary>Settings: GAME_DATA_DIR (persistentDataPath), GAME_VERSION, GAME_DEV_MODE
+        /// (the intro's dev mode), GAME_HOSTS (read by the web request stand-in).</summary>
+        public static string Setting(string name, string fallback)
+        {
+            string v = Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrEmpty(v) ? fallback : v;
+        }
+
+        /// <summary>Starts the game at SplashScene with the given data folder.</summary>
+        public static void Start(string dataDir)
+        {
+            EngineLoop.Reset();
+            Log.Clear();
+            Application.persistentDataPath = dataDir;
+            Application.version = Setting("GAME_VERSION", "1.0.0");
+            Application.logMessageReceived -= OnLog;
+            Application.logMessageReceived += OnLog;
+            SceneManager.AddScene("SplashScene", BuildSplashScene);
+            SceneManager.AddScene("IntroScene", BuildIntroScene);
+            SceneManager.AddScene("LicenseScene", BuildLicenseScene);
+            SceneManager.AddScene("LoginScene", BuildLoginScene);
+            SceneManager.AddScene("MainMenuScene", BuildMainMenuScene);
+            SceneManager.AddScene("GameScene", BuildGameScene);
+            SceneManager.LoadScene(0);
+            EngineLoop.Frame();
+        }
+
+        static void OnLog(string condition, string stackTrace, LogType type)
+        {
+            string line = (type == LogType.Log ? "log: " : type.ToString().ToLowerInvariant() + ": ") + condition;
+            Log.Add(line);
+            Output?.Invoke(line);
+        }
+
+        public static string SceneName { get { return SceneManager.GetActiveScene().name; } }
+
+        /// <summary>An active object by name or path (inactive ones too when asked).</summary>
+        public static GameObject Find(string name, bool includeInactive = false)
+        {
+            GameObject go = GameObject.Find(name);
+            if (go != null || !includeInactive) return go;
+            return EngineLoop.AllObjects().FirstOrDefault(g => g.name == name);
+        }
+
+        static IEnumerable<Transform> AllRoots()
+        {
+            return EngineLoop.AllObjects().Where(g => g.transform.parent == null).Select(g => g.transform);
+        }
+
+        /// <summary>Runs one typed command and returns false on quit.</summary>
+        public static bool Do(string line)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) return true;
+            string arg = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "frames": Frames(int.Parse(arg)); break;
+                case "seconds": EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); EngineLoop.Frame(); break;
+                case "click": Click(arg); break;
+                case "type": { string[] a = arg.Split(' ', 2); Need<InputField>(a[0]).text = a.Length > 1 ? a[1] : ""; EngineLoop.Frame(); break; }
+                case "choose": { string[] a = arg.Split(' ', 2); Dropdown d = Need<Dropdown>(a[0]); d.value = int.TryParse(a[1], out int i) ? i : d.options.FindIndex(o => o.text == a[1]); EngineLoop.Frame(); break; }
+                case "slide": { string[] a = arg.Split(' ', 2); Need<Slider>(a[0]).value = float.Parse(a[1], CultureInfo.InvariantCulture); EngineLoop.Frame(); break; }
+                case "menu": ContextMenu(arg); break;
+                case "show": break;
+                case "quit": return false;
+                default: Output?.Invoke("unknown command: " + words[0]); return true;
+            }
+            Output?.Invoke(Screen());
+            return !Application.hasQuit;
+        }
+
+        public static void Frames(int n)
+        {
+            for (int i = 0; i < n && !Application.hasQuit; i++) EngineLoop.Frame();
+        }
+
+        static T Need<T>(string name) where T : Component
+        {
+            GameObject go = GameObject.Find(name) ?? throw new ArgumentException("no active object " + name);
+            return go.GetComponent<T>() ?? throw new ArgumentException(name + " has no " + typeof(T).Name);
+        }
+
+        public static void Click(string name)
+        {
+            Button b = Need<Button>(name);
+            if (!b.Click()) Output?.Invoke("(" + name + " is not interactable)");
+            EngineLoop.Frame();
+        }
+
+        /// <summary>Invokes a [ContextMenu] item ("Object/Item name") as the editor would.</summary>
+        public static void ContextMenu(string arg)
+        {
+            string[] a = arg.Split('/', 2);
+            GameObject go = Find(a[0], true) ?? throw new ArgumentException("no object " + a[0]);
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+            {
+                foreach (MethodInfo m in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (m.GetCustomAttributes<UnityEngine.ContextMenu>().Any(c => c.menuItem == a[1]))
+                    {
+                        m.Invoke(mb, null);
+                        EngineLoop.Frame();
+                        return;
+                    }
+                }
+            }
+            throw new ArgumentException("no context menu item " + arg);
+        }
+
+        /// <summary>What the screen shows: active texts, buttons, inputs and GUI labels.</summary>
+        public static string Screen()
+        {
+            var sb = new StringBuilder();
+            sb.AppendLine("== " + SceneName + " (frame " + Time.frameCount + ") ==");
+            foreach (Transform root in AllRoots().Where(r => r.gameObject.activeInHierarchy))
+            {
+                foreach (Component c in root.GetComponentsInChildren<Component>())
+                {
+                    string name = c.gameObject.name;
+                    switch (c)
+                    {
+                        case Text t when t.enabled && t.text != "": sb.AppendLine("  text   " + name + ": " + t.text.Replace("\n", " / ")); break;
+                        case TMPro.TextMeshProUGUI t when t.text != "": sb.AppendLine("  text   " + name + ": " + t.text.Replace("\n", " / ")); break;
+                        case Button b: sb.AppendLine("  button " + name + (b.interactable ? "" : " (off)")); break;
+                        case InputField i: sb.AppendLine("  input  " + name + ": \"" + i.text + "\""); break;
+                        case Dropdown d: sb.AppendLine("  choose " + name + ": " + string.Join(" | ", d.options.Select((o, k) => k == d.value ? "[" + o.text + "]" : o.text))); break;
+                        case Slider s: sb.AppendLine("  slider " + name + ": " + s.value.ToString("0.##", CultureInfo.InvariantCulture)); break;
+                        case Toggle g: sb.AppendLine("  toggle " + name + ": " + (g.isOn ? "on" : "off")); break;
+                    }
+                }
+            }
+            foreach (string label in GUI.s_Labels) sb.AppendLine("  gui    " + label);
+            return sb.ToString().TrimEnd();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// The host's MainMenuScene: the objects and wiring its scene file would hold.
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Game
+    {
+        static void BuildMainMenuScene()
+        {
+        }
+    }
+}

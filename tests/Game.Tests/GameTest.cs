@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    /// <summary>Each test starts the game from SplashScene in a data folder of its own.</summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string m_Dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+        protected GameTest()
+        {
+            Host.Game.Output = null;
+            Host.Game.Start(m_Dir);
+        }
+
+        protected static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+        public virtual void Dispose()
+        {
+            try { Directory.Delete(m_Dir, true); } catch (IOException) { }
+        }
+    }
+}
