@@ -83,6 +83,7 @@ namespace Host
                 case "choose": { string[] a = arg.Split(' ', 2); Dropdown d = Need<Dropdown>(a[0]); d.value = int.TryParse(a[1], out int i) ? i : d.options.FindIndex(o => o.text == a[1]); EngineLoop.Frame(); break; }
                 case "slide": { string[] a = arg.Split(' ', 2); Need<Slider>(a[0]).value = float.Parse(a[1], CultureInfo.InvariantCulture); EngineLoop.Frame(); break; }
                 case "menu": ContextMenu(arg); break;
+                case "scene": SceneManager.LoadScene(arg); EngineLoop.Frame(); break;
                 case "show": break;
                 case "quit": return false;
                 default: Output?.Invoke("unknown command: " + words[0]); return true;
