@@ -69,6 +69,7 @@ namespace UnityEngine
         internal readonly string m_Name;
         internal object m_Wait;
         internal float m_WaitUntil;
+        internal int m_Frame;
         internal bool m_Done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -82,7 +83,7 @@ namespace UnityEngine
         internal bool Ready(bool endOfFrame)
         {
             if (m_Wait is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame) return false;
+            if (endOfFrame || m_Frame == Time.frameCount) return false; // resumes the next frame at the earliest
             if (m_Wait is WaitForSeconds) return Time.time >= m_WaitUntil;
             if (m_Wait is AsyncOperation op) return op.isDone;
             if (m_Wait is Coroutine c) return c.m_Done;
@@ -101,6 +102,7 @@ namespace UnityEngine
                 object y = top.Current;
                 if (y is IEnumerator nested) { m_Stack.Push(nested); continue; }
                 m_Wait = y;
+                m_Frame = Time.frameCount;
                 if (y is WaitForSeconds w) m_WaitUntil = Time.time + w.m_Seconds;
                 return;
             }
