@@ -144,7 +144,7 @@ namespace Host
                     {
                         case Text t when t.enabled && t.text != "": sb.AppendLine("  text   " + name + ": " + t.text.Replace("\n", " / ")); break;
                         case TMPro.TextMeshProUGUI t when t.text != "": sb.AppendLine("  text   " + name + ": " + t.text.Replace("\n", " / ")); break;
-                        case Button b: sb.AppendLine("  button " + name + (b.interactable ? "" : " (off)")); break;
+                        case Button b: sb.AppendLine("  button " + name + (b.interactable && b.enabled ? "" : " (off)")); break;
                         case InputField i: sb.AppendLine("  input  " + name + ": \"" + i.text + "\""); break;
                         case Dropdown d: sb.AppendLine("  choose " + name + ": " + string.Join(" | ", d.options.Select((o, k) => k == d.value ? "[" + o.text + "]" : o.text))); break;
                         case Slider s: sb.AppendLine("  slider " + name + ": " + s.value.ToString("0.##", CultureInfo.InvariantCulture)); break;

@@ -58,7 +58,8 @@ namespace UnityEngine
     {
         internal bool m_Done;
         public bool isDone { get { return m_Done; } }
-        public float progress { get { return m_Done ? 1f : 0f; } }
+        internal float m_Progress;
+        public float progress { get { return m_Done ? 1f : m_Progress; } }
         public bool allowSceneActivation { get; set; } = true;
     }
 

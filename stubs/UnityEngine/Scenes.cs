@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): scenes in build order. The host registers
 // each scene with the code that builds its objects; a load asked for in a frame takes effect at
-// the start of the next one, destroying the old scene's objects but those kept by
-// DontDestroyOnLoad.
+// the start of the next one (an asynchronous one a few frames later), destroying the old
+// scene's objects but those kept by DontDestroyOnLoad.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,10 @@ namespace UnityEngine.SceneManagement
         internal static int s_Current = -1;
         static int s_Pending = -1;
         static AsyncOperation s_Operation;
+        /// <summary>Frames an asynchronous load takes before the scene activates; its progress
+        /// rises to 0.9 meanwhile, as Unity's does.</summary>
+        const int AsyncFrames = 3;
+        static int s_Frames;
 
         /// <summary>Adds a scene to the build order (for the host).</summary>
         public static void AddScene(string name, Action build) { s_Scenes.Add((name, build)); }
@@ -39,11 +43,12 @@ namespace UnityEngine.SceneManagement
             return i;
         }
 
-        public static void LoadScene(int sceneBuildIndex) { s_Pending = sceneBuildIndex; }
+        public static void LoadScene(int sceneBuildIndex) { s_Pending = sceneBuildIndex; s_Frames = 0; }
         public static void LoadScene(string sceneName) { LoadScene(IndexOf(sceneName)); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
             LoadScene(sceneBuildIndex);
+            s_Frames = AsyncFrames;
             return s_Operation = new AsyncOperation();
         }
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(IndexOf(sceneName)); }
@@ -52,6 +57,12 @@ namespace UnityEngine.SceneManagement
         internal static void LoadPending()
         {
             if (s_Pending < 0) return;
+            if (s_Frames > 0)
+            {
+                s_Frames--;
+                if (s_Operation != null) s_Operation.m_Progress = 0.9f * (AsyncFrames - s_Frames) / AsyncFrames;
+                return;
+            }
             int index = s_Pending;
             s_Pending = -1;
             foreach (GameObject go in EngineLoop.AllObjects().Where(g => g.transform.parent == null && g.m_Scene != -1))

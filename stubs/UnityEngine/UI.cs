@@ -41,8 +41,10 @@ namespace UnityEngine.Events
             {
                 if (p.target == null) continue;
                 object[] args = p.args.Length > 0 ? p.args : dynamicArgs;
+                // A method without parameters may take any event, as the editor's "void" calls do.
                 MethodInfo m = p.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .First(x => x.Name == p.method && x.GetParameters().Length == args.Length);
+                    .Where(x => x.Name == p.method).OrderBy(x => x.GetParameters().Length == args.Length ? 0 : 1).First();
+                if (m.GetParameters().Length == 0) args = null;
                 try { m.Invoke(p.target, args); }
                 catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
             }
@@ -173,8 +175,9 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
         public Graphic placeholder;
+        public Text textComponent;
         string m_Text = "";
-        public string text { get { return m_Text; } set { value = value ?? ""; if (m_Text == value) return; m_Text = value; onValueChanged.Invoke(value); } }
+        public string text { get { return m_Text; } set { value = value ?? ""; if (m_Text == value) return; m_Text = value; if (textComponent != null) textComponent.text = value; onValueChanged.Invoke(value); } }
         public bool isFocused { get; private set; }
         public void ActivateInputField() { isFocused = true; }
         public void DeactivateInputField() { isFocused = false; }

@@ -82,7 +82,7 @@ namespace LorroVel.nStations.GUI
 
 
             m_ColonySummaryData = GameData.GetSavedList();
-            m_ColonyNames = new List<string>();
+            m_ColonyNames = m_ColonySummaryData.ConvertAll(sd => sd.m_ColonyName.ToUpper());
 
 
 
@@ -95,7 +95,6 @@ namespace LorroVel.nStations.GUI
                 foreach (SummaryData sd in m_ColonySummaryData )
                 {
                     AddColony(sd);
-                    m_ColonyNames.Add(sd.m_ColonyName.ToUpper());
                 }
             }
 

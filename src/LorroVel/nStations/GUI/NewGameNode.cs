@@ -45,7 +45,7 @@ namespace LorroVel.nStations.GUI
         private bool IsNameValid(string name)
         {
             bool res = true;
-            if (mm.m_ColonyNames.Contains(name))
+            if (mm.m_ColonyNames.Contains(name.ToUpper()))
             {
                 res = false;
             }
