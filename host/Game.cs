@@ -84,6 +84,7 @@ namespace Host
                 case "slide": { string[] a = arg.Split(' ', 2); Need<Slider>(a[0]).value = float.Parse(a[1], CultureInfo.InvariantCulture); EngineLoop.Frame(); break; }
                 case "menu": ContextMenu(arg); break;
                 case "scene": SceneManager.LoadScene(arg); EngineLoop.Frame(); break;
+                case "internet": Application.internetReachability = arg == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
                 case "show": break;
                 case "quit": return false;
                 default: Output?.Invoke("unknown command: " + words[0]); return true;
