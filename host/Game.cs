@@ -84,6 +84,11 @@ namespace Host
                 case "slide": { string[] a = arg.Split(' ', 2); Need<Slider>(a[0]).value = float.Parse(a[1], CultureInfo.InvariantCulture); EngineLoop.Frame(); break; }
                 case "menu": ContextMenu(arg); break;
                 case "scene": SceneManager.LoadScene(arg); EngineLoop.Frame(); break;
+                case "hover": Hover(arg == "" ? null : Find(arg) ?? throw new ArgumentException("no active object " + arg)); break;
+                case "point": Point(arg); EngineLoop.Frame(); break;
+                case "wclick": Point(arg); WorldClick(arg.Split(' ').Length > 2 ? 1 : 0); break;
+                case "drag": { string[] a = arg.Split(' '); Drag(int.Parse(a[0]), float.Parse(a[1], CultureInfo.InvariantCulture), float.Parse(a[2], CultureInfo.InvariantCulture)); break; }
+                case "wheel": Input.SetAxis("Mouse ScrollWheel", float.Parse(arg, CultureInfo.InvariantCulture)); EngineLoop.Frame(); break;
                 case "show": break;
                 case "quit": return false;
                 default: Output?.Invoke("unknown command: " + words[0]); return true;
@@ -107,6 +112,64 @@ namespace Host
         {
             Button b = Need<Button>(name);
             if (!b.Click()) Output?.Invoke("(" + name + " is not interactable)");
+            Send(b.gameObject, EventTriggerType.PointerClick);
+            EngineLoop.Frame();
+        }
+
+        static GameObject s_Hovered;
+
+        /// <summary>The pointer moves onto a UI object (or off the UI with null): exit and enter
+        /// events go to its EventTrigger and pointer handlers, as the EventSystem sends them.</summary>
+        public static void Hover(GameObject go)
+        {
+            if (s_Hovered != null) Send(s_Hovered, EventTriggerType.PointerExit);
+            s_Hovered = go;
+            if (EventSystem.current != null) EventSystem.current.pointerOver = go;
+            if (go != null) Send(go, EventTriggerType.PointerEnter);
+            EngineLoop.Frame();
+        }
+
+        static void Send(GameObject go, EventTriggerType type)
+        {
+            var data = new PointerEventData { pointerEnter = go, position = Input.mousePosition };
+            foreach (EventTrigger t in go.GetComponents<EventTrigger>())
+                foreach (EventTrigger.Entry e in t.triggers.Where(e => e.eventID == type)) e.callback.Invoke(data);
+            foreach (IPointerEnterHandler h in go.GetComponents<IPointerEnterHandler>()) if (type == EventTriggerType.PointerEnter) h.OnPointerEnter(data);
+            foreach (IPointerExitHandler h in go.GetComponents<IPointerExitHandler>()) if (type == EventTriggerType.PointerExit) h.OnPointerExit(data);
+        }
+
+        /// <summary>Puts the pointer over the world point (x, 0, z), off the UI.</summary>
+        static void Point(string arg)
+        {
+            string[] a = arg.Split(' ');
+            if (s_Hovered != null) Hover(null);
+            if (EventSystem.current != null) EventSystem.current.pointerOver = null;
+            Vector3 world = new Vector3(float.Parse(a[0], CultureInfo.InvariantCulture), 0, float.Parse(a[1], CultureInfo.InvariantCulture));
+            Input.mousePosition = Camera.main.WorldToScreenPoint(world);
+        }
+
+        /// <summary>A press and release of a mouse button where the pointer is.</summary>
+        static void WorldClick(int button)
+        {
+            EngineLoop.Frame();
+            Input.SetMouseButton(button, true);
+            EngineLoop.Frame();
+            Input.SetMouseButton(button, false);
+            EngineLoop.Frame();
+        }
+
+        /// <summary>A drag with a mouse button by (dx, dy) screen pixels, over ten frames.</summary>
+        static void Drag(int button, float dx, float dy)
+        {
+            Vector3 start = Input.mousePosition;
+            Input.SetMouseButton(button, true);
+            EngineLoop.Frame();
+            for (int i = 1; i <= 10; i++)
+            {
+                Input.mousePosition = start + new Vector3(dx * i / 10f, dy * i / 10f, 0);
+                EngineLoop.Frame();
+            }
+            Input.SetMouseButton(button, false);
             EngineLoop.Frame();
         }
 
@@ -142,8 +205,8 @@ namespace Host
                     string name = c.gameObject.name;
                     switch (c)
                     {
-                        case Text t when t.enabled && t.text != "": sb.AppendLine("  text   " + name + ": " + t.text.Replace("\n", " / ")); break;
-                        case TMPro.TextMeshProUGUI t when t.text != "": sb.AppendLine("  text   " + name + ": " + t.text.Replace("\n", " / ")); break;
+                        case Text t when t.enabled && !string.IsNullOrEmpty(t.text): sb.AppendLine("  text   " + name + ": " + t.text.Replace("\n", " / ")); break;
+                        case TMPro.TextMeshProUGUI t when !string.IsNullOrEmpty(t.text): sb.AppendLine("  text   " + name + ": " + t.text.Replace("\n", " / ")); break;
                         case Button b: sb.AppendLine("  button " + name + (b.interactable ? "" : " (off)")); break;
                         case InputField i: sb.AppendLine("  input  " + name + ": \"" + i.text + "\""); break;
                         case Dropdown d: sb.AppendLine("  choose " + name + ": " + string.Join(" | ", d.options.Select((o, k) => k == d.value ? "[" + o.text + "]" : o.text))); break;

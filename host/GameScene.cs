@@ -1,12 +1,199 @@
-// The host's GameScene: the objects and wiring its scene file would hold.
+// The host's GameScene: one root object with the game's managers, the camera rig, the HUD and
+// menus, the templates UnitManager instantiates and a ground collider for the grid's raycast.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using LorroVel.nStations.Achievements;
+using LorroVel.nStations.Controllers;
+using LorroVel.nStations.GUI;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Host
 {
     public static partial class Game
     {
+        static readonly Type[] s_UiTypes = { typeof(GameObject), typeof(Transform), typeof(RectTransform), typeof(Text), typeof(Image), typeof(Button), typeof(Slider), typeof(Canvas) };
+
+        /// <summary>Gives every UI field of a script that the scene leaves empty (and each empty
+        /// slot of a UI array) an object of its own under the given parent, named after the field;
+        /// fields of the extra types get a child with that script, filled the same way. With
+        /// panels, a "…Panel" object holds the fields declared after it.</summary>
+        static void Fill(Component c, GameObject under, params Type[] extra) { Fill(c, under, false, extra); }
+        static void Fill(Component c, GameObject under, bool panels, params Type[] extra)
+        {
+            for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+                    string name = f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name;
+                    if (f.FieldType.IsArray && s_UiTypes.Contains(f.FieldType.GetElementType()) && f.GetValue(c) is Array a)
+                    {
+                        for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(Part(f.FieldType.GetElementType(), name + "_" + i, under, extra), i);
+                    }
+                    else if (f.GetValue(c) == null && (s_UiTypes.Contains(f.FieldType) || extra.Contains(f.FieldType)))
+                    {
+                        f.SetValue(c, Part(f.FieldType, name, under, extra));
+                        if (panels && name.EndsWith("Panel")) under = (GameObject)f.GetValue(c);
+                    }
+                }
+            }
+        }
+
+        static object Part(Type type, string name, GameObject under, Type[] extra)
+        {
+            GameObject go = Node(name, under);
+            if (type == typeof(GameObject)) return go;
+            if (type == typeof(Transform)) return go.transform;
+            Component c = go.AddComponent(type);
+            if (c is Button) go.AddComponent<Image>();
+            if (extra.Contains(type)) Fill(c, go, extra);
+            return c;
+        }
+
+        static void Wire(Button b, UnityEngine.Object target, string method)
+        {
+            b.onClick.AddPersistentListener(target, method);
+        }
+
+        static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Object target, string method)
+        {
+            EventTrigger t = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
+            var entry = new EventTrigger.Entry { eventID = type };
+            entry.callback.AddPersistentListener(target, method);
+            t.triggers.Add(entry);
+        }
+
         static void BuildGameScene()
         {
+            Add<EventSystem>(Node("EventSystem"));
+            Add<BuildingUIManager>(Node("BuildingUIManager"));
+            Add<BoxCollider>(Node("Ground"), b => { b.center = new Vector3(0, -0.5f, 0); b.size = new Vector3(2000, 1, 2000); });
+            GameObject rig = Node("CameraRig");
+            GameObject cam = Node("Main Camera", rig);
+            cam.tag = "MainCamera";
+            cam.transform.localPosition = new Vector3(0, 60, 0);
+            cam.transform.localRotation = Quaternion.Euler(90, 0, 0);
+            Add<Camera>(cam);
+            TriggerEvent trigger = Add<TriggerEvent>(rig, t => t.thresholdDistanceForRegisteringDrag = 5);
+            CameraManager camera = Add<CameraManager>(rig, c => c.triggerEventUnit = trigger);
+
+            GameObject root = Node("Game");
+            Add<AudioSource>(root, a => a.loop = true);
+            GameObject canvas = Node("Canvas", root);
+            GameObject templates = Node("Templates", root, false);
+            Add<GameManager>(root);
+            Add<PopulationManager>(root);
+            Add<IncomeManager>(root, m => m.m_BalanceText = Label("Balance", canvas, ""));
+            GridManager grid = Add<GridManager>(root, g => g._cameraManager = camera);
+            UnitManager units = Add<UnitManager>(root, u =>
+            {
+                u._cameraManager = camera;
+                u.buildPlaceholder = Node("BuildPlaceholder", templates);
+                u.landPlaceholder = Node("LandPlaceholder", templates);
+                u.m_MissingResourcesWindow = Add<MissingResource>(Node("MissingResources", templates), m => Fill(m, m.gameObject)).gameObject;
+                u.masterBuildingOptions = BuildingOptions(templates, root);
+            });
+            Add<HighLightScript>(root);
+            GameMenu menu = Add<GameMenu>(root, m => { m.gridManager = grid; ConstructionPanel(m, canvas); });
+            Add<WarningManager>(root, w => Fill(w, canvas));
+            Add<UnitInfoManager>(root, u => Fill(u, canvas));
+            Add<TrophiesManager>(root);
+            Add<MissionsManager>(root, m =>
+            {
+                m.m_MissionPanel = Node("Mission", canvas);
+                for (int i = 0; i < m.m_Text.Length; i++) m.m_Text[i] = Label("MissionLine_" + i, m.m_MissionPanel, "").gameObject;
+                m.sZT_Missions = Add<ScaleFromZeroTrigger>(Node("MissionDone", canvas));
+                m.sZT_Trophy = Add<ScaleFromZeroTrigger>(Node("TrophyWon", canvas));
+                Fill(m, m.m_MissionPanel);
+                ButtonTo("QuitMission", m.m_MissionPanel, m, "QuitMission");
+            });
+            GameObject inGame = Node("InGameMenu", canvas);
+            menu.m_Menu = inGame;
+            ButtonTo("Menu", canvas, menu, "ShowInGameMenu");
+            Add<SavingAnimation>(root, s =>
+            {
+                s.gamemenu = menu;
+                s.saveBtn = ButtonTo("Save", inGame, menu, "Save");
+                s.mainMenuBtn = ButtonTo("MainMenu", inGame, menu, "LoadMainScreen");
+                s.prefBtn = ButtonTo("Close", inGame, menu, "CloseMenu");
+                s.m_Panel = Node("Saving", canvas);
+                Fill(s, s.m_Panel);
+            });
+            GameObject hud = Node("HUD", root);
+            Add<ResourcesManager>(hud, r => Fill(r, hud));
+            Add<ResourceInfo>(hud, r => Fill(r, hud, true, typeof(BarLevelUtil)));
+        }
+
+        /// <summary>The construction panel: category groups holding one tile a building type,
+        /// named "Btn_&lt;UnitType number&gt;" over a "Panel_&lt;number&gt;" background, as GameMenu
+        /// reads them.</summary>
+        static void ConstructionPanel(GameMenu m, GameObject canvas)
+        {
+            m.m_ConstruPanel = Node("ConstruPanel", canvas);
+            m.m_BtnConstruct = ButtonTo("Construct", canvas, m, "ToggleConstruPanel");
+            m.m_BtnDestruct = ButtonTo("Destruct", canvas, m, "Destruct");
+            m.m_BtnAddGround = m.m_Ground = ButtonTo("AddGround", canvas, m, "ConstructGround");
+            m.m_BtnBack = ButtonTo("Back", m.m_ConstruPanel, m, "BackButtonClicked").gameObject;
+            m.m_SelectTypePanel = Node("SelectType", m.m_ConstruPanel);
+            var groups = new (string name, string show, Type buildings, GameObject parent)[]
+            {
+                ("Resources", "ShowResourcesPanel", typeof(GameMenu.ResourcesBuildings), m.m_SelectTypePanel),
+                ("Power", "ShowPowerPanel", typeof(GameMenu.PowerBuildings), m.m_SelectTypePanel),
+                ("Admin", "ShowAdminPanel", typeof(GameMenu.AdminBuildings), m.m_SelectTypePanel),
+                ("Habita", "ShowHabitaPanel", typeof(GameMenu.ColonyBuildings), m.m_SelectTypePanel),
+                ("PublicServices", "ShowPublicServicePanel", null, m.m_SelectTypePanel),
+                ("Goods", "ShowGoodsPanel", null, m.m_SelectTypePanel),
+            };
+            m.m_PublicServicesGroup = Node("PublicServicesGroup", m.m_ConstruPanel);
+            m.m_GoodsPanel = Node("GoodsGroup", m.m_ConstruPanel);
+            var all = groups.Concat(new (string name, string show, Type buildings, GameObject parent)[]
+            {
+                ("Education", "ShowEducationPanel", typeof(GameMenu.EducationBuildings), m.m_PublicServicesGroup),
+                ("Recreation", "ShowRecreationPanel", typeof(GameMenu.RecreationBuildings), m.m_PublicServicesGroup),
+                ("Health", "ShowHealthPanel", typeof(GameMenu.HealthBuildings), m.m_PublicServicesGroup),
+                ("Waste", "ShowWastePanel", typeof(GameMenu.WasteBuildings), m.m_PublicServicesGroup),
+                ("Security", "ShowSecurityPanel", typeof(GameMenu.SecurityBuildings), m.m_PublicServicesGroup),
+                ("Fire", "ShowFirePanel", typeof(GameMenu.FireBuildings), m.m_PublicServicesGroup),
+                ("Farms", "ShowFarmsPanel", typeof(GameMenu.FarmBuildings), m.m_GoodsPanel),
+                ("Commerce", "ShowCommercePanel", typeof(GameMenu.CommerceBuildings), m.m_GoodsPanel),
+                ("Factory", "ShowFactoryPanel", null, m.m_GoodsPanel),
+            });
+            var panels = new Dictionary<string, GameObject> { ["PublicServices"] = m.m_PublicServicesGroup, ["Goods"] = m.m_GoodsPanel };
+            foreach (var g in all)
+            {
+                ButtonTo(g.name, g.parent, m, g.show);
+                if (!panels.ContainsKey(g.name)) panels[g.name] = Node(g.name + "Group", m.m_ConstruPanel);
+                if (g.buildings == null) continue;
+                foreach (string building in Enum.GetNames(g.buildings))
+                {
+                    int type = (int)Enum.Parse<UnitManager.UnitTypes>(building);
+                    Image panel = Add<Image>(Node("Panel_" + type, panels[g.name]));
+                    Button tile = ButtonTo("Btn_" + type, panel.gameObject, null, null);
+                    Trigger(tile.gameObject, EventTriggerType.PointerEnter, m, "OnUnitConstruButtonMouseOver");
+                    Trigger(tile.gameObject, EventTriggerType.PointerExit, m, "OnUnitConstruButtonMouseOut");
+                    Trigger(tile.gameObject, EventTriggerType.PointerClick, m, "OnUnitClick");
+                }
+            }
+            m.m_ResourceGroup = panels["Resources"]; m.m_PowerGroup = panels["Power"]; m.m_AdminGroup = panels["Admin"];
+            m.m_HabitaGroup = panels["Habita"]; m.m_EducationGroup = panels["Education"]; m.m_HealthGroup = panels["Health"];
+            m.m_FireGroup = panels["Fire"]; m.m_SecurityGroup = panels["Security"]; m.m_WasteGroup = panels["Waste"];
+            m.m_RecreationGroup = panels["Recreation"]; m.m_FarmsPanel = panels["Farms"]; m.m_CommercePanel = panels["Commerce"];
+            m.m_FactoryPanel = panels["Factory"];
+            m.m_InfoPanel = Node("InfoPanel", canvas);
+            Fill(m, m.m_InfoPanel);
+        }
+
+        /// <summary>The overlay template put over each building (BuildingFXUnit and its nodes).</summary>
+        static GameObject BuildingOptions(GameObject templates, GameObject root)
+        {
+            GameObject go = Node("BuildingOptions", templates);
+            BuildingFXUnit fx = Add<BuildingFXUnit>(go, f => { f.m_GameManager = root.GetComponent<GameManager>(); f.unitManager = root.GetComponent<UnitManager>(); });
+            Fill(fx, go, typeof(BarsNode), typeof(IconsNode), typeof(MessageNode), typeof(EmoticonsNode), typeof(BarUnit));
+            return go;
         }
     }
 }

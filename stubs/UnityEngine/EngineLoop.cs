@@ -134,8 +134,9 @@ namespace UnityEngine
                     if (b.m_EnableCalled) Disable(b);
                     if (b.m_Awoken) (b as MonoBehaviour)?.Send("OnDestroy");
                 }
+                Transform[] all = go.GetComponentsInChildren<Transform>(true);
                 foreach (Component c in go.GetComponentsInChildren<Component>(true)) c.m_Destroyed = true;
-                foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) t.gameObject.m_Destroyed = true;
+                foreach (Transform t in all) t.gameObject.m_Destroyed = true;
                 go.transform.m_Parent?.m_Children.Remove(go.transform);
                 s_Objects.RemoveAll(o => o.m_Destroyed);
             }

@@ -223,6 +223,15 @@ namespace UnityEngine
         }
         internal Component AddComponentOfType(Type t)
         {
+            if (t == typeof(RectTransform) && !(m_Transform is RectTransform))
+            {
+                // As in Unity, a RectTransform takes the place of the plain Transform.
+                RectTransform rt = new RectTransform { m_GameObject = this, name = name, m_LocalPosition = m_Transform.m_LocalPosition, m_LocalRotation = m_Transform.m_LocalRotation, m_LocalScale = m_Transform.m_LocalScale, m_Parent = m_Transform.m_Parent };
+                rt.m_Children.AddRange(m_Transform.m_Children);
+                foreach (Transform child in rt.m_Children) child.m_Parent = rt;
+                if (rt.m_Parent != null) rt.m_Parent.m_Children[rt.m_Parent.m_Children.IndexOf(m_Transform)] = rt;
+                m_Components[0] = m_Transform = rt;
+            }
             if (t == typeof(RectTransform) || t == typeof(Transform)) return transform;
             foreach (RequireComponent r in t.GetCustomAttributes<RequireComponent>(true))
             {

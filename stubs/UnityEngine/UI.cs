@@ -83,6 +83,21 @@ namespace UnityEngine.EventSystems
         public enum InputButton { Left, Right, Middle }
     }
 
+    public enum EventTriggerType { PointerEnter = 0, PointerExit = 1, PointerClick = 4 }
+
+    /// <summary>Calls its entries' events when the pointer enters, leaves or clicks its object
+    /// (the host sends those).</summary>
+    public class EventTrigger : MonoBehaviour
+    {
+        [Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+        [Serializable] public class Entry
+        {
+            public EventTriggerType eventID;
+            public TriggerEvent callback = new TriggerEvent();
+        }
+        public List<Entry> triggers = new List<Entry>();
+    }
+
     public interface IEventSystemHandler { }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }

@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using LorroVel.nStations.Controllers;
+using LorroVel.nStations.DataManagement;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GameSceneTests : GameTest
+    {
+        protected GameManager Manager { get { return Host.Game.Find("Game").GetComponent<GameManager>(); } }
+
+        /// <summary>Opens a colony as the main menu does: its data loaded, then GameScene.</summary>
+        protected void Open(string colony)
+        {
+            GameData.Load(colony);
+            SummaryData.Load(colony);
+            Host.Game.Do("scene GameScene");
+            Host.Game.Frames(2);
+        }
+
+        protected void Build(string button, float x, float z)
+        {
+            Host.Game.Do("click " + button);
+            Host.Game.Do("wclick " + x + " " + z);
+        }
+
+        [Fact]
+        public void NewColonyOpensPlayingWithDefaultMoneyAndDate()
+        {
+            Open("Alpha");
+            Assert.Equal(GameManager.GameStates.Playing, Manager.GetGameState());
+            Assert.Equal(SummaryData.DEFAULTMONEY, Manager.m_Money);
+            DateTime start = Manager.m_CurrDate;
+            EngineLoop.Run(2f);
+            Assert.Equal(2, (int)Math.Round((Manager.m_CurrDate - start).TotalDays));
+        }
+
+        [Fact]
+        public void MenuSaveWritesTheColonyAndLoadGivesItBack()
+        {
+            Open("Beta");
+            Build("AddGround", 0, 0);
+            Build("AddGround", 5, 0);
+            EngineLoop.Run(3f);
+            GameManager before = Manager;
+            int money = before.m_Money, people = before.m_PopulationManager.m_TotalPopulation, units = before.m_UnitManager.m_AllUnits.Count;
+            Host.Game.Do("click Menu");
+            Assert.True(before.m_IsPaused);
+            Host.Game.Do("click Save");
+            Host.Game.Frames(5);
+            DateTime date = before.m_CurrDate;
+            Assert.False(before.m_IsSaving);
+            Assert.False(before.m_IsPaused);
+            foreach (string file in new[] { "data/Beta.dat", "summary/Beta.dat", "thumbs/Beta.jpg" })
+                Assert.True(File.Exists(Path.Combine(m_Dir, file)), file);
+
+            Open("Beta");
+            GameManager after = Manager;
+            Assert.NotSame(before, after);
+            Assert.Equal(money, after.m_Money);
+            Assert.Equal(people, after.m_PopulationManager.m_TotalPopulation);
+            Assert.Equal(units, after.m_UnitManager.m_AllUnits.Count);
+            Assert.Equal(before.m_GridManager.m_Occupations.Count, after.m_GridManager.m_Occupations.Count);
+            Assert.Equal(date.Date, after.m_CurrDate.Date);
+        }
+    }
+}
