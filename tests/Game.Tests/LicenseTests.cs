@@ -55,6 +55,7 @@ namespace Game.Tests
                 Host.Game.Do("scene LicenseScene");
                 Host.Game.Do("type KeyInput ABCD-1234");
                 Host.Game.Click("UseKey");
+                Host.Game.Frames(1);
                 Assert.Contains("warning: Error: Invalid licence key.", Host.Game.Log);
                 Assert.False(Shown("Loading"));
                 Assert.Equal((int)LicenseTypeEnum.Type.Free, PlayerPrefs.GetInt("type"));
