@@ -66,5 +66,46 @@ namespace Game.Tests
             Assert.Equal(before.m_GridManager.m_Occupations.Count, after.m_GridManager.m_Occupations.Count);
             Assert.Equal(date.Date, after.m_CurrDate.Date);
         }
+    
+        [Fact]
+        public void SKeySavesAndCKeyCapturesWhilePlaying()
+        {
+            Open("Gamma");
+            Host.Game.Do("key C");
+            Assert.True(File.Exists(Path.Combine(m_Dir, "thumbs/Gamma.jpg")));
+            Host.Game.Do("key S");
+            Host.Game.Frames(5);
+            Assert.False(Manager.m_IsSaving);
+            Assert.False(Manager.GetComponent<SavingAnimation>().m_Animated);
+            Assert.Equal(GameManager.GameStates.Playing, Manager.GetGameState());
+            Assert.True(File.Exists(Path.Combine(m_Dir, "data/Gamma.dat")));
+        }
+
+        [Fact]
+        public void MainMenuButtonSavesAndReturnsToTheMenu()
+        {
+            Open("Delta");
+            Host.Game.Do("click Menu");
+            Host.Game.Do("click MainMenu");
+            EngineLoop.Run(1.5f);
+            Assert.Equal("MainMenuScene", Scene);
+            Assert.Contains(GameData.GetSavedList(), d => d.m_ColonyName == "Delta");
+        }
+
+        [Fact]
+        public void DragsAndWheelMoveTheCameraRig()
+        {
+            Open("Epsilon");
+            Transform rig = Host.Game.Find("CameraRig").transform;
+            Vector3 position = rig.position;
+            Host.Game.Do("drag 0 200 0");
+            Assert.NotEqual(position, rig.position);
+            Quaternion rotation = rig.rotation;
+            Host.Game.Do("drag 1 200 0");
+            Assert.NotEqual(rotation.eulerAngles, rig.rotation.eulerAngles);
+            position = rig.position;
+            Host.Game.Do("wheel 1");
+            Assert.NotEqual(position, rig.position);
+        }
     }
 }

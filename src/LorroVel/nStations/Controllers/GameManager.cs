@@ -297,7 +297,9 @@ namespace LorroVel.nStations.Controllers
             // Handle keyboard
             if (Input.GetKeyDown(KeyCode.S))
             {
-                StartCoroutine(Save());
+                // Saving waits for the paused managers, so the game pauses and resumes around it.
+                Pause();
+                m_GameMenu.Save();
 
             }
             else if (Input.GetKeyDown(KeyCode.C))

@@ -1102,12 +1102,18 @@ namespace LorroVel.nStations.GUI
 		}
 
 		/// <summary>
-		/// The scene loads at once after the save coroutine starts, so any of its work that spans
-		/// frames may not run.
+		/// The scene loads once the save coroutine has finished.
 		/// </summary>
 		public void LoadMainScreen()
 		{
             Save();
+            StartCoroutine(LoadMainScreenWhenSaved());
+		}
+
+		IEnumerator LoadMainScreenWhenSaved()
+		{
+            while (m_GameManager.m_IsSaving)
+                yield return null;
             SceneManager.LoadScene("MainMenuScene");
 		}
 
