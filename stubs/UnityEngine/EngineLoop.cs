@@ -20,6 +20,8 @@ namespace UnityEngine
         /// <summary>Clears every object and the clock, as a fresh start of the program.</summary>
         public static void Reset()
         {
+            // Objects of the last run are gone: references kept in statics compare equal to null.
+            foreach (GameObject go in s_Objects) { go.m_Destroyed = true; go.m_Components.ForEach(c => c.m_Destroyed = true); }
             s_Objects.Clear();
             s_ToDestroy.Clear();
             s_Deferred = null;
@@ -134,8 +136,8 @@ namespace UnityEngine
                     if (b.m_EnableCalled) Disable(b);
                     if (b.m_Awoken) (b as MonoBehaviour)?.Send("OnDestroy");
                 }
-                foreach (Component c in go.GetComponentsInChildren<Component>(true)) c.m_Destroyed = true;
                 foreach (Transform t in go.GetComponentsInChildren<Transform>(true)) t.gameObject.m_Destroyed = true;
+                foreach (Component c in go.GetComponentsInChildren<Component>(true)) c.m_Destroyed = true;
                 go.transform.m_Parent?.m_Children.Remove(go.transform);
                 s_Objects.RemoveAll(o => o.m_Destroyed);
             }
