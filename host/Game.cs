@@ -185,7 +185,8 @@ namespace Host
                 {
                     if (m.GetCustomAttributes<UnityEngine.ContextMenu>().Any(c => c.menuItem == a[1]))
                     {
-                        m.Invoke(mb, null);
+                        try { m.Invoke(mb, null); }
+                        catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
                         EngineLoop.Frame();
                         return;
                     }

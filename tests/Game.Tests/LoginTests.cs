@@ -29,6 +29,9 @@ namespace Game.Tests
 
         static void Run(params string[] lines) { foreach (string l in lines) Host.Game.Do(l); }
 
+        /// <summary>Context-menu items, each with a frame for the server's answer to be read.</summary>
+        static void Menu(params string[] items) { foreach (string i in items) Run("menu " + i, "frames 1"); }
+
         // Opens LoginScene (BackendManager kept from an earlier visit) and waits for the Login screen.
         static void OpenLogin() { Run("scene LoginScene", "seconds 2.1"); }
 
@@ -119,7 +122,7 @@ namespace Game.Tests
         {
             Register("ada@colony.example");
             OpenLogin();
-            Run("menu Market/Test Average Price", "menu Market/Test Create Sale", "menu Market/Test cancel Sale", "menu Market/Test Create Sale");
+            Menu("Market/Test Average Price", "Market/Test Create Sale", "Market/Test cancel Sale", "Market/Test Create Sale");
             EcommerceManager market = EcommerceManager.Instance;
             Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 100 }, market.averagePrices.Select(a => a.resource));
             Assert.Contains("log: Sale Cancelled", Host.Game.Log);
@@ -127,12 +130,13 @@ namespace Game.Tests
             Register("bob@colony.example");
             OpenLogin();
             EcommerceManager.CreateSale("Bobland", 1, 5, 3, null);
-            Run("frames 2", "menu Market/Test List Sale");
+            Run("frames 2");
+            Menu("Market/Test List Sale");
             Sale uranium = Assert.Single(EcommerceManager.Instance.sales);
             Assert.Equal((1, 5, "3.00", "Bobland", 0), (uranium.resource, uranium.quantity, uranium.price_per_unit, uranium.colony, uranium.ordered_by));
-            Run("menu Market/Test List All Sales");
+            Menu("Market/Test List All Sales");
             Assert.Equal(new[] { 2, 3 }, EcommerceManager.Instance.sales.Select(s => s.id));
-            Run("menu Market/Test Buy", "menu Market/Test List All Sales", "menu Market/Test Average Price");
+            Menu("Market/Test Buy", "Market/Test List All Sales", "Market/Test Average Price");
             Assert.Equal(3, Assert.Single(EcommerceManager.Instance.sales).id);
             AveragePrice water = EcommerceManager.Instance.averagePrices[0];
             Assert.Equal(("2.00", 0), (water.avgPrice, water.available));

@@ -286,7 +286,6 @@ namespace LorroVel.nStations.Localization
         private static object m_Lock = new object();
 
         private const string EXTENSION = ".lng";
-        private const string RESOURCES_FOLDER = "Distribute/Languages";
 
         public List<Message> messages = new List<Message>();
         public List<Button> buttons = new List<Button>();
@@ -348,9 +347,8 @@ namespace LorroVel.nStations.Localization
         }
 
         /// <summary>
-        /// Loads a language from its file in m_Folder, or from the bundled copy in Resources when
-        /// there is no such file. A language found nowhere gives empty data, whose texts are the
-        /// ids' names.
+        /// Loads a language from its file in m_Folder. A language not found gives empty data,
+        /// whose texts are the ids' names.
         /// </summary>
         public static LocalizationData GetLocalizationData(string name)
         {
@@ -359,14 +357,6 @@ namespace LorroVel.nStations.Localization
             if (file != null && File.Exists(file))
             {
                 json = File.ReadAllText(file);
-            }
-            else
-            {
-                TextAsset asset = Resources.Load<TextAsset>(RESOURCES_FOLDER + "/" + name);
-                if (asset != null)
-                {
-                    json = asset.text;
-                }
             }
 
             LocalizationData data = null;
@@ -414,47 +404,28 @@ namespace LorroVel.nStations.Localization
         /// </summary>
         public Message GetMessage(Message.Messages id, bool logMissing = false)
         {
-            if (m_Messages == null) BuildLookup();
-
-            Message message;
-            if (m_Messages.TryGetValue(id, out message) && message.Text != null)
-            {
-                return message;
-            }
-            if (logMissing) Debug.LogError("Missing message: " + id);
-            return new Message { Id = id, Text = id.ToString() };
+            return Find(m_Messages, id, logMissing) ?? new Message { Id = id, Text = id.ToString() };
         }
 
-        /// <summary>
-        /// Same rules as GetMessage.
-        /// </summary>
         public Button GetButton(Button.Buttons id, bool logMissing = false)
         {
-            if (m_Buttons == null) BuildLookup();
-
-            Button button;
-            if (m_Buttons.TryGetValue(id, out button) && button.Text != null)
-            {
-                return button;
-            }
-            if (logMissing) Debug.LogError("Missing button: " + id);
-            return new Button { Id = id, Text = id.ToString() };
+            return Find(m_Buttons, id, logMissing) ?? new Button { Id = id, Text = id.ToString() };
         }
 
-        /// <summary>
-        /// Same rules as GetMessage.
-        /// </summary>
         public Tutorial GetTutorial(Tutorial.TutorialStep id, bool logMissing = false)
         {
-            if (m_Tutorial == null) BuildLookup();
+            return Find(m_Tutorial, id, logMissing) ?? new Tutorial { Id = id, Text = id.ToString() };
+        }
 
-            Tutorial step;
-            if (m_Tutorial.TryGetValue(id, out step) && step.Text != null)
+        private static T Find<TId, T>(Dictionary<TId, T> lookup, TId id, bool logMissing) where T : class
+        {
+            T entry;
+            if (lookup != null && lookup.TryGetValue(id, out entry))
             {
-                return step;
+                return entry;
             }
-            if (logMissing) Debug.LogError("Missing tutorial step: " + id);
-            return new Tutorial { Id = id, Text = id.ToString() };
+            if (logMissing) Debug.LogError("Missing text: " + id);
+            return null;
         }
 
         private static string GetFileName(string name)
