@@ -236,14 +236,13 @@ namespace LorroVel.nStations.Achievements
         }
 
         /// <summary>
-        /// Built lazily once and shared statically. Managers that take this dictionary and remove
-        /// keys change the shared copy.
+        /// Built anew on each read, so each scene's manager gets missions of its own to start
+        /// and to remove keys from.
         /// </summary>
         public static Dictionary<Trophy.Ids, List<Mission>> m_Missions
         {
             get
             {
-                if (missions == null)
                 {
                     missions = new Dictionary<Trophy.Ids, List<Mission>>();
 

@@ -57,7 +57,7 @@ namespace LorroVel.nStations.Achievements
             m_PopulationManager = GetComponentInParent<PopulationManager>();
             m_GameManager = GetComponentInParent<GameManager>();
             m_TrophiesManager = GetComponentInParent<TrophiesManager>();
-            // Aliases the static mission table, so unlocking removes entries from it too.
+            // A new mission table for this scene; unlocking removes entries from it.
             m_LockedMissions = Mission.m_Missions;
             // Queues the trophy-free missions before any saved state is applied in Start.
             UnLock(Trophy.Ids.None);
@@ -121,9 +121,8 @@ namespace LorroVel.nStations.Achievements
 
                 if (m_GameData.m_CurrentMission != null)
                 {
-                    // The saved mission is a different object from the queued one, so a reference
-                    // Remove may leave a duplicate in the queue.
-                    m_UnlockedMissions.Remove(m_GameData.m_CurrentMission);
+                    // The saved mission is a different object from the queued one: removed by id.
+                    m_UnlockedMissions.RemoveAll(m => m.m_Id == m_GameData.m_CurrentMission.m_Id);
                     m_Current = m_GameData.m_CurrentMission;
                     ShowMission();
                 }

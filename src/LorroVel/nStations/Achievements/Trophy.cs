@@ -322,10 +322,10 @@ namespace LorroVel.nStations.Achievements {
                     return false;
             }
 
-            // This passes only when the colony's state, cast to int, is less than or equal to the
-            // required state. A higher int value than the required one fails.
+            // This passes only when the colony's state, cast to int, is greater than or equal to
+            // the required state. A lower int value than the required one fails.
             if (this.m_HappinessState != PopulationManager.HappinessStates.UnDef)
-                if ((int)this.m_HappinessState < (int)populationManager.m_HappinessState)
+                if ((int)this.m_HappinessState > (int)populationManager.m_HappinessState)
                     return false;
 
             return true;
