@@ -90,7 +90,7 @@ namespace Host
                 case "wclick": Point(arg); WorldClick(arg.Split(' ').Length > 2 ? 1 : 0); break;
                 case "drag": { string[] a = arg.Split(' '); Drag(int.Parse(a[0]), float.Parse(a[1], CultureInfo.InvariantCulture), float.Parse(a[2], CultureInfo.InvariantCulture)); break; }
                 case "wheel": Input.SetAxis("Mouse ScrollWheel", float.Parse(arg, CultureInfo.InvariantCulture)); EngineLoop.Frame(); break;
-                case "show": break;
+                case "show": if (arg != "") { Output?.Invoke(Screen() + Active(arg)); return true; } break;
                 case "quit": return false;
                 default: Output?.Invoke("unknown command: " + words[0]); return true;
             }
@@ -192,6 +192,13 @@ namespace Host
                 }
             }
             throw new ArgumentException("no context menu item " + arg);
+        }
+
+        /// <summary>The active parts under each active object of that name (icons and bars, which hold no text).</summary>
+        static string Active(string name)
+        {
+            return string.Concat(EngineLoop.AllObjects().Where(g => g.name == name && g.activeInHierarchy)
+                .Select(g => "\n  active " + name + ": " + string.Join(", ", g.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.gameObject.name))));
         }
 
         /// <summary>What the screen shows: active texts, buttons, inputs and GUI labels.</summary>

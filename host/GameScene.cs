@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using LorroVel.nStations.Achievements;
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.GUI;
@@ -24,6 +25,7 @@ namespace Host
         static void Fill(Component c, GameObject under, params Type[] extra) { Fill(c, under, false, extra); }
         static void Fill(Component c, GameObject under, bool panels, params Type[] extra)
         {
+            GameObject top = under;
             for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -36,8 +38,9 @@ namespace Host
                     }
                     else if (f.GetValue(c) == null && (s_UiTypes.Contains(f.FieldType) || extra.Contains(f.FieldType)))
                     {
-                        f.SetValue(c, Part(f.FieldType, name, under, extra));
-                        if (panels && name.EndsWith("Panel")) under = (GameObject)f.GetValue(c);
+                        bool panel = panels && name.EndsWith("Panel");
+                        f.SetValue(c, Part(f.FieldType, name, panel ? top : under, extra));
+                        if (panel) under = (GameObject)f.GetValue(c);
                     }
                 }
             }
@@ -94,13 +97,13 @@ namespace Host
                 u._cameraManager = camera;
                 u.buildPlaceholder = Node("BuildPlaceholder", templates);
                 u.landPlaceholder = Node("LandPlaceholder", templates);
-                u.m_MissingResourcesWindow = Add<MissingResource>(Node("MissingResources", templates), m => Fill(m, m.gameObject)).gameObject;
+                u.m_MissingResourcesWindow = Add<MissingResource>(Node("MissingResources", templates), m => { m.m_MainCanvas = Node("MissingCanvas", m.gameObject); Fill(m, m.m_MainCanvas); }).gameObject;
                 u.masterBuildingOptions = BuildingOptions(templates, root);
             });
             Add<HighLightScript>(root);
             GameMenu menu = Add<GameMenu>(root, m => { m.gridManager = grid; ConstructionPanel(m, canvas); });
             Add<WarningManager>(root, w => Fill(w, canvas));
-            Add<UnitInfoManager>(root, u => Fill(u, canvas));
+            Add<UnitInfoManager>(root, u => { u.m_PanelInfo = Node("PanelInfo", canvas); Fill(u, u.m_PanelInfo); });
             Add<TrophiesManager>(root);
             Add<MissionsManager>(root, m =>
             {
@@ -124,8 +127,45 @@ namespace Host
                 Fill(s, s.m_Panel);
             });
             GameObject hud = Node("HUD", root);
-            Add<ResourcesManager>(hud, r => Fill(r, hud));
-            Add<ResourceInfo>(hud, r => Fill(r, hud, true, typeof(BarLevelUtil)));
+            ResourcesManager bar = Add<ResourcesManager>(hud, r =>
+            {
+                r.m_HappinessPanel = Node("HappinessPanel", hud);
+                r.m_HappinessText = Label("HappinessText", r.m_HappinessPanel, "");
+                r.m_HappinessImg = Add<Image>(Node("HappinessImg", r.m_HappinessPanel));
+                Fill(r, hud);
+            });
+            Add<ResourceInfo>(hud, r => ResourceInfo(r, bar, canvas));
+            GameObject alerts = Node("GlobalIcons", canvas);
+            Add<GlobalIconsNode>(alerts, g => { g.unitManager = units; g.bg = Add<Image>(alerts); g.iconRoot = Node("AlertIcons", alerts).transform; Fill(g, g.iconRoot.gameObject); });
+            GameObject building = Node("Building", templates);
+            Add<Outline>(building);
+            Add<PlotData>(building, p => p.isBuildingWorldUI = true);
+            // The buildings' prefabs (the finished stage, whole or its base) carry the plot's outline.
+            Resources.Assets = (path, type) => Regex.IsMatch(path, @"^Buildings/(?!Ground/)(\w+)/\1\d+(_Base)?$") ? building : null;
+        }
+
+        /// <summary>The info panels shown while the pointer is over a top-bar item (EventTrigger
+        /// enter/exit entries on the items, which also give the panels' positions).</summary>
+        static void ResourceInfo(ResourceInfo r, ResourcesManager bar, GameObject canvas)
+        {
+            var items = new (Text item, string enter)[]
+            {
+                (bar.m_Water, "Water_EnterPointer"), (bar.m_Gold, "Gold_EnterPointer"), (bar.m_Soil, "GoodLand_EnterPointer"),
+                (bar.m_Iron, "Iron_EnterPointer"), (bar.m_Rock, "Rock_EnterPointer"), (bar.m_Silicon, "Silicon_EnterPointer"),
+                (bar.m_Uranium, "Uranium_EnterPointer"), (bar.m_Power, "ShowPower"), (bar.m_NCard, "ShowNCard"), (bar.m_Population, "ShowPopulation"),
+            };
+            var at = new RectTransform[items.Length];
+            for (int i = 0; i < items.Length; i++)
+            {
+                Trigger(items[i].item.gameObject, EventTriggerType.PointerEnter, r, items[i].enter);
+                Trigger(items[i].item.gameObject, EventTriggerType.PointerExit, r, "ExitPointer");
+                at[i] = (RectTransform)items[i].item.gameObject.AddComponent(typeof(RectTransform));
+            }
+            (r.waterPos, r.goldPos, r.soilPos, r.ironPos, r.rockPos, r.siliconPos, r.uraniumPos, r.powerPos, r.nCardPos) = (at[0], at[1], at[2], at[3], at[4], at[5], at[6], at[7], at[8]);
+            r.thisCanvas = Add<Canvas>(canvas);
+            r.canvasRect = (RectTransform)canvas.AddComponent(typeof(RectTransform));
+            Fill(r, r.gameObject, true, typeof(BarLevelUtil));
+            foreach (GameObject panel in new[] { r.m_ResourcePanel, r.m_PowerPanel, r.m_NCardPanel }) panel.AddComponent(typeof(RectTransform));
         }
 
         /// <summary>The construction panel: category groups holding one tile a building type,
@@ -192,7 +232,15 @@ namespace Host
         {
             GameObject go = Node("BuildingOptions", templates);
             BuildingFXUnit fx = Add<BuildingFXUnit>(go, f => { f.m_GameManager = root.GetComponent<GameManager>(); f.unitManager = root.GetComponent<UnitManager>(); });
-            Fill(fx, go, typeof(BarsNode), typeof(IconsNode), typeof(MessageNode), typeof(EmoticonsNode), typeof(BarUnit));
+            fx.fxRoot = go.transform;
+            fx.missingColor = Color.red;
+            fx.iconsNode = Add<IconsNode>(Node("Icons", go), n => { n.buildingFXUnit = fx; n.bg = Add<Image>(n.gameObject); n.iconRoot = Node("IconRoot", n.gameObject).transform; Fill(n, n.iconRoot.gameObject); foreach (Transform icon in n.iconRoot) icon.gameObject.SetActive(false); });
+            fx.messageNode = Add<MessageNode>(Node("Message", go), n => { n.buildingFXUnit = fx; n.messageRoot = Node("MessageRoot", go, false).transform; n.messageText = Label("MessageText", n.messageRoot.gameObject, ""); });
+            GameObject emoticon = Node("Emoticon", templates);
+            Add<EmotiTranslate>(emoticon, e => { e.spRenderer = Add<SpriteRenderer>(emoticon); e.speed = 1; e.timeToDestroyAfter = 1; });
+            fx.emoticonsNode = Add<EmoticonsNode>(Node("Emoticons", go, false), n => { n.buildingHUDUnit = fx; n.emoticonPrefab = emoticon; });
+            Fill(fx, go, typeof(BarsNode), typeof(BarUnit));
+            fx.barsNode.buildingHUDUnit = fx;
             return go;
         }
     }

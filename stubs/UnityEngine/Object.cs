@@ -88,6 +88,8 @@ namespace UnityEngine
                 }
                 copy.transform.SetParent(parent, worldStays);
                 if (place) { copy.transform.position = position; copy.transform.rotation = rotation; }
+                // The copies wake (Awake, OnEnable) once the whole clone is in place.
+                foreach (object c in map.Values) if (c is Component component) EngineLoop.Added(component);
             }
             return original is GameObject ? copy : (Object)map[original];
         }

@@ -168,6 +168,8 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+        /// <summary>Assets kept only as editor files (prefabs), given by the host by path when no file is found.</summary>
+        public static Func<string, Type, Object> Assets;
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         static string FindFile(string path)
@@ -203,7 +205,7 @@ namespace UnityEngine
                 o = file == null ? null : FromFile(file, type);
                 s_Cache[key] = o;
             }
-            return o;
+            return o ?? Assets?.Invoke(path, type);
         }
 
         public static T[] LoadAll<T>(string path) where T : Object

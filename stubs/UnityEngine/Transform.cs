@@ -37,7 +37,7 @@ namespace UnityEngine
             Transform t = this;
             foreach (string part in path.Split('/'))
             {
-                t = t.m_Children.Find(c => c.name == part && !c.m_Destroyed);
+                t = t.m_Children.Find(c => c.gameObject.name == part && !c.m_Destroyed);
                 if (t == null) return null;
             }
             return t;

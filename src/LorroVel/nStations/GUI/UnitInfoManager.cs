@@ -73,7 +73,8 @@ namespace LorroVel.nStations.GUI
                                         (!bu.m_AdmFound ? LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_NoAdm, false).Text : "")+
                                         ((bu.m_IsMissingPower) ? LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Power, false).Text : "") +
                                         ((bu.m_NoMoney) ? LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Money, false).Text : "") +
-                                        ((bu.m_MissingResources.Count > 0) ? LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Resources, false).Text : "")), LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Active, false).Text));
+                                        ((bu.m_MissingResources.Count > 0) ? LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Resources, false).Text : "") +
+                                        ((bu.m_NotEnoughWorkers) ? " " + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Workers, false).Text : "")), LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Active, false).Text));
 
             // Shown as workers/jobs, e.g. "3/5" for 3 workers out of 5 jobs.
             sb.AppendLine("<b>" + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Workers, false).Text + ":</b> " + bu.m_NumOfWorkers.ToString() + "/" + bu.m_CurrentJobs.ToString() + " <b>" + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Level, false).Text + ":</b> " + bu.m_Level.ToString());
@@ -106,9 +107,9 @@ namespace LorroVel.nStations.GUI
             else if (bu is ProductionUnit)
             {
                 ProductionUnit pu = (ProductionUnit)bu;
-                // For non-productive states the message id is HUD_Power plus the state value minus
-                // one, so those HUD messages must follow the ProductionStates order.
-                sb.AppendLine("<b>" + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Producing, false).Text + ":</b> " + ((pu.m_CurrentProductionState == ProductionUnit.ProductionStates.OK) ? LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Active, false).Text : LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Power + (int)pu.m_CurrentProductionState - 1, false).Text) + 
+                // For non-productive states the message id is HUD_Power plus the state value, so
+                // those HUD messages must follow the ProductionStates order.
+                sb.AppendLine("<b>" + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Producing, false).Text + ":</b> " + ((pu.m_CurrentProductionState == ProductionUnit.ProductionStates.OK) ? LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Active, false).Text : LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Power + (int)pu.m_CurrentProductionState, false).Text) + 
                                                                   " " + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_FoodPoints, false).Text + ": " + pu.m_FoodPoints.ToString());
             }
 

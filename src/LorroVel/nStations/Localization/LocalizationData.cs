@@ -17,7 +17,7 @@ namespace LorroVel.nStations.Localization
         /// <summary>
         /// A text shown in the HUD, the info panels, the warnings and the missions. Several ids are
         /// computed by the callers, so the numbers of these blocks must stay as they are:
-        /// production states at HUD_Power + state - 1, resource names at HUD_Water + resource,
+        /// production states at HUD_Power + state, resource names at HUD_Water + resource,
         /// building names at HUD_None + 1 + unit type, descriptions at Extra__First + 1 + unit
         /// type and group names at 2100 + group - 1.
         /// </summary>
@@ -88,11 +88,12 @@ namespace LorroVel.nStations.Localization
                 HUD_ProducedPerCycle = 138,
                 Whats_ThisBuild = 139,
 
-                // Power, followed by the production states read as HUD_Power + state - 1
-                // (ProductionUnit.ProductionStates: NoIngredients = 2, StorageIsFull = 3).
+                // Power, followed by the production states read as HUD_Power + state
+                // (ProductionUnit.ProductionStates: NotEnoughIngredients = 1 to StorageIsFull = 3).
                 HUD_Power = 200,
-                HUD_NoIngredients = 201,
-                HUD_StorageIsFull = 202,
+                HUD_NotEnoughIngredients = 201,
+                HUD_NoIngredients = 202,
+                HUD_StorageIsFull = 203,
 
                 // Resource names read as HUD_Water + resource, in BaseUnit.ColonyResources order.
                 HUD_Water = 300,
