@@ -33,6 +33,7 @@ namespace Host
             Log.Clear();
             Application.persistentDataPath = dataDir;
             Application.version = Setting("GAME_VERSION", "1.0.0");
+            Resources.Assets = Asset;
             Application.logMessageReceived -= OnLog;
             Application.logMessageReceived += OnLog;
             SceneManager.AddScene("SplashScene", BuildSplashScene);

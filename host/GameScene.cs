@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using LorroVel.nStations.Achievements;
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.GUI;
@@ -85,6 +86,7 @@ namespace Host
             Add<AudioSource>(root, a => a.loop = true);
             GameObject canvas = Node("Canvas", root);
             GameObject templates = Node("Templates", root, false);
+            Prefabs(templates);
             Add<GameManager>(root);
             Add<PopulationManager>(root);
             Add<IncomeManager>(root, m => m.m_BalanceText = Label("Balance", canvas, ""));
@@ -99,7 +101,7 @@ namespace Host
             });
             Add<HighLightScript>(root);
             GameMenu menu = Add<GameMenu>(root, m => { m.gridManager = grid; ConstructionPanel(m, canvas); });
-            Add<WarningManager>(root, w => Fill(w, canvas));
+            Add<WarningManager>(root, w => Fill(w, canvas, true));
             Add<UnitInfoManager>(root, u => Fill(u, canvas));
             Add<TrophiesManager>(root);
             Add<MissionsManager>(root, m =>
@@ -185,6 +187,38 @@ namespace Host
             m.m_FactoryPanel = panels["Factory"];
             m.m_InfoPanel = Node("InfoPanel", canvas);
             Fill(m, m.m_InfoPanel);
+        }
+
+        static GameObject s_GroundPlot, s_BuildingPlot, s_Red, s_Blue;
+        static readonly Regex s_Done = new Regex(@"^Buildings/(\w+)/\1\d(_Base)?$");
+
+        /// <summary>Blank placeholder prefabs: the ghost's red and blue copies, and a plot (PlotData,
+        /// Outline, a collider for the grid's raycast) for ground and for a building standing done.</summary>
+        static void Prefabs(GameObject templates)
+        {
+            GameObject Plot(string name, bool ui)
+            {
+                GameObject go = Node(name, templates);
+                Add<PlotData>(go, p => p.isBuildingWorldUI = ui);
+                Add<Outline>(go);
+                Add<BuildingColliderScript>(go);
+                Add<BoxCollider>(go, b => { b.center = new Vector3(0, 1, 0); b.size = new Vector3(5, 2, 5); });
+                return go;
+            }
+            s_GroundPlot = Plot("GroundPlot", false);
+            s_BuildingPlot = Plot("BuildingPlot", true);
+            s_Red = Node("GhostRed", templates);
+            s_Blue = Node("GhostBlue", templates);
+        }
+
+        /// <summary>The project's assets the scripts load that are not files here: the prefabs above
+        /// and the images of the add-ground button and the construction tiles.</summary>
+        public static UnityEngine.Object Asset(string path, Type type)
+        {
+            if (type == typeof(Sprite))
+                return path.StartsWith("Images/AddLands") || path.StartsWith("Images/BuildingTile") ? Sprite.Create(new Texture2D(2, 2) { name = path.Substring(7) }, default, default) : null;
+            if (!path.StartsWith("Buildings/")) return null;
+            return path.EndsWith("Red") ? s_Red : path.EndsWith("Blue") ? s_Blue : !s_Done.IsMatch(path) ? null : path.StartsWith("Buildings/Ground/") ? s_GroundPlot : s_BuildingPlot;
         }
 
         /// <summary>The overlay template put over each building (BuildingFXUnit and its nodes).</summary>

@@ -203,8 +203,12 @@ namespace UnityEngine
                 o = file == null ? null : FromFile(file, type);
                 s_Cache[key] = o;
             }
-            return o;
+            return o ?? Assets?.Invoke(path, type);
         }
+
+        /// <summary>Set by the host: assets of the project that are not files here (prefabs,
+        /// images), by path and type; null where it has none.</summary>
+        public static Func<string, Type, Object> Assets;
 
         public static T[] LoadAll<T>(string path) where T : Object
         {

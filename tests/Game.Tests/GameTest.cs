@@ -20,6 +20,11 @@ namespace Game.Tests
             Host.Game.Start(m_Dir);
         }
 
+        /// <summary>The host's assets for every test class, before any test: the game's image
+        /// table loads its images once a process.</summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Assets() { Resources.Assets = Host.Game.Asset; }
+
         protected static string Scene { get { return SceneManager.GetActiveScene().name; } }
 
         public virtual void Dispose()
