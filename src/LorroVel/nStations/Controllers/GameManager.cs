@@ -694,7 +694,7 @@ namespace LorroVel.nStations.Controllers
 
         private void M_GridManager_OnDestroyUnitRequested(object sender, GridManager.CenterCellEventArgs e)
         {
-            if (e.m_PivotOccupation != null)
+            if (e.m_PivotOccupation != null && m_UnitManager.EvaluateDestruction(e.m_PivotOccupation) == UnitManager.DestructionPossibilities.OK)
             {
                 // Only the unit returned for the parent link is destroyed, and a null return is
                 // skipped.

@@ -1749,6 +1749,7 @@ namespace LorroVel.nStations.Controllers
 
 						m_UnitGroups[u.m_Group].Remove(u);
 						m_Units[u.m_UnitType].Remove(u);
+						if (m_Units[u.m_UnitType].Count == 0) m_Units.Remove(u.m_UnitType);
 
 						lock (m_AnimatedUnits) {
 							if (m_AnimatedUnits.Contains(u)) {
