@@ -103,7 +103,7 @@ namespace Host
             });
             Add<HighLightScript>(root);
             GameMenu menu = Add<GameMenu>(root, m => { m.gridManager = grid; ConstructionPanel(m, canvas); });
-            Add<WarningManager>(root, w => Fill(w, canvas, true));
+            Add<WarningManager>(root, w => { Fill(w, canvas, true); Add<FadeOnEnable>(w.m_Panel, f => { f.canvasGroup = Add<CanvasGroup>(w.m_Panel); f.fadeSpeed = 2; }); });
             Add<UnitInfoManager>(root, u => { u.m_PanelInfo = Node("PanelInfo", canvas); Fill(u, u.m_PanelInfo); });
             Add<TrophiesManager>(root);
             Add<MissionsManager>(root, m =>
@@ -112,11 +112,18 @@ namespace Host
                 for (int i = 0; i < m.m_Text.Length; i++) m.m_Text[i] = Label("MissionLine_" + i, m.m_MissionPanel, "").gameObject;
                 m.sZT_Missions = Add<ScaleFromZeroTrigger>(Node("MissionDone", canvas));
                 m.sZT_Trophy = Add<ScaleFromZeroTrigger>(Node("TrophyWon", canvas));
+                Add<ScaleSin>(m.m_MissionPanel, s => { s.maxScale = 1.2f; s.timeOfScalePlay = 1; s.elasticScaleSpeed = 2; });
+                GameObject reward = Node("Reward", m.sZT_Trophy.gameObject);
+                Add<RectTransform>(reward);
+                Add<DisappearUp>(reward, d => { d.cg = Add<CanvasGroup>(reward); d.distanceToTravel = 10; d.speed = 10; d.minALpha = 0.2f; });
                 Fill(m, m.m_MissionPanel);
                 ButtonTo("QuitMission", m.m_MissionPanel, m, "QuitMission");
             });
             GameObject inGame = Node("InGameMenu", canvas);
             menu.m_Menu = inGame;
+            Add<FPSDisplay>(canvas);
+            Add<TipManager>(Node("Tips", canvas), t => Fill(t, t.gameObject));
+            Add<ConfirmCancelCreateUnit>(Node("ConfirmCancel", root));
             ButtonTo("Menu", canvas, menu, "ShowInGameMenu");
             Add<SavingAnimation>(root, s =>
             {
@@ -241,6 +248,16 @@ namespace Host
             }
             s_GroundPlot = Plot("GroundPlot", false);
             s_BuildingPlot = Plot("BuildingPlot", true);
+            // The building's world UI: emoticons and the level-reach bars, facing the camera.
+            GameObject ui = Node("WorldUI", s_BuildingPlot, false), fading = Node("FadingEmoticon", templates);
+            Add<FadeoutDestroy>(fading, f => { f.spriteRenderer = Add<SpriteRenderer>(fading); f.fadeSpeed = 1; f.fadeDelay = 0.5f; });
+            Add<CamLookAtScript>(ui);
+            Add<TwoDEmo>(ui, e => e.emoticonsPrefab = fading);
+            Add<BuildingWorldUI>(ui, w =>
+            {
+                w.emoticonsTwoD = Add<TwoDEmoticons>(Node("Emoticons2D", ui, false), e => e.emoticonsPrefab = fading);
+                w.levelReachnessUtil = Add<LevelReachnessUtil>(Node("LevelReach", ui, false), l => Fill(l, l.gameObject));
+            });
             s_Red = Node("GhostRed", templates);
             s_Blue = Node("GhostBlue", templates);
         }
@@ -267,6 +284,8 @@ namespace Host
             GameObject emoticon = Node("Emoticon", templates);
             Add<EmotiTranslate>(emoticon, e => { e.spRenderer = Add<SpriteRenderer>(emoticon); e.speed = 1; e.timeToDestroyAfter = 1; });
             fx.emoticonsNode = Add<EmoticonsNode>(Node("Emoticons", go, false), n => { n.buildingHUDUnit = fx; n.emoticonPrefab = emoticon; });
+            Add<EmoticonsProducerScript>(fx.emoticonsNode.gameObject, e => e.emoticonsGO = emoticon);
+            Add<Billboard>(go, b => b.hud = go.transform);
             Fill(fx, go, typeof(BarsNode), typeof(BarUnit));
             fx.barsNode.buildingHUDUnit = fx;
             return go;

@@ -25,6 +25,8 @@ namespace Host
             ButtonTo("Data", login, manager, "Open", "SaveData");
             Add<SignUpManager>(register, m => { m.Email = Field("Email", register); m.Username = Field("Name", register); m.Password = Field("Password", register); m.Submit = ButtonTo("Submit", register, null, null); });
             Label("Wait", loading, "Loading...");
+            Add<PermaRotate>(Node("Spinner", loading), p => p.rotateSpeed = 180);
+            Add<AutoselectIFEnable>(login, a => a.iF = login.GetComponent<LoginManager>().Username);
             Add<ApprovalManager>(approval, m => { m.loginScreen = login; m.message = Add<TextMeshProUGUI>(Node("Message", approval)); m.Okay = ButtonTo("OK", approval, null, null); });
             SaveDataManager saver = Add<SaveDataManager>(data, m => m.SaveDataBtn = ButtonTo("Save", data, null, null));
             saver.GetDataBtn = ButtonTo("Get", data, saver, "GetData");

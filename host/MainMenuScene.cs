@@ -54,6 +54,7 @@ namespace Host
 
             GameObject quit = mm.m_QuitQuestion = Node("QuitQuestion", root);
             Add<BodyTextSettings>(Label("QuitText", quit, "Quit the game?").gameObject);
+            Add<PauseOnEnable>(quit);
             MenuButton("QuitYes", quit, mm, "Quit", Btn.Quit);
             MenuButton("QuitNo", quit, mm, "CancelQuit", Btn.Cancel);
 
@@ -88,6 +89,8 @@ namespace Host
             MenuButton("SettingsCancel", settings, mm, "SettingsCancel", Btn.Cancel);
 
             GameObject loading = mm.m_LoadingPanel = Node("Loading", root);
+            Add<PermaRotate>(Node("Spinner", loading), p => p.rotateSpeed = 180);
+            Add<AutoselectIFEnable>(colony, a => a.iF = mm.m_NewColonyInput);
             mm.m_ToolTipText = Label("Tip", loading, "");
             mm.m_LoadLevelProgress = Add<Slider>(Node("Progress", loading));
 

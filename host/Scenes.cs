@@ -60,6 +60,9 @@ namespace Host
             GameObject root = Node("Intro");
             GameObject canvas = Node("Canvas", root);
             Add<IntroCountdown>(root, c => c.m_CountDown = Label("CountDown", canvas, ""));
+            GameObject fade = Node("FadeIn", canvas);
+            Add<CanvasGroup>(fade);
+            Add<FadeOutUtility>(fade, f => f.fadeSpeed = 1);
             GameObject skip = Node("Skip", canvas, false);
             Label("SkipText", skip, "Press any key to skip");
             VideoPlayerUnit second = Add<VideoPlayerUnit>(Node("Video2", root), u => u.skipOBJ = skip);
