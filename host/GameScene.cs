@@ -255,6 +255,13 @@ namespace Host
             return path.EndsWith("Red") ? s_Red : path.EndsWith("Blue") ? s_Blue : !s_Done.IsMatch(path) ? null : path.StartsWith("Buildings/Ground/") ? s_GroundPlot : s_BuildingPlot;
         }
 
+        /// <summary>The level-up and add-floor icons: buttons over the building calling its IconsNode.</summary>
+        static void LevelIcons(IconsNode n)
+        {
+            n.levelUp = ButtonTo("levelUp", n.iconRoot.gameObject, n, "LevelUp").gameObject;
+            n.addFloor = ButtonTo("addFloor", n.iconRoot.gameObject, n, "AddFloor").gameObject;
+        }
+
         /// <summary>The overlay template put over each building (BuildingFXUnit and its nodes).</summary>
         static GameObject BuildingOptions(GameObject templates, GameObject root)
         {
@@ -262,7 +269,7 @@ namespace Host
             BuildingFXUnit fx = Add<BuildingFXUnit>(go, f => { f.m_GameManager = root.GetComponent<GameManager>(); f.unitManager = root.GetComponent<UnitManager>(); });
             fx.fxRoot = go.transform;
             fx.missingColor = Color.red;
-            fx.iconsNode = Add<IconsNode>(Node("Icons", go), n => { n.buildingFXUnit = fx; n.bg = Add<Image>(n.gameObject); n.iconRoot = Node("IconRoot", n.gameObject).transform; Fill(n, n.iconRoot.gameObject); foreach (Transform icon in n.iconRoot) icon.gameObject.SetActive(false); });
+            fx.iconsNode = Add<IconsNode>(Node("Icons", go), n => { n.buildingFXUnit = fx; n.bg = Add<Image>(n.gameObject); n.iconRoot = Node("IconRoot", n.gameObject).transform; LevelIcons(n); Fill(n, n.iconRoot.gameObject); foreach (Transform icon in n.iconRoot) icon.gameObject.SetActive(false); });
             fx.messageNode = Add<MessageNode>(Node("Message", go), n => { n.buildingFXUnit = fx; n.messageRoot = Node("MessageRoot", go, false).transform; n.messageText = Label("MessageText", n.messageRoot.gameObject, ""); });
             GameObject emoticon = Node("Emoticon", templates);
             Add<EmotiTranslate>(emoticon, e => { e.spRenderer = Add<SpriteRenderer>(emoticon); e.speed = 1; e.timeToDestroyAfter = 1; });

@@ -360,7 +360,8 @@ namespace LorroVel.nStations.Controllers
         public void UpdateMoneyBalance()
         {
 
-            float populationMultiplierFactor = m_PopulationManager.m_Happiness;
+            // Happiness is -1 until the first month is averaged; it then counts as 0.
+            float populationMultiplierFactor = Mathf.Max(m_PopulationManager.m_Happiness, 0);
             // The employed count times happiness times the square root of MultiPoints times
             // AdmLevel is divided by 100 and by 30 days. Example: 300 employed, happiness 50 and a
             // root of 4 give 60000 / 3000 = 20.

@@ -71,8 +71,8 @@ namespace LorroVel.nStations.Controllers
 		private List<Human> m_Dead = new List<Human>();
 
 		/// <summary>
-		/// Month -&gt; bucket -&gt; average happiness of that bucket. A bucket's value is stored
-		/// only the first time, so later passes over the same month do not change it.
+		/// Month -&gt; bucket -&gt; average happiness of that bucket, replaced on each pass over the
+		/// month.
 		/// </summary>
 		private Dictionary<int, Dictionary<int, int>> m_HappinessTmp = new Dictionary<int, Dictionary<int, int>>();
 		private Dictionary<int, int> m_HappinessOficial = new Dictionary<int, int>();
@@ -454,6 +454,17 @@ namespace LorroVel.nStations.Controllers
 									{
 										human.m_School.m_Students.Remove(human);
 									}
+									// The dead leave the waiting and linked lists too.
+									m_Single.Remove(human);
+									m_NoWorker.Remove(human);
+									foreach (List<Human> waiting in m_UnSchooled.Values.Concat(m_UnAssignedHumans.Values))
+									{
+										waiting.Remove(human);
+									}
+									foreach (BaseUnit unit in human.m_LinkedUnits.Values)
+									{
+										unit?.m_LinkedHumansCapacity.Remove(human);
+									}
 									break;
 								// Coming of working age moves the human out of the family and
 								// their home, so they enter the pool of unemployed and homeless.
@@ -540,10 +551,7 @@ namespace LorroVel.nStations.Controllers
 							// match when called from Update.
 							m_HappinessTmp.Add(m_CurrMonth, new Dictionary<int, int>());
 						}
-						if (!m_HappinessTmp[currMonth].ContainsKey(threadRunning))
-						{
-							m_HappinessTmp[m_CurrMonth].Add(threadRunning, total / validHumans);
-						}
+						m_HappinessTmp[currMonth][threadRunning] = total / validHumans;
 					}
 				}
 			}
@@ -598,11 +606,15 @@ namespace LorroVel.nStations.Controllers
 					if ((m_Single[husbandPos].m_Gender == Human.Genders.Female && m_Single[wifePos].m_Gender == Human.Genders.Male) ||
 						(m_Single[wifePos].m_Gender == Human.Genders.Female && m_Single[husbandPos].m_Gender == Human.Genders.Male))
 					{
-						m_Families.Add(Family.DoMarriage(new Human[] { m_Single[husbandPos], m_Single[wifePos] }));
-						// Both spouses leave their current homes, so ShareApartments can house
-						// them together as a family.
-						DoHomeless(m_Single[husbandPos]);
-						DoHomeless(m_Single[wifePos]);
+						Human[] spouses = { m_Single[husbandPos], m_Single[wifePos] };
+						m_Families.Add(Family.DoMarriage(spouses));
+						// Both spouses leave their current homes and the singles, so
+						// ShareApartments can house them together as a family.
+						foreach (Human spouse in spouses)
+						{
+							DoHomeless(spouse);
+							m_Single.Remove(spouse);
+						}
 						return true;
 					}
 				}
@@ -770,14 +782,14 @@ namespace LorroVel.nStations.Controllers
 					Human firstHuman = m_Homeless[0];
 					humans.Add(firstHuman);
 					humansTotal.Add(firstHuman);
-					// A married human moves in with their whole family. The other family members
-					// are registered again through AddHumans, which adds them to the lists once
-					// more.
+					// A married human moves in with their whole family: the one they married into
+					// here, or else a new one whose members arrive with them through AddHumans.
 					if (firstHuman.m_MaritalStatus == Human.MaritalStatus.Married)
 					{
 						List<Human> otherHumans = new List<Human>();
-						Family newFamily = new Family(firstHuman, m_GameManager.m_CurrDate);
-						m_Families.Add(newFamily);
+						bool arriving = firstHuman.m_Family == null;
+						Family newFamily = arriving ? new Family(firstHuman, m_GameManager.m_CurrDate) : firstHuman.m_Family;
+						if (arriving) m_Families.Add(newFamily);
 						foreach (Human parent in newFamily.m_Parents)
 						{
 							if (!parent.Equals(firstHuman))
@@ -792,7 +804,7 @@ namespace LorroVel.nStations.Controllers
 							otherHumans.Add(kid);
 						}
 
-						AddHumans(otherHumans);
+						if (arriving) AddHumans(otherHumans);
 						humansTotal.AddRange(otherHumans);
 					}
 					else

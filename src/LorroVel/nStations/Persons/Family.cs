@@ -60,12 +60,14 @@ namespace LorroVel.nStations.Persons {
     }
 
     /// <summary>
-    /// Only lists the humans as parents. Their m_Family and marital status are left as they were.
+    /// Lists the humans as parents of a new family and marks them married into it.
     /// </summary>
     public static Family DoMarriage(params Human[] parents) {
       var tempRet = new Family();
       foreach(var human in parents) {
         tempRet.m_Parents.Add(human);
+        human.m_Family = tempRet;
+        human.m_MaritalStatus = Human.MaritalStatus.Married;
       }
       return tempRet;
     }

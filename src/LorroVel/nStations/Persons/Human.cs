@@ -179,6 +179,7 @@ namespace LorroVel.nStations.Persons {
     }
     public void Start() {
       m_Age = 0;
+      m_Born = true;
     }
 
     public void SetWork(BaseUnit workPlace) {

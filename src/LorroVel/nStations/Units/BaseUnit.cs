@@ -186,6 +186,7 @@ namespace LorroVel.nStations.Units
             this.m_ResourceUsage = settings.m_ResourceUsage;
             this.m_OperationCost = settings.m_UsageCost;
             this.m_PowerUsage = settings.m_PowerUsage;
+            this.m_BaseSalary = settings.m_BaseSalary;
 
             this.m_MinOfWorkers = settings.m_MinWorkers;
             this.m_MaxOfWorkers = settings.m_MaxWorkers;

@@ -122,12 +122,11 @@ namespace LorroVel.nStations.Units
             lock (m_Storage)
             {
                 // Products are tried from cheapest to dearest, taking at most one of each. The
-                // loop stops at the first value that is not strictly below max, so with max 1
-                // nothing is taken.
+                // loop stops at the first one that would take the total past max.
                 foreach (ProductTypes item in System.Enum.GetValues(typeof(ProductTypes)))
                 {
                     int value = (int)item + 1;
-                    if (value >= max)
+                    if (ret + value > max)
                     {
                         break;
                     }

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace LorroVel.nStations.Units
 {
     /// <summary>
-    /// Sanitary unit fixed to the sewer processor type and given the Trash sanitary type.
+    /// Sanitary unit fixed to the sewer processor type and given the Sewer sanitary type.
     /// </summary>
     public class SewerProcessorUnit : SanitaryUnit
     {
@@ -18,7 +18,7 @@ namespace LorroVel.nStations.Units
                 System.EventHandler<RequestGameObjectArgs> onRequestGameObject,
                 System.EventHandler<RequestDestroyArgs> onRequestGameObjectDestruction,
                 System.EventHandler<StateChangeArgs> onChangingState,
-                System.EventHandler<StateChangeArgs> onChangedState) : base(UnitManager.UnitTypes.SewerProcessor, destination, origin, uiPathKeys, SanitaryTypes.Trash, onRequestGameObject, onRequestGameObjectDestruction, onChangingState, onChangedState)
+                System.EventHandler<StateChangeArgs> onChangedState) : base(UnitManager.UnitTypes.SewerProcessor, destination, origin, uiPathKeys, SanitaryTypes.Sewer, onRequestGameObject, onRequestGameObjectDestruction, onChangingState, onChangedState)
         {
         }
     }
