@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using LorroVel.nStations.Achievements;
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.GUI;
@@ -231,10 +230,9 @@ namespace Host
         }
 
         static GameObject s_GroundPlot, s_BuildingPlot, s_Red, s_Blue;
-        static readonly Regex s_Done = new Regex(@"^Buildings/(\w+)/\1\d+(_Base)?$");
 
         /// <summary>Blank placeholder prefabs: the ghost's red and blue copies, and a plot (PlotData,
-        /// Outline, a collider for the grid's raycast) for ground and for a building standing done.</summary>
+        /// Outline, a collider for the grid's raycast) for ground and for each stage of a building.</summary>
         static void Prefabs(GameObject templates)
         {
             GameObject Plot(string name, bool ui)
@@ -269,7 +267,7 @@ namespace Host
             if (type == typeof(Sprite))
                 return path.StartsWith("Images/AddLands") || path.StartsWith("Images/BuildingTile") ? Sprite.Create(new Texture2D(2, 2) { name = path.Substring(7) }, default, default) : null;
             if (!path.StartsWith("Buildings/")) return null;
-            return path.EndsWith("Red") ? s_Red : path.EndsWith("Blue") ? s_Blue : !s_Done.IsMatch(path) ? null : path.StartsWith("Buildings/Ground/") ? s_GroundPlot : s_BuildingPlot;
+            return path.EndsWith("Red") ? s_Red : path.EndsWith("Blue") ? s_Blue : path.StartsWith("Buildings/Ground/") ? s_GroundPlot : s_BuildingPlot;
         }
 
         /// <summary>The level-up and add-floor icons: buttons over the building calling its IconsNode.</summary>

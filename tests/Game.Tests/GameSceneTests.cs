@@ -107,5 +107,32 @@ namespace Game.Tests
             Host.Game.Do("wheel 1");
             Assert.NotEqual(position, rig.position);
         }
+    
+        [Fact]
+        public void SavedBuildingsKeepTheirCellsAfterLoad()
+        {
+            Open("Zeta");
+            Host.Game.Do("click AddGround");
+            for (int x = 0; x < 6; x++) for (int z = 0; z < 3; z++) Host.Game.Do("wclick " + x * 5 + " " + z * 5);
+            Host.Game.Do("key Escape");
+            EngineLoop.Run(10f);
+            Place("Resources", UnitManager.UnitTypes.WaterTower, "15 10");
+            Place("Power", UnitManager.UnitTypes.WindPowerPlant, "20 10");
+            EngineLoop.Run(7f);
+            Place("Admin", UnitManager.UnitTypes.Administration, "5 5");
+            EngineLoop.Run(7f);
+            string Cells(GameManager m) => string.Join(" ", m.m_GridManager.m_Occupations.Where(o => o.Value.m_Building != null).Select(o => o.Key.x + "," + o.Key.z).OrderBy(c => c));
+            string before = Cells(Manager);
+            Assert.Contains("2,2", before);
+            Host.Game.Do("key S");
+            Host.Game.Frames(5);
+            Open("Zeta");
+            Assert.Equal(before, Cells(Manager));
+        }
+
+        static void Place(string group, UnitManager.UnitTypes type, string at)
+        {
+            foreach (string line in new[] { "click Construct", "click " + group, "click Btn_" + (int)type, "wclick " + at, "key Escape" }) Host.Game.Do(line);
+        }
     }
 }

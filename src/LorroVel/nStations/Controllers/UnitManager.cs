@@ -1811,6 +1811,10 @@ namespace LorroVel.nStations.Controllers
 			}
 
 			destRec.FinishLoading();
+			// A building's cell is its saved pivot, the occupation that is its own parent link.
+			foreach (KeyValuePair<GridManager.Cell, GameData.GridOccupationPtr> pair in m_GameData.m_Occupations) {
+				if (pair.Value.m_Building == unitPtr.m_Oid && pair.Value.m_ParentLink.Equals(pair.Key)) destRec.m_CellPosition = pair.Key;
+			}
 			// Capacity, level and floors have to be set before FillLists, which registers the unit
 			// with the population manager and the storage lists.
 			FillLists(unitPtr.m_UnitType, destRec);
