@@ -16,8 +16,7 @@ namespace Game.Tests
 {
     /// <summary>A colony built once and saved: ground, a water tower, a wind power plant and
     /// apartments (the administration, unlocked by the first two, not yet built). Units are made
-    /// through UnitManager.CreateUnit as the grid's click makes them, since placing them from the
-    /// host still meets issue 7's cell faults (ground reported not ready, occupied cells).</summary>
+    /// through UnitManager.CreateUnit as the grid's click makes them.</summary>
     public class HudColony : IDisposable
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "game-hud-" + Guid.NewGuid().ToString("N"));

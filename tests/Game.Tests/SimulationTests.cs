@@ -16,8 +16,7 @@ namespace Game.Tests
 {
     /// <summary>A colony built once as a player builds it from the host, and saved as "Colony":
     /// 7 × 6 cells of ground, a water tower, a wind power plant, administration and apartments,
-    /// these at the +x edge (a loaded building marks its cells again from its centre cell, so the
-    /// cells past its far side read as taken); cells 0–3 on x stay free for the tests.</summary>
+    /// these at the +x edge; cells 0–3 on x stay free for the tests.</summary>
     public sealed class ColonyFixture : IDisposable
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "game-colony-" + Guid.NewGuid().ToString("N"));
