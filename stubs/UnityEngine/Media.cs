@@ -122,7 +122,6 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        public float intensity { get; set; } = 1f;
         public Color color { get; set; } = Color.white;
     }
 
@@ -159,7 +158,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake;
         float m_Left;
 
@@ -167,7 +165,6 @@ namespace UnityEngine
         public void Play() { isPlaying = true; m_Left = clip != null ? clip.length : 1f; }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
-        public void PlayOneShot(AudioClip c) { }
 
         void Awake() { if (playOnAwake) Play(); }
         void Update()

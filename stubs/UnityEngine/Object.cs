@@ -47,11 +47,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.m_Scene = -1;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return EngineLoop.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components).OfType<T>().FirstOrDefault();
-        }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent); }
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object

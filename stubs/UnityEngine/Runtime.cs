@@ -52,7 +52,6 @@ namespace UnityEngine
         public static void LogError(object message) { Application.Log(message, LogType.Error); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Application.Log(e, LogType.Exception); }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public enum KeyCode
@@ -81,7 +80,6 @@ namespace UnityEngine
         static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
-        public static string inputString { get; set; } = "";
         public static int touchCount { get { return 0; } }
         public static Touch GetTouch(int index) { throw new ArgumentOutOfRangeException(nameof(index)); }
 
@@ -111,7 +109,6 @@ namespace UnityEngine
             s_KeysDown.Clear();
             Array.Clear(s_Down); Array.Clear(s_Up);
             s_Axes.Clear();
-            inputString = "";
         }
     }
 
@@ -161,7 +158,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
 
     /// <summary>Loads what the game keeps under src/Resources, copied beside the build.</summary>

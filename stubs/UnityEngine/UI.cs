@@ -59,14 +59,12 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
         public void Invoke() { InvokeAll(new object[0]); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
         public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
     }
 }
@@ -143,8 +141,7 @@ namespace UnityEngine.UI
     public class Selectable : EventSystems.UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
-        public Image image { get { return targetGraphic as Image ?? GetComponent<Image>(); } }
+        public Image image { get { return GetComponent<Image>(); } }
         public void Select() { }
     }
 
@@ -208,7 +205,6 @@ namespace UnityEngine.UI
         public class DropdownEvent : UnityEvent<int> { }
         public List<OptionData> options = new List<OptionData>();
         public DropdownEvent onValueChanged = new DropdownEvent();
-        public Text captionText;
         int m_Value;
         public int value
         {
@@ -218,13 +214,9 @@ namespace UnityEngine.UI
                 int v = options.Count == 0 ? 0 : Mathf.Clamp(value, 0, options.Count - 1);
                 if (v == m_Value) return;
                 m_Value = v;
-                RefreshShownValue();
                 onValueChanged.Invoke(v);
             }
         }
-        public void RefreshShownValue() { if (captionText != null && m_Value < options.Count) captionText.text = options[m_Value].text; }
-        public void ClearOptions() { options.Clear(); m_Value = 0; }
-        public void AddOptions(List<string> texts) { options.AddRange(texts.Select(t => new OptionData(t))); }
     }
 
     public static class RectTransformUtility
