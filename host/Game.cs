@@ -84,7 +84,7 @@ namespace Host
                 case "choose": { string[] a = arg.Split(' ', 2); Dropdown d = Need<Dropdown>(a[0]); d.value = int.TryParse(a[1], out int i) ? i : d.options.FindIndex(o => o.text == a[1]); EngineLoop.Frame(); break; }
                 case "slide": { string[] a = arg.Split(' ', 2); Need<Slider>(a[0]).value = float.Parse(a[1], CultureInfo.InvariantCulture); EngineLoop.Frame(); break; }
                 case "menu": ContextMenu(arg); break;
-                case "scene": SceneManager.LoadScene(arg); EngineLoop.Frame(); break;
+                case "scene": Open(arg); break;
                 case "internet": Application.internetReachability = arg == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; break;
                 case "hover": Hover(arg == "" ? null : Find(arg) ?? throw new ArgumentException("no active object " + arg)); break;
                 case "point": Point(arg); EngineLoop.Frame(); break;
@@ -97,6 +97,19 @@ namespace Host
             }
             Output?.Invoke(Screen());
             return !Application.hasQuit;
+        }
+
+        static readonly string[] s_BehindLicence = { "LoginScene", "MainMenuScene", "GameScene" };
+
+        /// <summary>Opens a scene directly, as the editor's play button on it does. A scene past
+        /// LicenseScene opens only while LicenseScene's controller runs, kept across scenes, so
+        /// the licence check stays in force there.</summary>
+        static void Open(string name)
+        {
+            if (s_BehindLicence.Contains(name) && LicenseController.Instance == null)
+                throw new ArgumentException(name + " is behind the licence: open LicenseScene first");
+            SceneManager.LoadScene(name);
+            EngineLoop.Frame();
         }
 
         public static void Frames(int n)

@@ -14,10 +14,22 @@ namespace Game.Tests
     {
         protected readonly string m_Dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
-        protected GameTest()
+        protected GameTest() : this(true) { }
+
+        protected GameTest(bool behindLicence)
         {
             Host.Game.Output = null;
             Host.Game.Start(m_Dir);
+            if (behindLicence) AcceptTrial();
+        }
+
+        /// <summary>The way to the scenes past LicenseScene, which then opens LoginScene: on the
+        /// first run its trial, accepted; later runs tick straight on.</summary>
+        internal static void AcceptTrial()
+        {
+            Host.Game.Do("scene LicenseScene");
+            if (Host.Game.Find("AcceptButton") != null) Host.Game.Click("AcceptButton");
+            else Host.Game.Frames(1);
         }
 
         /// <summary>The host's assets for every test class, before any test: the game's image

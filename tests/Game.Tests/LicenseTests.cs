@@ -7,6 +7,8 @@ namespace Game.Tests
 {
     public class LicenseTests : GameTest
     {
+        public LicenseTests() : base(false) { }
+
         static bool Shown(string name) { return Host.Game.Find(name) != null; }
         static string TextOf(string name) { return Host.Game.Find(name).GetComponent<Text>().text; }
 

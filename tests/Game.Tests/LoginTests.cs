@@ -12,10 +12,11 @@ namespace Game.Tests
         readonly StubServer.Running m_Server = StubServer.Start(0);
         readonly string m_Hosts = Environment.GetEnvironmentVariable("GAME_HOSTS");
 
-        public LoginTests()
+        public LoginTests() : base(false)
         {
             Environment.SetEnvironmentVariable("GAME_HOSTS", "demoapi.example=127.0.0.1:" + m_Server.Port);
             Environment.SetEnvironmentVariable("GAME_AUTO_LOGIN", "0");
+            AcceptTrial();
         }
 
         public override void Dispose()
@@ -32,8 +33,13 @@ namespace Game.Tests
         /// <summary>Context-menu items, each with a frame for the server's answer to be read.</summary>
         static void Menu(params string[] items) { foreach (string i in items) Run("menu " + i, "frames 1"); }
 
-        // Opens LoginScene (BackendManager kept from an earlier visit) and waits for the Login screen.
-        static void OpenLogin() { Run("scene LoginScene", "seconds 2.1"); }
+        // Opens LoginScene unless the licence just did (BackendManager kept from an earlier visit)
+        // and waits for the Login screen.
+        static void OpenLogin()
+        {
+            if (Scene != "LoginScene") Run("scene LoginScene");
+            Run("seconds 2.1");
+        }
 
         static void Register(string email)
         {
@@ -55,7 +61,8 @@ namespace Game.Tests
 
             Environment.SetEnvironmentVariable("GAME_AUTO_LOGIN", "1");
             Host.Game.Start(m_Dir);
-            Run("scene LoginScene", "frames 3");
+            AcceptTrial();
+            Run("frames 3");
             Assert.Equal("MainMenuScene", Scene);
             Assert.NotEqual(saved.api_token, BackendManager.Instance.userCredentials.api_token);
         }

@@ -25,6 +25,7 @@ namespace Game.Tests
         {
             Host.Game.Output = null;
             Host.Game.Start(Dir);
+            GameTest.AcceptTrial();
             GameData.Load("Colony");
             SummaryData.Load("Colony");
             Host.Game.Do("scene GameScene");

@@ -9,6 +9,8 @@ namespace Game.Tests
 {
     public class StartTests : GameTest
     {
+        public StartTests() : base(false) { }
+
         [Fact]
         public void SplashVideoEndLoadsIntroScene()
         {
