@@ -56,11 +56,6 @@ namespace Host
             return c;
         }
 
-        static void Wire(Button b, UnityEngine.Object target, string method)
-        {
-            b.onClick.AddPersistentListener(target, method);
-        }
-
         static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Object target, string method)
         {
             EventTrigger t = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();

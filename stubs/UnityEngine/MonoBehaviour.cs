@@ -60,7 +60,6 @@ namespace UnityEngine
         public bool isDone { get { return m_Done; } }
         internal float m_Progress;
         public float progress { get { return m_Done ? 1f : m_Progress; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public sealed class Coroutine : YieldInstruction
