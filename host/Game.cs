@@ -55,12 +55,22 @@ namespace Host
 
         public static string SceneName { get { return SceneManager.GetActiveScene().name; } }
 
-        /// <summary>An active object by name or path (inactive ones too when asked).</summary>
+        /// <summary>An active object by name or path (inactive ones too when asked); "NAME#N" is
+        /// the Nth (from 1) of the objects of that name, in the order the screen lists them.</summary>
         public static GameObject Find(string name, bool includeInactive = false)
         {
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int n))
+                return Named(name.Substring(0, hash), includeInactive).ElementAtOrDefault(n - 1);
             GameObject go = GameObject.Find(name);
             if (go != null || !includeInactive) return go;
             return EngineLoop.AllObjects().FirstOrDefault(g => g.name == name);
+        }
+
+        static IEnumerable<GameObject> Named(string name, bool includeInactive)
+        {
+            return AllRoots().SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject)
+                .Where(g => g.name == name && (includeInactive || g.activeInHierarchy));
         }
 
         static IEnumerable<Transform> AllRoots()
@@ -81,7 +91,7 @@ namespace Host
                 case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); EngineLoop.Frame(); break;
                 case "click": Click(arg); break;
                 case "type": { string[] a = arg.Split(' ', 2); Need<InputField>(a[0]).text = a.Length > 1 ? a[1] : ""; EngineLoop.Frame(); break; }
-                case "choose": { string[] a = arg.Split(' ', 2); Dropdown d = Need<Dropdown>(a[0]); d.value = int.TryParse(a[1], out int i) ? i : d.options.FindIndex(o => o.text == a[1]); EngineLoop.Frame(); break; }
+                case "choose": Choose(arg); break;
                 case "slide": { string[] a = arg.Split(' ', 2); Need<Slider>(a[0]).value = float.Parse(a[1], CultureInfo.InvariantCulture); EngineLoop.Frame(); break; }
                 case "menu": ContextMenu(arg); break;
                 case "scene": Open(arg); break;
@@ -119,8 +129,20 @@ namespace Host
 
         static T Need<T>(string name) where T : Component
         {
-            GameObject go = GameObject.Find(name) ?? throw new ArgumentException("no active object " + name);
+            GameObject go = Find(name) ?? throw new ArgumentException("no active object " + name);
             return go.GetComponent<T>() ?? throw new ArgumentException(name + " has no " + typeof(T).Name);
+        }
+
+        /// <summary>Picks a dropdown's option by index or text; one it does not hold changes nothing.</summary>
+        static void Choose(string arg)
+        {
+            string[] a = arg.Split(' ', 2);
+            Dropdown d = Need<Dropdown>(a[0]);
+            string option = a.Length > 1 ? a[1] : "";
+            int i = int.TryParse(option, out int k) ? k : d.options.FindIndex(o => o.text == option);
+            if (i < 0 || i >= d.options.Count) throw new ArgumentException(a[0] + " has no option " + option);
+            d.value = i;
+            EngineLoop.Frame();
         }
 
         public static void Click(string name)
@@ -209,11 +231,19 @@ namespace Host
             throw new ArgumentException("no context menu item " + arg);
         }
 
-        /// <summary>The active parts under each active object of that name (icons and bars, which hold no text).</summary>
+        /// <summary>Each active object of that name (or "NAME#N" alone): where it is and how it is
+        /// turned, and the active parts under it (icons and bars, which hold no text).</summary>
         static string Active(string name)
         {
-            return string.Concat(EngineLoop.AllObjects().Where(g => g.name == name && g.activeInHierarchy)
-                .Select(g => "\n  active " + name + ": " + string.Join(", ", g.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.gameObject.name))));
+            List<GameObject> objects = name.Contains('#') ? new[] { Find(name) }.Where(g => g != null).ToList() : Named(name, false).ToList();
+            if (objects.Count == 0) throw new ArgumentException("no active object " + name);
+            return string.Concat(objects.Select(g => "\n  at     " + name + ": " + Coords(g.transform.position) + " turned " + Coords(g.transform.eulerAngles)
+                + "\n  active " + name + ": " + string.Join(", ", g.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.gameObject.name))));
+        }
+
+        static string Coords(Vector3 v)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##}, {2:0.##})", v.x, v.y, v.z);
         }
 
         /// <summary>What the screen shows: active texts, buttons, inputs and GUI labels.</summary>

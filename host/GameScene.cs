@@ -69,11 +69,13 @@ namespace Host
             Add<EventSystem>(Node("EventSystem"));
             Add<BuildingUIManager>(Node("BuildingUIManager"));
             Add<BoxCollider>(Node("Ground"), b => { b.center = new Vector3(0, -0.5f, 0); b.size = new Vector3(2000, 1, 2000); });
+            // CameraManager moves and tilts the rig as the camera: 60 up, pitched 60 degrees
+            // (within its limits), looking at the colony's first cells; the camera at its origin.
             GameObject rig = Node("CameraRig");
+            rig.transform.position = new Vector3(0, 60, -60 / Mathf.Sqrt(3));
+            rig.transform.rotation = Quaternion.Euler(60, 0, 0);
             GameObject cam = Node("Main Camera", rig);
             cam.tag = "MainCamera";
-            cam.transform.localPosition = new Vector3(0, 60, 0);
-            cam.transform.localRotation = Quaternion.Euler(90, 0, 0);
             Add<Camera>(cam);
             TriggerEvent trigger = Add<TriggerEvent>(rig, t => t.thresholdDistanceForRegisteringDrag = 5);
             CameraManager camera = Add<CameraManager>(rig, c => c.triggerEventUnit = trigger);
@@ -96,7 +98,7 @@ namespace Host
                 u.masterBuildingOptions = BuildingOptions(templates, root);
             });
             Add<HighLightScript>(root);
-            GameMenu menu = Add<GameMenu>(root, m => { m.gridManager = grid; ConstructionPanel(m, canvas); });
+            GameMenu menu = Add<GameMenu>(root, m => { m.gridManager = grid; m.groundColor = new Color(0.2f, 0.8f, 1f, 0.6f); ConstructionPanel(m, canvas); });
             Add<WarningManager>(root, w => { Fill(w, canvas, true); Add<FadeOnEnable>(w.m_Panel, f => { f.canvasGroup = Add<CanvasGroup>(w.m_Panel); f.fadeSpeed = 2; }); });
             Add<UnitInfoManager>(root, u => { u.m_PanelInfo = Node("PanelInfo", canvas); Fill(u, u.m_PanelInfo); });
             Add<TrophiesManager>(root);
@@ -104,9 +106,9 @@ namespace Host
             {
                 m.m_MissionPanel = Node("Mission", canvas);
                 for (int i = 0; i < m.m_Text.Length; i++) m.m_Text[i] = Label("MissionLine_" + i, m.m_MissionPanel, "").gameObject;
-                m.sZT_Missions = Add<ScaleFromZeroTrigger>(Node("MissionDone", canvas));
-                m.sZT_Trophy = Add<ScaleFromZeroTrigger>(Node("TrophyWon", canvas));
-                Add<ScaleSin>(m.m_MissionPanel, s => { s.maxScale = 1.2f; s.timeOfScalePlay = 1; s.elasticScaleSpeed = 2; });
+                m.sZT_Missions = Add<ScaleFromZeroTrigger>(Node("MissionDone", canvas), z => { z.scaleSpeed = 10; z.heartBeatMagnitude = 1.2f; });
+                m.sZT_Trophy = Add<ScaleFromZeroTrigger>(Node("TrophyWon", canvas), z => { z.scaleSpeed = 10; z.heartBeatMagnitude = 1.2f; });
+                Add<ScaleSin>(m.m_MissionPanel, s => { s.maxScale = 1; s.timeOfScalePlay = 1; s.elasticScaleSpeed = 2; });
                 GameObject reward = Node("Reward", m.sZT_Trophy.gameObject);
                 Add<RectTransform>(reward);
                 Add<DisappearUp>(reward, d => { d.cg = Add<CanvasGroup>(reward); d.distanceToTravel = 10; d.speed = 10; d.minALpha = 0.2f; });

@@ -30,6 +30,9 @@ namespace Host
             Add<ApprovalManager>(approval, m => { m.loginScreen = login; m.message = Add<TextMeshProUGUI>(Node("Message", approval)); m.Okay = ButtonTo("OK", approval, null, null); });
             SaveDataManager saver = Add<SaveDataManager>(data, m => m.SaveDataBtn = ButtonTo("Save", data, null, null));
             saver.GetDataBtn = ButtonTo("Get", data, saver, "GetData");
+            // The screenshot goes up through the BackendManager kept across scenes (a later visit's
+            // own copy destroys itself).
+            ButtonTo("Upload", data, null, null).onClick.AddListener(() => BackendManager.Instance.UploadImage());
             GameObject market = Node("Market");
             Add<EcommerceManager>(market);
             Add<TestCommerce>(market);

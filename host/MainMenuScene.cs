@@ -41,7 +41,9 @@ namespace Host
             Add<LorroVel.nStations.Localization.MainMenu>(root);
             mm.m_BkgMusic = Node("BkgMusic", root);
             Add<AudioSource>(mm.m_BkgMusic, a => a.loop = true);
-            Add<MainMenuController>(mm.m_BkgMusic);
+            GameObject music = Node("MenuMusic", root);
+            Add<AudioSource>(music, a => a.loop = true);
+            Add<MainMenuController>(music);
             mm.m_SoundEffects = Node("SoundEffects", root);
             Add<AudioSource>(mm.m_SoundEffects);
 

@@ -180,20 +180,25 @@ namespace UnityEngine
         public static Camera main { get { return FindObjectsOfTag("MainCamera"); } }
         static Camera FindObjectsOfTag(string tag) { return GameObject.FindWithTag(tag)?.GetComponent<Camera>(); }
 
-        /// <summary>A top-down camera: screen pixels map onto the plane under it, one world unit
-        /// per <see cref="unitsPerPixel"/> inverse.</summary>
-        public float unitsPerPixel = 0.05f;
+        /// <summary>A perspective camera looking along its transform's forward; the vertical field
+        /// of view in degrees.</summary>
+        public float fieldOfView = 60f;
+
+        float Focal { get { return Screen.height / 2f / (float)Math.Tan(fieldOfView / 2f * Mathf.Deg2Rad); } }
+        static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
         public Ray ScreenPointToRay(Vector3 p)
         {
-            Vector3 o = transform.position + new Vector3((p.x - Screen.width / 2f) * unitsPerPixel, 0f, (p.y - Screen.height / 2f) * unitsPerPixel);
-            return new Ray(o, Vector3.down);
+            Transform t = transform;
+            return new Ray(t.position, t.forward * Focal + t.right * (p.x - Screen.width / 2f) + t.up * (p.y - Screen.height / 2f));
         }
         public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
         public Vector3 WorldToScreenPoint(Vector3 w)
         {
-            Vector3 d = w - transform.position;
-            return new Vector3(d.x / unitsPerPixel + Screen.width / 2f, d.z / unitsPerPixel + Screen.height / 2f, 0f);
+            Transform t = transform;
+            Vector3 d = w - t.position;
+            float depth = Dot(d, t.forward), scale = Focal / depth;
+            return new Vector3(Dot(d, t.right) * scale + Screen.width / 2f, Dot(d, t.up) * scale + Screen.height / 2f, depth);
         }
     }
 

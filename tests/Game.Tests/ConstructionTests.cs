@@ -81,7 +81,7 @@ namespace Game.Tests
             Open();
             Do("click AddGround", "point 0 0");
             GameObject blue = Host.Game.Find("GhostBlue(Clone)");
-            Assert.Equal(new Vector3(0, 0, 0), blue.transform.position);
+            Assert.True(new Vector3(0, 0, 0) == blue.transform.position);
             Do("wclick 0 0");
             Assert.Equal(SummaryData.DEFAULTMONEY - 5, Manager.m_Money);
             Assert.Equal(BaseUnit.UnitStates.Arriving, Unit(Types.Ground).m_CurrentState);
@@ -89,7 +89,7 @@ namespace Game.Tests
             Assert.True(Host.Game.Find("GhostRed(Clone)").activeSelf);
             Do("point 5 0");
             Assert.True(blue.activeSelf);
-            Assert.Equal(new Vector3(5, 0, 0), blue.transform.position);
+            Assert.True(new Vector3(5, 0, 0) == blue.transform.position);
             Do("wclick 5 0", "key Escape", "seconds 11");
             Assert.All(Units.m_AllUnits, u => Assert.Equal(BaseUnit.UnitStates.Ready, u.m_CurrentState));
             Assert.Equal(new Vector3(5, 0, 0), Unit(Types.Ground).m_Position);

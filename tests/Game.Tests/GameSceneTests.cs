@@ -93,19 +93,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DragsAndWheelMoveTheCameraRig()
+        public void DragsAndWheelPanTurnAndZoomTheCameraRig()
         {
             Open("Epsilon");
             Transform rig = Host.Game.Find("CameraRig").transform;
             Vector3 position = rig.position;
             Host.Game.Do("drag 0 200 0");
-            Assert.NotEqual(position, rig.position);
-            Quaternion rotation = rig.rotation;
-            Host.Game.Do("drag 1 200 0");
-            Assert.NotEqual(rotation.eulerAngles, rig.rotation.eulerAngles);
+            Assert.True(rig.position.x > position.x);
+            Assert.Equal(position.y, rig.position.y, 3);
+            Host.Game.Do("drag 1 0 300");
+            Assert.InRange(rig.eulerAngles.x, 10f, 59f);
+            Host.Game.Do("drag 1 0 -900");
+            Assert.Equal(60f, rig.eulerAngles.x, 2);
             position = rig.position;
             Host.Game.Do("wheel 1");
-            Assert.NotEqual(position, rig.position);
+            Assert.True(rig.position.y < position.y && rig.position.z > position.z);
         }
     
         [Fact]

@@ -116,8 +116,8 @@ namespace Game.Tests
             string start = DateTime.Now.ToBinary().ToString();
             PlayerPrefs.SetString("sysString", start);
             BackendManager backend = BackendManager.Instance;
-            backend.UploadImage();
-            Host.Game.Frames(3);
+            OpenLogin();
+            Run("click Data", "seconds 2.1", "click Upload", "frames 3");
             Assert.Equal(start, BackendManager.GetData("sysString"));
             Assert.True(backend.userCredentials.playerDetails.hasScreenShot);
             Assert.Equal(backend.imageData, backend.userCredentials.playerDetails.screesh);

@@ -29,7 +29,7 @@ namespace Game.Tests
             Do("scene MainMenuScene", "click Load");
             Assert.False(Get<Button>("Load").enabled);
             Assert.True(Shown("MainPanel"));
-            AudioSource music = Get<AudioSource>("BkgMusic");
+            AudioSource music = Get<AudioSource>("MenuMusic");
             Assert.True(music.isPlaying);
             Assert.Equal(0.3f, music.volume);
             Assert.Equal(0.3f, Get<Slider>("MusicVolume").value);
@@ -92,8 +92,7 @@ namespace Game.Tests
             Assert.Equal("Happiness: 56%", beta.averageHappinessText.text);
             Assert.Equal("Played time: 01:01:01", beta.playedTimeText.text);
             Assert.Equal(Screen.width, beta.buttonImage.sprite.texture.width);
-            beta.GetComponentInChildren<Button>().Click();
-            Host.Game.Frames(4);
+            Do("click ColonyButton#2", "frames 3");
             Assert.Equal("GameScene", Scene);
             Assert.Equal("Beta", GameData.m_CurrentData.m_ColonyName);
             Assert.Equal(1234, SummaryData.m_CurrentData.m_Money);
@@ -107,6 +106,7 @@ namespace Game.Tests
             Assert.Equal(0.7f, music.volume);
             EngineLoop.Run(2.1f);
             Assert.False(music.isPlaying);
+            Assert.True(Get<AudioSource>("MenuMusic").isPlaying);
             Do("slide EffectsVolume 0.9");
             Assert.True(Get<AudioSource>("SoundEffects").isPlaying);
             Do("click SettingsOK");
@@ -122,6 +122,8 @@ namespace Game.Tests
         {
             File.WriteAllText(Path.Combine(LocalizationData.m_Folder, "Zulu.lng"), "{\"buttons\":[{\"Id\":0,\"Text\":\"Nova\"},{\"Id\":4,\"Text\":\"Kulungile\"}]}");
             Do("scene MainMenuScene", "click Settings", "choose Language Zulu");
+            Assert.Equal("Zulu", Preferences.GetInstance().m_Language);
+            Assert.Throws<System.ArgumentException>(() => Do("choose Language Klingon"));
             Assert.Equal("Zulu", Preferences.GetInstance().m_Language);
             Assert.Equal("Kulungile", Get<Transform>("SettingsOK").GetComponentInChildren<Text>().text);
             Assert.Equal("Nova", Get<Transform>("New").GetComponentInChildren<Text>(true).text);

@@ -1,9 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using LorroVel.nStations.Achievements;
 using LorroVel.nStations.Controllers;
 using LorroVel.nStations.DataManagement;
 using LorroVel.nStations.FrameWork;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
@@ -15,14 +17,25 @@ namespace Game.Tests
         static MissionsManager Missions { get { return Root.GetComponent<MissionsManager>(); } }
         static int NCards { get { return Root.GetComponent<UnitManager>().m_NCards; } }
         static string Line(int i) { return Host.Game.Find("MissionLine_" + i).GetComponent<Text>().text; }
-        static bool Played(string name) { return Host.Game.Find(name).transform.localScale == Vector3.zero; }
         static void Do(params string[] lines) { foreach (string l in lines) Host.Game.Do(l); }
 
-        static void Open(string colony)
+        readonly List<string> m_Played = new List<string>();
+
+        /// <summary>A pop-up played since the colony opened, and shown at its normal scale.</summary>
+        bool Played(string name) { return m_Played.Contains(name) && Host.Game.Find(name).transform.localScale == Vector3.one; }
+
+        void Open(string colony)
         {
             GameData.Load(colony);
             SummaryData.Load(colony);
-            Do("scene GameScene", "seconds 1");
+            Do("scene GameScene");
+            m_Played.Clear();
+            foreach (ScaleFromZeroTrigger z in new[] { Missions.sZT_Missions, Missions.sZT_Trophy })
+            {
+                z.onScale = new UnityEvent();
+                z.onScale.AddListener(() => m_Played.Add(z.name));
+            }
+            Do("seconds 1");
         }
 
         /// <summary>Two grounds, left until they are ready.</summary>
@@ -44,6 +57,8 @@ namespace Game.Tests
             Assert.False(Played("MissionDone"));
             Plants();
             Assert.True(Played("MissionDone"));
+            Do("key Space", "seconds 2");
+            Assert.Equal(1f, Host.Game.Find("Mission").transform.localScale.x, 2);
             Assert.Equal(1 + 1 + 1 + 5, NCards);           // WaterPlease, WeHavePower, the mission
             Assert.Equal(Mission.Ids.TutorialMission, Missions.m_CompletedMissions.Single().m_Id);
             Assert.Equal(" Administration 0/1", Line(0));  // FirstStructures, unlocked by MyFirstGround
