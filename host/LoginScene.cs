@@ -21,7 +21,7 @@ namespace Host
             UIManager manager = Add<UIManager>(ui);
             GameObject login = Node("Login", ui), register = Node("Register", ui), loading = Node("Loading", ui), approval = Node("Approval", ui), data = Node("SaveData", ui);
             foreach (GameObject s in new[] { login, register, loading, approval, data }) Add<ScreenIdentity>(s);
-            Add<LoginManager>(login, m => { m.Username = Field("Email", login); m.Password = Field("Password", login); m.Submit = ButtonTo("Submit", login, null, null); m.Register = ButtonTo("SignUp", login, manager, "Open", "Register"); });
+            Add<LoginManager>(login, m => { m.Username = Field("Email", login); m.Password = Field("Password", login); m.Submit = ButtonTo("Submit", login, null, null); m.Register = ButtonTo("SignUp", login, manager, "Open", "Register"); m.Forgot = ButtonTo("Forgot", login, null, null); });
             ButtonTo("Data", login, manager, "Open", "SaveData");
             Add<SignUpManager>(register, m => { m.Email = Field("Email", register); m.Username = Field("Name", register); m.Password = Field("Password", register); m.Submit = ButtonTo("Submit", register, null, null); });
             Label("Wait", loading, "Loading...");

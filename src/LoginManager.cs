@@ -21,6 +21,7 @@ public class LoginManager : MonoBehaviour
     void Start()
     {
         Submit.onClick.AddListener(Login);
+        Forgot.onClick.AddListener(ForgotPassword);
     }
     public void Login()
     {
@@ -36,6 +37,25 @@ public class LoginManager : MonoBehaviour
         };
 
         BackendManager.Login(credential);
+    }
+
+    public void ForgotPassword()
+    {
+        UIManager.Instance.OpenScreen("Loading");
+        Dictionary<string, object> email = new Dictionary<string, object>
+        {
+            {"email", Username.text }
+        };
+
+        BackendManager.ForgotPassword(email, OnForgotPassword);
+    }
+
+    // The server's answer shows on the Approval screen, whose OK goes back to the Login screen.
+    void OnForgotPassword(Response response)
+    {
+        ScreenIdentity scr = UIManager.Instance.OpenScreen("Approval");
+        scr.gameObject.GetComponent<ApprovalManager>().message.text = response.msg;
+        scr.gameObject.GetComponent<ApprovalManager>().Okay.onClick.AddListener(() => { scr.gameObject.GetComponent<ApprovalManager>().OnClickOkay(); });
     }
 
     public void Successfull()

@@ -93,7 +93,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DragsAndWheelPanTurnAndZoomTheCameraRig()
+        public void DragsAndWheelPanTurnAndZoomTheCameraRigButNotWhilePaused()
         {
             Open("Epsilon");
             Transform rig = Host.Game.Find("CameraRig").transform;
@@ -108,6 +108,11 @@ namespace Game.Tests
             position = rig.position;
             Host.Game.Do("wheel 1");
             Assert.True(rig.position.y < position.y && rig.position.z > position.z);
+            position = rig.position;
+            Host.Game.Do("click Menu");
+            Host.Game.Do("drag 0 200 0");
+            Host.Game.Do("wheel 1");
+            Assert.Equal(position, rig.position);
         }
     
         [Fact]

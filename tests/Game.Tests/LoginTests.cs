@@ -68,7 +68,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WrongPasswordShowsServerMessageThenOkBackToLogin()
+        public void WrongPasswordAndForgotShowTheServersMessageThenOkBackToLogin()
         {
             Register("ada@colony.example");
             OpenLogin();
@@ -78,6 +78,10 @@ namespace Game.Tests
             Assert.Equal("LoginScene", Scene);
             Assert.NotNull(Host.Game.Find("Login"));
             Assert.Null(Host.Game.Find("Approval"));
+            Run("seconds 2.1", "click Forgot", "seconds 2.1");
+            Assert.Equal("A password reset link has been sent to ada@colony.example.", Shown("Message"));
+            Run("click OK", "seconds 2.1", "type Email bob@colony.example", "click Forgot", "seconds 2.1");
+            Assert.Equal("No account found for this email.", Shown("Message"));
         }
 
         [Fact]

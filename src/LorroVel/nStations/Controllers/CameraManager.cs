@@ -45,6 +45,10 @@ namespace LorroVel.nStations.Controllers
         // Camera move Implementation
         void Update()
         {
+            // The camera stays still while the game is paused.
+            if (m_IsPaused)
+                return;
+
             // Check if some dragging are happening.
             if (triggerEventUnit.isLeftMouseButtonDragging && Input.touchCount < 2)
             {
@@ -220,10 +224,6 @@ namespace LorroVel.nStations.Controllers
 
         }
 
-        /// <summary>
-        /// Only m_IsPaused is set here. Update does not read it, so the camera still moves while
-        /// paused.
-        /// </summary>
         public void SyncGameState(GameManager.GameStates gameState)
         {
             m_IsPaused = gameState == GameManager.GameStates.Paused;

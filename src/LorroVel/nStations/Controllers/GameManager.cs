@@ -653,6 +653,7 @@ namespace LorroVel.nStations.Controllers
                 m_UnitManager.SyncGameState(newGameState);
                 m_WarningManager.SyncGameState(newGameState);
                 m_PopulationManager.SyncGameState(newGameState);
+                m_CameraManager.SyncGameState(newGameState);
 
                 // Handle state
                 HandleNewState();
