@@ -155,6 +155,14 @@ namespace Game.Tests
             Assert.Equal("Ground not ready", Shown("WarningCaption"));
             Do("wclick 0 0", "key Escape");
             Assert.Single(Units.m_AllUnits);
+            Ground(0, 1, 1, 1);
+            EngineLoop.Run(10f);
+            Manager.m_Money = 133; // enough for one wind power plant only
+            Pick("Power", Types.WindPowerPlant);
+            Do("wclick 0 0", "wclick 0 5");
+            Assert.Equal("Not enough money", Shown("WarningCaption"));
+            Assert.Equal(33, Manager.m_Money);
+            Do("key Escape");
 
             Manager.m_Money = 40; // a colony short of money
             Pick("Resources", Types.WaterTower);

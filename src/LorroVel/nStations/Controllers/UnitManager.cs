@@ -1893,8 +1893,6 @@ namespace LorroVel.nStations.Controllers
 				m_Ghost = null;
 			}
 
-			BaseUnit.CanConstruct(unitType, m_GameManager.m_Money, m_Extracted);
-
 			m_GhostType = unitType;
 
 			m_Ghost = new GhostUnit(unitType, null, BaseUnit_OnRequestGameObject, BaseUnit_OnRequestGameObjectDestruction);
@@ -2039,6 +2037,10 @@ namespace LorroVel.nStations.Controllers
 		{
 			int width = m_Ghost.GetAjustedSize().x;
 			int height = m_Ghost.GetAjustedSize().y;
+
+			if (BaseUnit.CanConstruct(m_GhostType, m_GameManager.m_Money, m_Extracted).ContainsKey(BaseUnit.ConstructReasons.NoEnoughtMoney)) {
+				return InvalidPlacementReasons.NotEnoughMoney;
+			}
 
 			switch (m_GhostType) {
 				case UnitTypes.Ground: {
