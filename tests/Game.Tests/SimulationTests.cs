@@ -153,6 +153,10 @@ namespace Game.Tests
             Assert.All(house.m_Workers, h => Assert.Same(house, h.m_Work));
             Year();
             Assert.True(People.m_Happiness > happiness, People.m_Happiness + " > " + happiness);
+            Human resident = house.Apartments.SelectMany(a => a).First(h => h.m_Work != null);
+            int housed = resident.CalculateHappiness(Manager);
+            resident.m_Income = 4 * house.m_BaseSalary; // earning four base salaries, the flat scores lower
+            Assert.True(resident.CalculateHappiness(Manager) < housed, housed + " > " + resident.m_Happiness);
         }
 
         [Fact]

@@ -346,8 +346,7 @@ namespace LorroVel.nStations.Persons {
           }
         auxHouse = Mathf.RoundToInt((float)auxHouse * m_House.m_OpFactor / 1.2f);
         if(auxHouse > 100) auxHouse = 100;
-        // The house's contribution is fixed at 100 here; auxHouse does not enter the total.
-        auxMax += 100;
+        auxMax += auxHouse;
       }
 
       // Other components of happiness
