@@ -195,6 +195,13 @@ namespace Game.Tests
             Assert.Equal(" Wind Power Plant,  Water Tower", Shown("Requirements"));
             Do("hover", "click Construct");
             Assert.Equal(100, Place("Power", Types.WindPowerPlant, 5, 0));
+            Ground(0, 1, 4, 3);
+            EngineLoop.Run(10f);
+            Place("Resources", Types.WaterTower, 15, 5);
+            EngineLoop.Run(7f);
+            Assert.Equal(1000, Place("Admin", Types.Administration, 5, 10));
+            Do("key Escape", "seconds 7", "click Destruct", "wclick 5 10", "seconds 7", "click Construct", "click Admin", "hover Btn_3");
+            Assert.Equal("BuildingTileSelected", Sprite("Panel_3")); // the only administration gone, it can be built again
         }
 
         [Fact]

@@ -1768,6 +1768,8 @@ namespace LorroVel.nStations.Controllers
 						if (u.m_Group == GroupTypes.Adm) {
 							RecalcAdmLevel();
 						}
+						VerifyAllBuildingPermissions();
+						UpdateUnlocksFromMaxCount();
 					}
 				}
 			}
