@@ -86,7 +86,7 @@ namespace Game.Tests
             TemplateScript[] entries = Get<Transform>("Content").GetComponentsInChildren<TemplateScript>();
             Assert.Equal(new[] { "Alpha", "Beta" }, entries.Select(e => e.colonyNameText.text));
             TemplateScript beta = entries[1];
-            Assert.EndsWith(": 1234", beta.moneyText.text);
+            Assert.EndsWith("Money: 1234", beta.moneyText.text);
             Assert.Equal("Population: 12", beta.populationText.text);
             Assert.Equal("Income: 34", beta.incomeText.text);
             Assert.Equal("Happiness: 56%", beta.averageHappinessText.text);

@@ -22,7 +22,7 @@ public class TemplateScript : MonoBehaviour {
     /// </summary>
     public void SetData (SummaryData summaryData, UnityAction uA, Sprite sp) {
         colonyNameText.text = summaryData.m_ColonyName;
-        moneyText.text = LocalizationData.GetInstance ().GetMessage (LocalizationData.Message.Messages.HUD_Producing, false).Text + ": " + summaryData.m_Money.ToString ();
+        moneyText.text = LocalizationData.GetInstance ().GetMessage (LocalizationData.Message.Messages.HUD_Money, false).Text + ": " + summaryData.m_Money.ToString ();
         populationText.text = LocalizationData.GetInstance ().GetMessage (LocalizationData.Message.Messages.HUD_Population, false).Text + ": " + summaryData.m_Population.ToString ();
         incomeText.text = LocalizationData.GetInstance ().GetMessage (LocalizationData.Message.Messages.HUD_Income, false).Text + ": " + summaryData.m_Income.ToString ();
         // The "%" sign is appended after the value as it is, with no scaling.
