@@ -1768,6 +1768,8 @@ namespace LorroVel.nStations.Controllers
 						if (u.m_Group == GroupTypes.Adm) {
 							RecalcAdmLevel();
 						}
+						VerifyAllBuildingPermissions();
+						UpdateUnlocksFromMaxCount();
 					}
 				}
 			}
@@ -1892,8 +1894,6 @@ namespace LorroVel.nStations.Controllers
 				m_Ghost.Destroy();
 				m_Ghost = null;
 			}
-
-			BaseUnit.CanConstruct(unitType, m_GameManager.m_Money, m_Extracted);
 
 			m_GhostType = unitType;
 
@@ -2039,6 +2039,10 @@ namespace LorroVel.nStations.Controllers
 		{
 			int width = m_Ghost.GetAjustedSize().x;
 			int height = m_Ghost.GetAjustedSize().y;
+
+			if (BaseUnit.CanConstruct(m_GhostType, m_GameManager.m_Money, m_Extracted).ContainsKey(BaseUnit.ConstructReasons.NoEnoughtMoney)) {
+				return InvalidPlacementReasons.NotEnoughMoney;
+			}
 
 			switch (m_GhostType) {
 				case UnitTypes.Ground: {
