@@ -180,11 +180,9 @@ namespace UnityEngine
         public static Camera main { get { return FindObjectsOfTag("MainCamera"); } }
         static Camera FindObjectsOfTag(string tag) { return GameObject.FindWithTag(tag)?.GetComponent<Camera>(); }
 
-        /// <summary>A perspective camera looking along its transform's forward; the vertical field
-        /// of view in degrees.</summary>
-        public float fieldOfView = 60f;
-
-        float Focal { get { return Screen.height / 2f / (float)Math.Tan(fieldOfView / 2f * Mathf.Deg2Rad); } }
+        /// <summary>A perspective camera looking along its transform's forward, with Unity's
+        /// default vertical field of view of 60 degrees.</summary>
+        static float Focal { get { return Screen.height / 2f / (float)Math.Tan(30f * Mathf.Deg2Rad); } }
         static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
         public Ray ScreenPointToRay(Vector3 p)

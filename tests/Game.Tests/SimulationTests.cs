@@ -156,7 +156,8 @@ namespace Game.Tests
             Human resident = house.Apartments.SelectMany(a => a).First(h => h.m_Work != null);
             int housed = resident.CalculateHappiness(Manager);
             resident.m_Income = 4 * house.m_BaseSalary; // earning four base salaries, the flat scores lower
-            Assert.True(resident.CalculateHappiness(Manager) < housed, housed + " > " + resident.m_Happiness);
+            int richer = resident.CalculateHappiness(Manager);
+            Assert.True(richer < housed, housed + " > " + richer);
         }
 
         [Fact]
