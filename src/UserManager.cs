@@ -118,8 +118,22 @@ public class BackendManager : MonoBehaviour
 
     private void OnUploadSuccessful(Response response)
     {
-        OnSaveImage?.Invoke();
-        StartCoroutine(DownloadImage(userCredentials.playerDetails.screenShotURL));
+        if (response.status == true)
+        {
+            foreach (var value in response.data)
+            {
+                if (value is Dictionary<string, object> values && values.ContainsKey("screen_shot_url"))
+                {
+                    userCredentials.playerDetails.screenShotURL = (string)values["screen_shot_url"];
+                }
+            }
+            OnSaveImage?.Invoke();
+            StartCoroutine(DownloadImage(userCredentials.playerDetails.screenShotURL));
+        }
+        else
+        {
+            Debug.LogWarning("Error: " + response.msg);
+        }
     }
     public void OnConnectSuccessful(Response response)
     {

@@ -129,6 +129,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ScreenshotRefusedBeforeSignInIsNoSuccess()
+        {
+            OpenLogin();
+            Run("click Data", "seconds 2.1", "click Upload", "frames 3");
+            Assert.Contains("warning: Error: Unauthenticated: invalid or missing api_token.", Host.Game.Log);
+            Assert.DoesNotContain(Host.Game.Log, l => l.StartsWith("exception"));
+        }
+
+        [Fact]
         public void MarketCallsFillSalesAndAveragePrices()
         {
             Register("ada@colony.example");
