@@ -554,7 +554,7 @@ public class UserCredentials
         bool doesHas = false;
         for (int i = 0; i < playerDetails.data.Count; i++)
         {
-            if (playerDetails.data[i].key.Contains(key))
+            if (playerDetails.data[i].key == key)
             {
                 doesHas = true;
             }
@@ -567,7 +567,7 @@ public class UserCredentials
         int GotKey = 0;
         for (int i = 0; i < playerDetails.data.Count; i++)
         {
-            if (playerDetails.data[i].key.Contains(key))
+            if (playerDetails.data[i].key == key)
             {
                 GotKey = i;
             }
@@ -580,7 +580,7 @@ public class UserCredentials
         string GotKey = "Empty";
         for (int i = 0; i < playerDetails.data.Count; i++)
         {
-            if (playerDetails.data[i].key.Contains(key))
+            if (playerDetails.data[i].key == key)
             {
                 GotKey = playerDetails.data[i].data;
             }

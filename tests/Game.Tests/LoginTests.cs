@@ -99,6 +99,8 @@ namespace Game.Tests
             Register("ada@colony.example");
             Run("menu BackendManager/Test Save", "menu BackendManager/Test Get");
             Assert.Contains("log: Getting:Its water", Host.Game.Log);
+            BackendManager.SaveData(new System.Collections.Generic.Dictionary<string, string> { { "Water2", "Rain" }, { "mail", "weekly" } });
+            Assert.Equal(("Its water", "Rain", "ada@colony.example", "weekly"), (BackendManager.GetData("Water"), BackendManager.GetData("Water2"), BackendManager.GetData("email"), BackendManager.GetData("mail")));
             Assert.True(BackendManager.Instance.userCredentials.playerDetails.saved);
             Response got = null;
             BackendManager.GetData(r => got = r);
