@@ -506,7 +506,7 @@ public class Player
             hasScreenshot = value; 
         }
     }
-    public List<DataToSave> data;
+    public List<DataToSave> data = new List<DataToSave>();
 
     public bool saved = false;
 }
