@@ -191,7 +191,7 @@ public class BackendManager : MonoBehaviour
             {
                 datas.Add(new DataToSave(d.Key, d.Value.ToString()));
             }
-            uc.playerDetails.data = datas;
+            uc.playerDetails.data.AddRange(datas);
 
         }
         Debug.Log("Got details: " + response.status + " - " + response.msg + "   " + response.data.Count);
