@@ -496,6 +496,8 @@ public class Player
         set { 
             if(value == true)
             {
+                if (screenShot != null)
+                    UnityEngine.Object.Destroy(screenShot);
                 screenShot = new Texture2D(355, 355);
                 if (screesh != null)
                 {
