@@ -227,24 +227,24 @@ public class EcommerceManager : MonoBehaviour
             }
             Dictionary<string, object>[] sales = gotValues.ToArray();
 
-            int id = 0;
-            int resource = 0;
-            int user_id = 0;
-            string colony = "";
-            int quantity = 0;
-            string price_per_unit = "";
-            int locked_by = 0;
-            string expire_at = "";
-            int ordered_by = 0;
-            string ordered_at = "";
-            string created_at = "";
-            string updated_at = "";
-
             Instance.sales.Clear();
 
             for (int i = 0; i < sales.Length; i++)
             {
                 Dictionary<string, object> values = sales[i];
+                int id = 0;
+                int resource = 0;
+                int user_id = 0;
+                string colony = "";
+                int quantity = 0;
+                string price_per_unit = "";
+                int locked_by = 0;
+                string expire_at = "";
+                int ordered_by = 0;
+                string ordered_at = "";
+                string created_at = "";
+                string updated_at = "";
+
                 if (values.ContainsKey("id"))
                 {
                     id = (int)values["id"];

@@ -140,6 +140,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ListedSaleWithoutLockOrOrderKeepsNone()
+        {
+            OpenLogin();
+            var sold = new System.Collections.Generic.Dictionary<string, object> { ["id"] = 1, ["locked_by"] = 2, ["expire_at"] = "2026-12-14 10:00:00", ["ordered_by"] = 2, ["ordered_at"] = "2026-12-13 10:00:00" };
+            var open = new System.Collections.Generic.Dictionary<string, object> { ["id"] = 2, ["locked_by"] = null, ["expire_at"] = null, ["ordered_by"] = null, ["ordered_at"] = null };
+            EcommerceManager.Instance.OnConnectListSales(new Response(true, "Sales found.", new System.Collections.Generic.List<object> { sold, open }));
+            Sale second = EcommerceManager.Instance.sales[1];
+            Assert.Equal((2, 0, "", 0, ""), (second.id, second.locked_by, second.expire_at, second.ordered_by, second.ordered_at));
+        }
+
+        [Fact]
         public void MarketCallsFillSalesAndAveragePrices()
         {
             Register("ada@colony.example");
