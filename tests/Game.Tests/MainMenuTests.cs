@@ -131,6 +131,8 @@ namespace Game.Tests
             Assert.Equal("New colony", Get<Transform>("New").GetComponentInChildren<Text>(true).text);
             Do("click SettingsCancel");
             Assert.Equal("Zulu", Preferences.GetInstance().m_Language);
+            Assert.Equal("Nova", Get<Transform>("New").GetComponentInChildren<Text>(true).text);
+            Assert.Equal("Zulu", Get<Dropdown>("Language").options[Get<Dropdown>("Language").value].text);
         }
 
         [Fact]

@@ -265,6 +265,8 @@ namespace LorroVel.nStations.GUI
 
         public void SettingsCancel()
         {
+            // Choosing the last language again reloads its labels through ChangeLanguage.
+            m_AvailableLanguages.value = m_Languages.IndexOf(m_LastLanguage);
             Preferences.GetInstance().m_Language = m_LastLanguage;
             m_Settings.SetActive(false);
             m_MainPainel.SetActive(true);
