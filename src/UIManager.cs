@@ -66,7 +66,7 @@ public class UIManager : MonoBehaviour
 
     public void Open(string screen)
     {
-        StartCoroutine(DelayLoad(GetScreen(screen)));
+        OpenScreen(GetScreen(screen));
     }
 
     public void CloseAll()
