@@ -41,11 +41,11 @@ namespace LorroVel.nStations.GUI
             textVisual.color = Color.white;
         }
 
-        // Returns true if player has typed an unused colony name or false if it already exists
+        // Returns true if player has typed an unused colony name or false if it is empty or already exists
         private bool IsNameValid(string name)
         {
             bool res = true;
-            if (mm.m_ColonyNames.Contains(name.ToUpper()))
+            if (string.IsNullOrEmpty(name) || mm.m_ColonyNames.Contains(name.ToUpper()))
             {
                 res = false;
             }
