@@ -118,8 +118,22 @@ public class BackendManager : MonoBehaviour
 
     private void OnUploadSuccessful(Response response)
     {
-        OnSaveImage?.Invoke();
-        StartCoroutine(DownloadImage(userCredentials.playerDetails.screenShotURL));
+        if (response.status == true)
+        {
+            foreach (var value in response.data)
+            {
+                if (value is Dictionary<string, object> values && values.ContainsKey("screen_shot_url"))
+                {
+                    userCredentials.playerDetails.screenShotURL = (string)values["screen_shot_url"];
+                }
+            }
+            OnSaveImage?.Invoke();
+            StartCoroutine(DownloadImage(userCredentials.playerDetails.screenShotURL));
+        }
+        else
+        {
+            Debug.LogWarning("Error: " + response.msg);
+        }
     }
     public void OnConnectSuccessful(Response response)
     {
@@ -177,7 +191,7 @@ public class BackendManager : MonoBehaviour
             {
                 datas.Add(new DataToSave(d.Key, d.Value.ToString()));
             }
-            uc.playerDetails.data = datas;
+            uc.playerDetails.data.AddRange(datas);
 
         }
         Debug.Log("Got details: " + response.status + " - " + response.msg + "   " + response.data.Count);
@@ -482,6 +496,8 @@ public class Player
         set { 
             if(value == true)
             {
+                if (screenShot != null)
+                    UnityEngine.Object.Destroy(screenShot);
                 screenShot = new Texture2D(355, 355);
                 if (screesh != null)
                 {
@@ -492,7 +508,7 @@ public class Player
             hasScreenshot = value; 
         }
     }
-    public List<DataToSave> data;
+    public List<DataToSave> data = new List<DataToSave>();
 
     public bool saved = false;
 }
@@ -540,7 +556,7 @@ public class UserCredentials
         bool doesHas = false;
         for (int i = 0; i < playerDetails.data.Count; i++)
         {
-            if (playerDetails.data[i].key.Contains(key))
+            if (playerDetails.data[i].key == key)
             {
                 doesHas = true;
             }
@@ -553,7 +569,7 @@ public class UserCredentials
         int GotKey = 0;
         for (int i = 0; i < playerDetails.data.Count; i++)
         {
-            if (playerDetails.data[i].key.Contains(key))
+            if (playerDetails.data[i].key == key)
             {
                 GotKey = i;
             }
@@ -566,7 +582,7 @@ public class UserCredentials
         string GotKey = "Empty";
         for (int i = 0; i < playerDetails.data.Count; i++)
         {
-            if (playerDetails.data[i].key.Contains(key))
+            if (playerDetails.data[i].key == key)
             {
                 GotKey = playerDetails.data[i].data;
             }

@@ -99,6 +99,8 @@ namespace Game.Tests
             Register("ada@colony.example");
             Run("menu BackendManager/Test Save", "menu BackendManager/Test Get");
             Assert.Contains("log: Getting:Its water", Host.Game.Log);
+            BackendManager.SaveData(new System.Collections.Generic.Dictionary<string, string> { { "Water2", "Rain" }, { "mail", "weekly" } });
+            Assert.Equal(("Its water", "Rain", "ada@colony.example", "weekly"), (BackendManager.GetData("Water"), BackendManager.GetData("Water2"), BackendManager.GetData("email"), BackendManager.GetData("mail")));
             Assert.True(BackendManager.Instance.userCredentials.playerDetails.saved);
             Response got = null;
             BackendManager.GetData(r => got = r);
@@ -126,6 +128,26 @@ namespace Game.Tests
             Assert.True(backend.userCredentials.playerDetails.hasScreenShot);
             Assert.Equal(backend.imageData, backend.userCredentials.playerDetails.screesh);
             Assert.Equal((355, 355), (backend.tex.width, backend.tex.height));
+        }
+
+        [Fact]
+        public void ScreenshotRefusedBeforeSignInIsNoSuccess()
+        {
+            OpenLogin();
+            Run("click Data", "seconds 2.1", "click Upload", "frames 3");
+            Assert.Contains("warning: Error: Unauthenticated: invalid or missing api_token.", Host.Game.Log);
+            Assert.DoesNotContain(Host.Game.Log, l => l.StartsWith("exception"));
+        }
+
+        [Fact]
+        public void ListedSaleWithoutLockOrOrderKeepsNone()
+        {
+            OpenLogin();
+            var sold = new System.Collections.Generic.Dictionary<string, object> { ["id"] = 1, ["locked_by"] = 2, ["expire_at"] = "2026-12-14 10:00:00", ["ordered_by"] = 2, ["ordered_at"] = "2026-12-13 10:00:00" };
+            var open = new System.Collections.Generic.Dictionary<string, object> { ["id"] = 2, ["locked_by"] = null, ["expire_at"] = null, ["ordered_by"] = null, ["ordered_at"] = null };
+            EcommerceManager.Instance.OnConnectListSales(new Response(true, "Sales found.", new System.Collections.Generic.List<object> { sold, open }));
+            Sale second = EcommerceManager.Instance.sales[1];
+            Assert.Equal((2, 0, "", 0, ""), (second.id, second.locked_by, second.expire_at, second.ordered_by, second.ordered_at));
         }
 
         [Fact]
