@@ -227,6 +227,30 @@ namespace LorroVel.nStations.DataManagement
             }
         }
 
+        /// <summary>
+        /// Lets a save file create only the game's own types and the framework's collections,
+        /// primitives, strings, Guids and dates they hold.
+        /// </summary>
+        private class SavedTypesBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !IsSaved(type))
+                    throw new System.Runtime.Serialization.SerializationException("Not a saved type: " + typeName);
+                return type;
+            }
+
+            private static bool IsSaved(Type type)
+            {
+                if (type.IsArray) return IsSaved(type.GetElementType());
+                if (type.IsGenericType && !type.GetGenericArguments().All(IsSaved)) return false;
+                return type.Assembly == typeof(GameData).Assembly || type.IsPrimitive || type == typeof(string)
+                    || type == typeof(Guid) || type == typeof(DateTime)
+                    || (type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic");
+            }
+        }
+
         private static string GetFileName(string colonyName)
         {
             return Path.Combine(m_Folder, colonyName + ".dat");
@@ -244,10 +268,13 @@ namespace LorroVel.nStations.DataManagement
             if (File.Exists(file))
             {
                 BinaryFormatter bf = new BinaryFormatter();
-                FileStream fs = File.Open(file, FileMode.Open);
-                m_CurrentData = (GameData)bf.Deserialize(fs);
+                bf.Binder = new SavedTypesBinder();
+                using (FileStream fs = File.Open(file, FileMode.Open))
+                {
+                    m_CurrentData = (GameData)bf.Deserialize(fs);
 
-                fs.Close();
+                    fs.Close();
+                }
             }
             else
             {
@@ -261,9 +288,11 @@ namespace LorroVel.nStations.DataManagement
         {
             string tmpFile = GetTmpFileName(savableData.m_ColonyName);
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream fs = File.Create(tmpFile);
-            bf.Serialize(fs, savableData);
-            fs.Close();
+            using (FileStream fs = File.Create(tmpFile))
+            {
+                bf.Serialize(fs, savableData);
+                fs.Close();
+            }
 
             string file = GetFileName(savableData.m_ColonyName);
             if (File.Exists(file))
