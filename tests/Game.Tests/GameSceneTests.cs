@@ -93,6 +93,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ColonyListKeepsTheSummaryOfTheColonyPlayed()
+        {
+            Open("Omega");
+            Host.Game.Do("key S");
+            Host.Game.Frames(5);
+            Open("Delta");
+            Host.Game.Do("click Menu");
+            Host.Game.Do("click MainMenu");
+            EngineLoop.Run(1.5f);
+            Assert.Equal(2, Host.Game.Find("MainMenu").GetComponent<LorroVel.nStations.GUI.MainMenu>().m_ColonyNames.Count);
+            Assert.Equal("Delta", SummaryData.m_CurrentData.m_ColonyName);
+        }
+
+        [Fact]
         public void DragsAndWheelPanTurnAndZoomTheCameraRigButNotWhilePaused()
         {
             Open("Epsilon");

@@ -73,10 +73,12 @@ namespace LorroVel.nStations.DataManagement
             {
                 XmlSerializer xs = new XmlSerializer(typeof(SummaryData));
 
-                FileStream fs = File.Open(file, FileMode.Open);
-                m_CurrentData = (SummaryData)xs.Deserialize(CreateSafeReader(fs));
+                using (FileStream fs = File.Open(file, FileMode.Open))
+                {
+                    m_CurrentData = (SummaryData)xs.Deserialize(CreateSafeReader(fs));
 
-                fs.Close();
+                    fs.Close();
+                }
             }
             else
             {
@@ -91,9 +93,16 @@ namespace LorroVel.nStations.DataManagement
             string file = GetFileName(colonyName);
             XmlSerializer xs = new XmlSerializer(typeof(SummaryData));
 
-            FileStream fs = File.Open(file, FileMode.Open);
-            SummaryData sd = (SummaryData)xs.Deserialize(CreateSafeReader(fs));
-            fs.Close();
+            // Reading runs the constructor, which would make the read summary the current one;
+            // the current one is kept.
+            SummaryData current = m_CurrentData;
+            SummaryData sd;
+            using (FileStream fs = File.Open(file, FileMode.Open))
+            {
+                sd = (SummaryData)xs.Deserialize(CreateSafeReader(fs));
+                fs.Close();
+            }
+            m_CurrentData = current;
 
             return sd;
         }
@@ -103,9 +112,11 @@ namespace LorroVel.nStations.DataManagement
             XmlSerializer xs = new XmlSerializer(typeof(SummaryData));
 
             string tmpFile = GetTmpFileName(savableData.m_ColonyName);
-            FileStream fs = File.Create(tmpFile);
-            xs.Serialize(fs, savableData);
-            fs.Close();
+            using (FileStream fs = File.Create(tmpFile))
+            {
+                xs.Serialize(fs, savableData);
+                fs.Close();
+            }
 
             string file = GetFileName(savableData.m_ColonyName);
             if (File.Exists(file))
