@@ -74,8 +74,8 @@ namespace LorroVel.nStations.Achievements
             {
                 if(m_GameData.m_CompletedMissions.Count > 0)
                 {
-                    // Saved ids are matched against the unlocked queue only, so missions still
-                    // locked at this point are not moved.
+                    // Saved ids are matched against the unlocked queue only; missions still
+                    // locked at this point are moved by UnLock when their trophy is restored.
                     foreach (var compMissionID in m_GameData.m_CompletedMissions)
                     {
 
@@ -200,7 +200,13 @@ namespace LorroVel.nStations.Achievements
             // Each key unlocks at most once, because it is removed afterwards.
             if (m_LockedMissions.ContainsKey(id))
             {
-                m_UnlockedMissions.AddRange(m_LockedMissions[id]);
+                // A mission the save holds as completed, dismissed or current is not queued again.
+                foreach (Mission mission in m_LockedMissions[id])
+                {
+                    if (m_GameData != null && m_GameData.m_CompletedMissions.Contains(mission.m_Id)) m_CompletedMissions.Add(mission);
+                    else if (m_GameData != null && m_GameData.m_DismissedMissions.Contains(mission.m_Id)) m_DismissedMissions.Add(mission);
+                    else if (m_GameData?.m_CurrentMission?.m_Id != mission.m_Id) m_UnlockedMissions.Add(mission);
+                }
                 m_LockedMissions.Remove(id);
             }
         }
