@@ -148,6 +148,7 @@ public class BuildingFXUnit : MonoBehaviour
                             {
                                 barsNode.HideBars();
                                 barsNode.foodQualityBars.gameObject.SetActive(true);
+                                barsNode.foodQualityBars.SetScale(ownerBuilding.TotalAverageHumanData[Human.HappinessComponents.Food]);
                                 messageNode.ShowMessage(Messages.HUD_Bar_FoodQuality);
                             }
                         }

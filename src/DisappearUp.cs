@@ -44,7 +44,7 @@ public class DisappearUp : MonoBehaviour
         Vector2 desiredPos = initPos + direcVec * distanceToTravel;
         while (Vector2.Distance(rt.anchoredPosition, desiredPos) >= 0.02f)
         {
-            rt.anchoredPosition = Vector2.MoveTowards(rt.anchoredPosition, desiredPos, Time.fixedDeltaTime * speed);
+            rt.anchoredPosition = Vector2.MoveTowards(rt.anchoredPosition, desiredPos, Time.deltaTime * speed);
             // Alpha runs linearly from 1 at the start to minALpha at the end. Example with
             // distanceToTravel 10 and minALpha 0.2: halfway gives (5-10)*0.8/10+1 = 0.6.
             cg.alpha = (Vector2.Distance(rt.anchoredPosition, desiredPos) - distanceToTravel) * (1-minALpha) / distanceToTravel + 1;

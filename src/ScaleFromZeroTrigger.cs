@@ -61,6 +61,7 @@ public class ScaleFromZeroTrigger : MonoBehaviour
     void OnDisable()
     {
         StopAllCoroutines();
+        isTransitioning = false;
     }
 
     IEnumerator ScaleAnim()

@@ -30,7 +30,7 @@ public class ScaleSin : MonoBehaviour
         {
             onScale.Invoke();
         }
-        StopCoroutine(Scale());
+        StopAllCoroutines();
         StartCoroutine(Scale());
     }
 

@@ -13,14 +13,15 @@ public class TopColliders : MonoBehaviour
     }
 
     /// <summary>
-    /// Casts 100 units up from point and returns the last hit in the array, or null when nothing is
-    /// hit.
+    /// Casts 100 units up from point and returns the farthest hit, the topmost, or null when nothing
+    /// is hit.
     /// </summary>
     public GameObject GetTopGO()
     {
 
         RaycastHit[] hit;
         hit = Physics.RaycastAll(point, Vector3.up,100);
+        System.Array.Sort(hit, (a, b) => a.distance.CompareTo(b.distance));
         if (hit.Length > 0)
         {
             return hit[hit.Length - 1].collider.gameObject;

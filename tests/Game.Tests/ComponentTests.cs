@@ -133,16 +133,16 @@ namespace Game.Tests
         public void DisappearUpMovesFadesTurnsOffAndReplays()
         {
             DisappearUp d = Make<DisappearUp>(c => { c.cg = c.gameObject.AddComponent<CanvasGroup>(); c.distanceToTravel = 10; c.speed = 50; c.minALpha = 0.2f; }, typeof(RectTransform));
-            Frames(5);
+            EngineLoop.Run(0.1f);
             RectTransform rt = (RectTransform)d.transform;
-            Assert.Equal(new Vector2(0, 5), rt.anchoredPosition);
-            Assert.Equal(0.6f, d.cg.alpha, 4);
-            Frames(6);
+            Near(new Vector2(0, 5), rt.anchoredPosition);
+            Assert.Equal(0.6f, d.cg.alpha, 3);
+            Frames(7);
             Assert.False(d.gameObject.activeSelf);
             Assert.Equal(new Vector2(0, 10), rt.anchoredPosition);
             Assert.Equal(0.2f, d.cg.alpha, 4);
             d.gameObject.SetActive(true);
-            Assert.Equal(new Vector2(0, 1), rt.anchoredPosition);
+            Near(new Vector2(0, 50 * Time.deltaTime), rt.anchoredPosition);
         }
 
         [Fact]

@@ -103,6 +103,8 @@ namespace LorroVel.nStations.Controllers
 
                 // Vertical angle (transform.eulerAngles.x)
                 float minMAxVerticalAngle = transform.eulerAngles.x;
+                // Above the horizon the angle wraps to near 360; read it as negative so it clamps at minAngle
+                if (minMAxVerticalAngle > 180) minMAxVerticalAngle -= 360;
 
                 // Limit camera not to do a loop
                 if (minMAxVerticalAngle < minAngle) minMAxVerticalAngle = minAngle;

@@ -1095,7 +1095,7 @@ namespace LorroVel.nStations.GUI
 
         public void ShowInGameMenu()
 		{
-			m_HasMenuVisible			= false;
+			m_HasMenuVisible			= true;
 			
 			m_GameManager.Pause();
 			m_Menu.SetActive(true);

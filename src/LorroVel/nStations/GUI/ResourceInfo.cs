@@ -251,9 +251,9 @@ namespace LorroVel.nStations.GUI
             m_WorkersText.text = LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Workers).Text + ": " + m_PopulationManager.m_EmployedCount;
             // Each bar fills with its share of the total population. Example: 30 unemployed out of
             // 120 gives 0.25.
-            m_UnemployedBarUtil.SetFillImage(((float)m_PopulationManager.m_UnEmployed.Count * 1f) / (float)m_PopulationManager.m_TotalPopulation);
-            m_HomelessBarUtil.SetFillImage(((float)m_PopulationManager.m_Homeless.Count * 1f) / (float)m_PopulationManager.m_TotalPopulation);
-            m_WorkersBarUtil.SetFillImage(((float)m_PopulationManager.m_EmployedCount * 1f) / (float)m_PopulationManager.m_TotalPopulation);
+            m_UnemployedBarUtil.SetFillImage(((float)m_PopulationManager.m_UnEmployed.Count * 1f) / (float)Mathf.Max(1, m_PopulationManager.m_TotalPopulation));
+            m_HomelessBarUtil.SetFillImage(((float)m_PopulationManager.m_Homeless.Count * 1f) / (float)Mathf.Max(1, m_PopulationManager.m_TotalPopulation));
+            m_WorkersBarUtil.SetFillImage(((float)m_PopulationManager.m_EmployedCount * 1f) / (float)Mathf.Max(1, m_PopulationManager.m_TotalPopulation));
 
             yield return null;
 

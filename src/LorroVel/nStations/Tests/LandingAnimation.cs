@@ -44,7 +44,7 @@ namespace LorroVel.nStations.Tests {
       switch(m_State) {
         case States.Landing:
           m_CurrStep++;
-          if(m_CurrStep < 100) {
+          if(m_CurrStep <= 100) {
             // One fixed step per frame, so the descent speed depends on frame rate rather than
             // time; x snaps to the destination while z is left unchanged.
             m_Landing.transform.position = new Vector3(m_Destination.x, m_Landing.transform.position.y - m_StepSize.y, m_Landing.transform.position.z);
