@@ -205,6 +205,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADestroyedFarmLeavesTheColonyStorage()
+        {
+            GameData.Load("Alpha");
+            SummaryData.Load("Alpha");
+            GameData.m_CurrentData.m_UnlockedUnitTypes.Add(Types.GrainsFarm);
+            foreach (var r in new[] { BaseUnit.ColonyResources.Water, BaseUnit.ColonyResources.Rock, BaseUnit.ColonyResources.Soil }) GameData.m_CurrentData.m_Extracted[r] = 5000;
+            Do("scene GameScene", "frames 2");
+            Ground(0, 0, 2, 2);
+            EngineLoop.Run(10f);
+            Do("click Construct", "click Goods", "click Farms", "click Btn_" + (int)Types.GrainsFarm, "wclick 2.5 2.5", "key Escape", "seconds 7");
+            var farm = (ProductionUnit)Unit(Types.GrainsFarm);
+            Assert.Contains(farm, Units.m_GlobalStorage[ProductionUnit.ProductTypes.Grains]);
+            Do("click Destruct", "wclick 2.5 2.5", "seconds 7");
+            Assert.DoesNotContain(farm, Units.m_AllUnits);
+            Assert.DoesNotContain(farm, Units.m_GlobalStorage[ProductionUnit.ProductTypes.Grains]);
+        }
+
+        [Fact]
         public void DestructRefusesWhatItWarnsAbout()
         {
             Open();

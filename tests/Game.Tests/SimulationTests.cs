@@ -278,6 +278,22 @@ namespace Game.Tests
             Assert.Equal(BaseUnit.UnitStates.Ready, house.m_CurrentState);
         }
 
+        [Fact]
+        public void AColonyWithoutPeopleStillRunsItsCycles()
+        {
+            Load(null, d =>
+            {
+                d.m_Humans.Clear();
+                d.m_Families.Clear();
+                d.m_UnlockedUnitTypes.Add(Types.GrainsFarm);
+                d.m_Units.Add(new GameData.UnitPtr(Guid.NewGuid(), Types.GrainsFarm, UnitManager.GroupTypes.Production, new Vector3(5, -2, 20), absUnit.Rotations.Normal, 1, 0));
+            });
+            Host.Game.Frames(120);
+            Assert.Equal(0, People.m_TotalPopulation);
+            Assert.Equal(-10, Units.m_FoodHappinessChanging);
+            Assert.DoesNotContain(Host.Game.Log, l => l.StartsWith("exception"));
+        }
+
         /// <summary>A new colony, for the rules that need no buildings of their own.</summary>
         static void NewColony()
         {

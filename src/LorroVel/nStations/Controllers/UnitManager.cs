@@ -560,10 +560,9 @@ namespace LorroVel.nStations.Controllers
 										{
 											totalFood += unit.m_FoodPoints;
 										}
-										// Dividing by the total population relies on it being
-										// above zero; with zero people the float division gives
-										// infinity or NaN instead of throwing.
-										float foodIndex = (float)totalFood / m_PopulationManager.m_TotalPopulation;
+										// With no people the food is divided by one, so the index
+										// stays finite and nobody eats.
+										float foodIndex = (float)totalFood / Mathf.Max(m_PopulationManager.m_TotalPopulation, 1);
 
 										if (foodIndex < basicBalanced)
 										{
@@ -1561,6 +1560,9 @@ namespace LorroVel.nStations.Controllers
 						if (plotData.isBuildingWorldUI) {
 							RemoveFromTreeUnit(_absUnit.m_UIPath_Keys, g, (BaseUnit)_absUnit);
 						}
+						else {
+							Destroy(g);
+						}
 					}
 					else {
 						Destroy(g);
@@ -1750,6 +1752,12 @@ namespace LorroVel.nStations.Controllers
 						m_UnitGroups[u.m_Group].Remove(u);
 						m_Units[u.m_UnitType].Remove(u);
 						if (m_Units[u.m_UnitType].Count == 0) m_Units.Remove(u.m_UnitType);
+						// A producer's storage leaves the colony's ingredients with it.
+						if (u is ProductionUnit) {
+							foreach (List<ProductionUnit> storage in m_GlobalStorage.Values) {
+								storage.Remove((ProductionUnit)u);
+							}
+						}
 
 						lock (m_AnimatedUnits) {
 							if (m_AnimatedUnits.Contains(u)) {
