@@ -176,6 +176,7 @@ namespace Game.Tests
             Assert.Equal(0, baby.m_Age);
             Assert.Equal(Manager.m_CurrDate, baby.m_DoB);
             Assert.Contains(baby, baby.m_House.Apartments[baby.m_AptoNumber - 1]);
+            Assert.Equal(baby.m_House.Apartments.Sum(a => a.Count), baby.m_House.m_NumOfPersons);
             Assert.Contains(People.m_Families, f => f.m_Parents.Count == 2 && f.m_Parents[0].m_House == baby.m_House);
 
             Host.Game.Frames(70);
@@ -225,6 +226,10 @@ namespace Game.Tests
             lists.AddRange(Units.m_AllUnits.Select(u => u.m_Workers).Concat(Units.m_AllUnits.Select(u => u.m_LinkedHumansCapacity)));
             lists.AddRange(People.m_Houses.SelectMany(h => h.Apartments));
             Assert.DoesNotContain(lists.SelectMany(l => l), h => h.m_Dead);
+            foreach (LiveableUnit house in People.m_Houses) // the apartments left behind follow on
+            {
+                for (int i = 0; i < house.Apartments.Count; i++) Assert.All(house.Apartments[i], h => Assert.Equal(i + 1, h.m_AptoNumber));
+            }
         }
 
         [Fact]

@@ -24,8 +24,7 @@ namespace LorroVel.nStations.Units
         public List<List<Human>> Apartments { get { return m_Apartments; } }
 
         /// <summary>
-        /// Kept by hand alongside the apartment lists; AddHuman and Clear do not update it, so it
-        /// can drift from the real head count.
+        /// Kept by hand alongside the apartment lists by AddApto, AddHuman, Remove and Clear.
         /// </summary>
         public int m_NumOfPersons = 0;
 
@@ -71,7 +70,7 @@ namespace LorroVel.nStations.Units
                     apto.Remove(human);
                     m_NumOfPersons--;
                     // An apartment left empty is dropped from the list, which shifts the positions
-                    // of the apartments that come after it.
+                    // of the apartments that come after it; their residents are renumbered below.
                     if (apto.Count == 0)
                     {
                         toRemove = apto;
@@ -84,6 +83,13 @@ namespace LorroVel.nStations.Units
             if (toRemove != null)
             {
                 m_Apartments.Remove(toRemove);
+                for (int i = 0; i < m_Apartments.Count; i++)
+                {
+                    foreach (Human resident in m_Apartments[i])
+                    {
+                        resident.m_AptoNumber = i + 1;
+                    }
+                }
             }
         }
 
@@ -94,26 +100,27 @@ namespace LorroVel.nStations.Units
             foreach (Human human in apto)
             {
                 human.m_House = this;
-                // Numbers are one-based positions at the time of adding, e.g. the third apartment
-                // added gives number 3; a later removal can make them stale.
+                // Numbers are one-based positions, e.g. the third apartment added gives number 3;
+                // Remove renumbers them when an earlier apartment is dropped.
                 human.m_AptoNumber = m_Apartments.Count;
             }
         }
 
         /// <summary>
         /// aptoNumber is one-based and must name an existing apartment, or the indexing throws; the
-        /// person counter is not changed.
+        /// person counter goes up by one.
         /// </summary>
         public void AddHuman(Human human, int aptoNumber)
         {
             human.m_House = this;
             human.m_AptoNumber = aptoNumber;
             Apartments[aptoNumber - 1].Add(human);
+            m_NumOfPersons++;
         }
 
         /// <summary>
-        /// Returns every resident with their house unset and empties the list, but leaves
-        /// m_NumOfPersons and each person's apartment number unchanged.
+        /// Returns every resident with their house unset, empties the list and zeroes
+        /// m_NumOfPersons, but leaves each person's apartment number unchanged.
         /// </summary>
         public List<Human> Clear()
         {
@@ -127,6 +134,7 @@ namespace LorroVel.nStations.Units
                 }
             }
             Apartments.Clear();
+            m_NumOfPersons = 0;
             return allPeople;
         }
 
