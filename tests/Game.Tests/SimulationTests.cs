@@ -151,6 +151,7 @@ namespace Game.Tests
             Assert.NotEmpty(house.Apartments);
             Assert.All(house.Apartments.SelectMany(a => a), h => Assert.Same(house, h.m_House));
             Assert.All(house.m_Workers, h => Assert.Same(house, h.m_Work));
+            Assert.All(house.m_Workers, h => Assert.Equal(house.m_BaseSalary, h.m_Income)); // also those who were unemployed
             Year();
             Assert.True(People.m_Happiness > happiness, People.m_Happiness + " > " + happiness);
             Human resident = house.Apartments.SelectMany(a => a).First(h => h.m_Work != null);
@@ -178,6 +179,7 @@ namespace Game.Tests
             Assert.Contains(baby, baby.m_House.Apartments[baby.m_AptoNumber - 1]);
             Assert.Equal(baby.m_House.Apartments.Sum(a => a.Count), baby.m_House.m_NumOfPersons);
             Assert.Contains(People.m_Families, f => f.m_Parents.Count == 2 && f.m_Parents[0].m_House == baby.m_House);
+            Assert.Contains(baby, baby.m_Family.m_Children);
 
             Host.Game.Frames(70);
             Jump(baby.m_DoB.AddMonths(1).AddDays(1 - baby.m_DoB.Day), 70);
@@ -221,7 +223,7 @@ namespace Game.Tests
             var before = People.m_Population.ToList();
             for (int i = 0; i < 10; i++) Jump(Manager.m_CurrDate.AddYears(5).AddMonths(1), 3);
             Assert.Contains(before, h => h.m_Dead);
-            var lists = new List<IEnumerable<Human>> { People.m_Population, People.m_Single, People.m_Homeless, People.m_UnEmployed, People.m_NoWorker };
+            var lists = new List<IEnumerable<Human>> { People.m_Population, People.m_Single, People.m_HasFamily, People.m_Homeless, People.m_UnEmployed, People.m_NoWorker };
             lists.AddRange(People.m_UnSchooled.Values.Concat(People.m_UnAssignedHumans.Values));
             lists.AddRange(Units.m_AllUnits.Select(u => u.m_Workers).Concat(Units.m_AllUnits.Select(u => u.m_LinkedHumansCapacity)));
             lists.AddRange(People.m_Houses.SelectMany(h => h.Apartments));
@@ -297,6 +299,25 @@ namespace Game.Tests
             Assert.Equal(0, People.m_TotalPopulation);
             Assert.Equal(-10, Units.m_FoodHappinessChanging);
             Assert.DoesNotContain(Host.Game.Log, l => l.StartsWith("exception"));
+        }
+
+        [Fact]
+        public void SchoolingNeverFallsAndTheHomelessWaitingFirstTakeNoSeats()
+        {
+            Load();
+            Year();
+            var reached = People.m_Population.ToDictionary(h => h, h => h.m_Schooling);
+            Year();
+            Assert.All(reached.Where(p => !p.Key.m_Dead), p => Assert.True(p.Key.m_Schooling >= p.Value, p.Key.m_Schooling + " < " + p.Value));
+
+            var school = (EducationUnit)Units.CreateUnit(Types.University, Last(Types.Apartments).m_Position, true);
+            foreach (Human.Schooling level in school.m_AllowedSchooling)
+            {
+                People.m_UnSchooled[level].InsertRange(0, Enumerable.Range(0, school.m_Capacity).Select(i => new Human()));
+            }
+            People.AddSchool(school);
+            Assert.NotEmpty(school.m_Students);
+            Assert.All(school.m_Students, h => Assert.NotNull(h.m_House));
         }
 
         /// <summary>A new colony, for the rules that need no buildings of their own.</summary>

@@ -456,6 +456,7 @@ namespace LorroVel.nStations.Controllers
 									}
 									// The dead leave the waiting and linked lists too.
 									m_Single.Remove(human);
+									m_HasFamily.Remove(human);
 									m_NoWorker.Remove(human);
 									foreach (List<Human> waiting in m_UnSchooled.Values.Concat(m_UnAssignedHumans.Values))
 									{
@@ -664,6 +665,9 @@ namespace LorroVel.nStations.Controllers
 			// 53 out of 100 newborns are female.
 			human.m_Gender = (m_Random.Next(100) < 53 ? Human.Genders.Female : Human.Genders.Male);
 			human.Start();
+			// the baby is one of the family's children
+			family.m_Children.Add(human);
+			human.m_Family = family;
 			// baby goes into the apartment of the first parent
 			if (family.m_Parents[0].m_House != null)
 			{
@@ -696,8 +700,8 @@ namespace LorroVel.nStations.Controllers
 			{
 				if (m_UnSchooled.ContainsKey(schooling)) // if exists students waiting for some education
 				{
-					// check all itens on list educationechool
-					for (int i = 0, countSearchedPeople = educationUnit.m_Students.Count; countSearchedPeople < educationUnit.m_Capacity && m_UnSchooled[schooling].Count > i; countSearchedPeople++)
+					// check all itens on list educationechool; only a seated student takes a seat
+					for (int i = 0, countSearchedPeople = educationUnit.m_Students.Count; countSearchedPeople < educationUnit.m_Capacity && m_UnSchooled[schooling].Count > i;)
 					{
 						if (m_UnSchooled[schooling][i].m_House == null)
 						{
@@ -717,6 +721,7 @@ namespace LorroVel.nStations.Controllers
 							educationUnit.m_Students.Add(m_UnSchooled[schooling][i]);
 							m_UnSchooled[schooling][i].m_School = educationUnit;
 							m_UnSchooled[schooling].RemoveAt(i);
+							countSearchedPeople++;
 						}
 						else
 						{
@@ -733,7 +738,7 @@ namespace LorroVel.nStations.Controllers
 			if (m_UnAssignedHumans.ContainsKey(unit.m_Group)) {
 				// Uses the same indexing scheme as AllocateStudents. The distance multiplier comes
 				// from the CommunicationTower bonus.
-				for (int i = 0, countSearchedPeople = unit.m_LinkedHumansCapacity.Count; countSearchedPeople < unit.m_Capacity && m_UnAssignedHumans[unit.m_Group].Count > i; countSearchedPeople++)
+				for (int i = 0, countSearchedPeople = unit.m_LinkedHumansCapacity.Count; countSearchedPeople < unit.m_Capacity && m_UnAssignedHumans[unit.m_Group].Count > i;)
 				{
 					if (m_UnAssignedHumans[unit.m_Group][i].m_House == null)
 					{
@@ -750,6 +755,7 @@ namespace LorroVel.nStations.Controllers
 					{
 						unit.AddLinkedHuman(m_UnAssignedHumans[unit.m_Group][i]);
 						m_UnAssignedHumans[unit.m_Group].RemoveAt(i);
+						countSearchedPeople++;
 					}
 					else
 					{
@@ -877,6 +883,7 @@ namespace LorroVel.nStations.Controllers
 		public void AssignWork(Human human, BaseUnit bu)
 		{
 			human.m_Work = bu;
+			human.m_Income = bu.m_BaseSalary;
 			bu.m_Workers.Add(human);
 			m_UnEmployed.Remove(human);
 		}

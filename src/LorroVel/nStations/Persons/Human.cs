@@ -453,8 +453,9 @@ namespace LorroVel.nStations.Persons {
       if(currDateTime.AddYears(-newAge) < m_DoB) newAge--;
       var oldSchooling = m_Schooling;
       // Schooling is derived from the previous age, because m_Age is updated on the line below, so
-      // schooling lags a birthday by one update.
+      // schooling lags a birthday by one update. A new draw never lowers what was reached.
       CalculateSchooling();
+      if(m_Schooling < oldSchooling) m_Schooling = oldSchooling;
       var oldAge = m_Age;
       m_Age = (int)newAge;
       if(m_Age > 65) {
