@@ -214,6 +214,7 @@ namespace Game.Tests
                 Assert.Same(couple.m_Parents[0].m_House, couple.m_Parents[1].m_House);
                 Assert.Equal(couple.m_Parents[0].m_AptoNumber, couple.m_Parents[1].m_AptoNumber);
             }
+            Assert.All(People.m_Families.SelectMany(f => f.m_Parents), h => Assert.Equal(Human.MaritalStatus.Married, h.m_MaritalStatus));
         }
 
         [Fact]

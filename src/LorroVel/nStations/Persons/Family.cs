@@ -21,6 +21,7 @@ namespace LorroVel.nStations.Persons {
       // The generated partner always has the opposite gender to the given parent.
       var parent2 = new Human() { m_Gender = parent.m_Gender == Human.Genders.Female ? Human.Genders.Male : Human.Genders.Female }; // Gender for a couple
       parent2.m_Family = this;
+      parent2.m_MaritalStatus = Human.MaritalStatus.Married;
       var chance = m_Random.Next(100);
       // Chance 0–49 gives the same age. 50–79 gives parent age minus (chance - 65), so from 15
       // years older down to 14 years younger. 80–99 gives parent age minus 2*(chance - 90), so
@@ -51,10 +52,9 @@ namespace LorroVel.nStations.Persons {
       }
     }
     /// <summary>
-    /// Does not set m_Family on the members, and m_Oid is left empty because this overload skips
-    /// this().
+    /// Does not set m_Family on the members; m_Oid is a new id, as this() gives.
     /// </summary>
-    public Family(List<Human> parents, List<Human> children) {
+    public Family(List<Human> parents, List<Human> children) : this() {
       m_Parents.AddRange(parents);
       m_Children.AddRange(children);
     }
