@@ -192,11 +192,10 @@ namespace LorroVel.nStations.Units
                         m_CurrentProductionState = ProductionStates.NoIngredients;
                         return;
                     }
-                    else if (available <= item.Value)
+                    else if (available < item.Value)
                     {
                         // The scarcest ingredient sets the ratio. For example, 3 available out of
-                        // 4 needed gives 75, which becomes 0.75 below. An amount exactly equal to
-                        // the need also counts as short, but still gives 100.
+                        // 4 needed gives 75, which becomes 0.75 below.
                         lastMax = System.Math.Min(lastMax, (int)System.Math.Floor((decimal)available * 100 / item.Value));
                         newState = ProductionStates.NotEnoughIngredients;
                     }
@@ -220,13 +219,13 @@ namespace LorroVel.nStations.Units
 
                 // Do we have enough space for all these goods?
                 var didNotProduceMax = sum + m_TotalOccupation > m_CurrentStorageCapacity;
+                // Short of space, the ratio shrinks to what the free space holds.
+                if (didNotProduceMax) lastMax *= (float)(m_CurrentStorageCapacity - m_TotalOccupation) / sum;
 
                 // Compute how much of these goods we'll produce.
                 foreach (var item in m_ProductionSettings.m_Production)
                 {
-                    // This uses lastMax and not the free space, so when space is short the output
-                    // only shrinks if ingredients are scarce too, and the result can still
-                    // overfill storage.
+                    // When space is short, lastMax already holds the free space's share.
                     m_WorkTable[item.Key] = Mathf.RoundToInt(didNotProduceMax ? item.Value * m_OpFactor * lastMax : item.Value * m_OpFactor);
                 }
 
@@ -235,7 +234,7 @@ namespace LorroVel.nStations.Units
                 {
                     foreach (var item in m_ProductionSettings.m_Ingredients)
                     {
-                        m_WorkTable[item.Key] = (int)newState == 0 ? item.Value : Mathf.RoundToInt(item.Value * lastMax);
+                        m_WorkTable[item.Key] = Mathf.RoundToInt(item.Value * lastMax);
                     }
                 }
 
