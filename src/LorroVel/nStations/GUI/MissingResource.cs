@@ -96,7 +96,7 @@ namespace LorroVel.nStations.GUI
 		public GameObject[] m_Resources = new GameObject[7];
 
 		public void SetState(
-			bool noMooney,
+			bool noMoney,
 			bool noWorker,
 			bool noPower,
 			List<BaseUnit.ColonyResources> missingRes
@@ -105,8 +105,8 @@ namespace LorroVel.nStations.GUI
 			//  Determine position of next displayed icon
 			int _nextPosition = -1;
 
-			m_Money.SetActive(noMooney);
-			if (noMooney)
+			m_Money.SetActive(noMoney);
+			if (noMoney)
 			{
 				++_nextPosition;
 				m_Money.transform.localPosition = m_Positions[_nextPosition];
