@@ -1991,7 +1991,7 @@ namespace LorroVel.nStations.Controllers
 			switch (EvaluateDestruction(occupation))
 			{
 				case UnitManager.DestructionPossibilities.OK:
-					m_cursorData = new CursorData(GUIDefs.m_DeployCursor, Vector2.zero - deconstructIconOffsetVector);
+					m_cursorData = new CursorData(GUIDefs.m_DestroyCursor, Vector2.zero - deconstructIconOffsetVector);
 					m_WarningManager.Hide();
 					break;
 				// Removing this unit would leave other ground units disconnected.

@@ -73,7 +73,7 @@ namespace LorroVel.nStations.GUI
         public static Texture2D m_ZoomInCursor = Resources.Load<Texture2D>("Cursors/ZoomIn");
         public static Texture2D m_ZoomOutCursor = Resources.Load<Texture2D>("Cursors/ZoomOut");
         public static Texture2D m_RotateCursor = Resources.Load<Texture2D>("Cursors/Rotate");
-        public static Texture2D m_DeployCursor = Resources.Load<Texture2D>("Cursors/Destroy");
+        public static Texture2D m_DestroyCursor = Resources.Load<Texture2D>("Cursors/Destroy");
 
         public static Texture2D m_CursorClicked = Resources.Load<Texture2D>("Cursors/cursor32b");
 
