@@ -855,7 +855,7 @@ namespace LorroVel.nStations.GUI
 			m_InfoPanel.SetActive(true);			
             // Building names are messages numbered 1000 + type + 1. The first character of the
             // caption text is dropped.
-            m_InfoCaption.text = LocalizationData.GetInstance().GetMessage((LocalizationData.Message.Messages)(1000 + (int)unitType + 1), false).Text.Substring(1);
+            m_InfoCaption.text = LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_None + (int)unitType + 1, false).Text.Substring(1);
 			// The panel follows the mouse horizontally at a fixed screen height of 100.
 			m_InfoPanel.transform.position = new Vector3(Input.mousePosition.x, 100, Input.mousePosition.z);
 
@@ -902,7 +902,7 @@ namespace LorroVel.nStations.GUI
                         {
                             m_Requirements.text += ", ";
                         }
-                        m_Requirements.text += LocalizationData.GetInstance().GetMessage((LocalizationData.Message.Messages)(1000 + (int)unit + 1)).Text;
+                        m_Requirements.text += LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_None + (int)unit + 1).Text;
                     }
                 }
                 // When this returns true, the max-instances message replaces the requirement list.
