@@ -152,7 +152,7 @@ namespace LorroVel.nStations.GUI
             float b = 0.001f;
             // The share of the current mine still available, scaled to the 0.001 step that one
             // mine is worth.
-            float a = (float)((float)m_UnitManager.m_Available[m_Resource] / (float)m_UnitManager.m_StartPoint[m_Resource]) * b;
+            float a = ((float)m_UnitManager.m_Available[m_Resource] / (float)m_UnitManager.m_StartPoint[m_Resource]) * b;
             // Each used mine takes 0.1 point off 100 and the current mine's remaining share fills
             // the last 0.1. Example: 0 used and full reserves give (0.999 + 0.001) * 100 = 100; 10
             // used and half left give (0.989 + 0.0005) * 100 = 98.95.
