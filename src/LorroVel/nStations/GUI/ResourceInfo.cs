@@ -156,7 +156,7 @@ namespace LorroVel.nStations.GUI
             // Each used mine takes 0.1 point off 100 and the current mine's remaining share fills
             // the last 0.1. Example: 0 used and full reserves give (0.999 + 0.001) * 100 = 100; 10
             // used and half left give (0.989 + 0.0005) * 100 = 98.95.
-            float resAverage = ((b * ((1000 - m_UnitManager.m_UsedMines[m_Resource] - 1)) + a)) * 100;
+            float resAverage = ((b * ((ResourceUnit.MAX_MINES - m_UnitManager.m_UsedMines[m_Resource] - 1)) + a)) * 100;
             m_ResRemaining.text = resAverage.ToString("n2") + "% " + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Remaining).Text;
             // The slider shows the consumed share, so it is the inverse of the remaining
             // percentage.
