@@ -266,7 +266,7 @@ namespace LorroVel.nStations.GUI
             Hide();
             // Update refreshes only when the timer is strictly above 1 second, so setting it to 1
             // makes the first refresh happen on the next frame with any positive deltaTime.
-            m_AccumulatedTime = 1;
+            m_AccumulatedTime = m_TimeToUpdate;
             m_InfoType = InfoTypes.Resource;
             m_Resource = resource;
             m_Visible = true;
@@ -393,7 +393,7 @@ namespace LorroVel.nStations.GUI
         public void ShowPower(BaseEventData e)
         {
             Hide();
-            m_AccumulatedTime = 1;
+            m_AccumulatedTime = m_TimeToUpdate;
             m_InfoType = InfoTypes.Power;
             m_Visible = true;
             ShowPanel(m_PowerPanel, TreatPosition(powerPos),true);
@@ -402,7 +402,7 @@ namespace LorroVel.nStations.GUI
         public void ShowNCard(BaseEventData e)
         {
             Hide();
-            m_AccumulatedTime = 1;
+            m_AccumulatedTime = m_TimeToUpdate;
             m_InfoType = InfoTypes.NCard;
             m_Visible = true;
             ShowPanel(m_NCardPanel, TreatPosition(nCardPos), true);
@@ -411,7 +411,7 @@ namespace LorroVel.nStations.GUI
         public void ShowPopulation(BaseEventData e)
         {
             Hide();
-            m_AccumulatedTime = 1;
+            m_AccumulatedTime = m_TimeToUpdate;
             m_InfoType = InfoTypes.Population;
             m_Visible = true;
             // Must follow Hide, which turns the mood icons off.
