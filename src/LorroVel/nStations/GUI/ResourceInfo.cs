@@ -149,18 +149,18 @@ namespace LorroVel.nStations.GUI
             // must keep the same order as ColonyResources, starting at Water.
             m_ResourceNameText.text = LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Water + (int)m_Resource).Text;
 
-            float b = 0.001f;
+            float mineShare = 0.001f;
             // The share of the current mine still available, scaled to the 0.001 step that one
             // mine is worth.
-            float a = ((float)m_UnitManager.m_Available[m_Resource] / (float)m_UnitManager.m_StartPoint[m_Resource]) * b;
+            float currentMineShare = ((float)m_UnitManager.m_Available[m_Resource] / (float)m_UnitManager.m_StartPoint[m_Resource]) * mineShare;
             // Each used mine takes 0.1 point off 100 and the current mine's remaining share fills
             // the last 0.1. Example: 0 used and full reserves give (0.999 + 0.001) * 100 = 100; 10
             // used and half left give (0.989 + 0.0005) * 100 = 98.95.
-            float resAverage = ((b * ((ResourceUnit.MAX_MINES - m_UnitManager.m_UsedMines[m_Resource] - 1)) + a)) * 100;
-            m_ResRemaining.text = resAverage.ToString("n2") + "% " + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Remaining).Text;
+            float remainingPercent = ((mineShare * ((ResourceUnit.MAX_MINES - m_UnitManager.m_UsedMines[m_Resource] - 1)) + currentMineShare)) * 100;
+            m_ResRemaining.text = remainingPercent.ToString("n2") + "% " + LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_Remaining).Text;
             // The slider shows the consumed share, so it is the inverse of the remaining
             // percentage.
-            m_ResSlider.value = 100 - resAverage;
+            m_ResSlider.value = 100 - remainingPercent;
             m_ResRequiredValue.text = LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_RequiredPerCycle).Text + " - " + UnityFmt.Res2Txt(m_UnitManager.m_RequiredPerCycle[m_Resource]);
             // Cleared on every refresh. This panel shows no available figure.
             m_ResAvailableValue.text = "";
