@@ -1011,7 +1011,7 @@ namespace LorroVel.nStations.GUI
                     // Cells are placed 5 world units apart on X and Z; for example, i=2 and j=3
                     // gives the centre plus (10, 0, 15). Cell (0,0) was already created before the
                     // loop.
-                    Vector3 progressiveCellCenter = new Vector3(cellCenter.x + (i * 5), 0 , cellCenter.z + (j * 5));
+                    Vector3 progressiveCellCenter = new Vector3(cellCenter.x + (i * GridManager.CELL_SIZE), 0 , cellCenter.z + (j * GridManager.CELL_SIZE));
                     gridManager.CalculateMousePositions(unitManager.m_Ghost, progressiveCellCenter, out mousePosition, out position, out endPosition);
 
                     unitManager.CreateUnit(unitManager.m_Ghost.m_UnitType, absUnit.Rotations.Normal, position, endPosition);
