@@ -855,7 +855,7 @@ namespace LorroVel.nStations.GUI
 			m_InfoPanel.SetActive(true);			
             // Building names are messages numbered 1000 + type + 1. The first character of the
             // caption text is dropped.
-            m_InfoCaption.text = LocalizationData.GetInstance().GetMessage((LocalizationData.Message.Messages)(1000 + (int)unitType + 1), false).Text.Substring(1);
+            m_InfoCaption.text = LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_None + (int)unitType + 1, false).Text.Substring(1);
 			// The panel follows the mouse horizontally at a fixed screen height of 100.
 			m_InfoPanel.transform.position = new Vector3(Input.mousePosition.x, 100, Input.mousePosition.z);
 
@@ -902,7 +902,7 @@ namespace LorroVel.nStations.GUI
                         {
                             m_Requirements.text += ", ";
                         }
-                        m_Requirements.text += LocalizationData.GetInstance().GetMessage((LocalizationData.Message.Messages)(1000 + (int)unit + 1)).Text;
+                        m_Requirements.text += LocalizationData.GetInstance().GetMessage(LocalizationData.Message.Messages.HUD_None + (int)unit + 1).Text;
                     }
                 }
                 // When this returns true, the max-instances message replaces the requirement list.
@@ -1011,7 +1011,7 @@ namespace LorroVel.nStations.GUI
                     // Cells are placed 5 world units apart on X and Z; for example, i=2 and j=3
                     // gives the centre plus (10, 0, 15). Cell (0,0) was already created before the
                     // loop.
-                    Vector3 progressiveCellCenter = new Vector3(cellCenter.x + (i * 5), 0 , cellCenter.z + (j * 5));
+                    Vector3 progressiveCellCenter = new Vector3(cellCenter.x + (i * GridManager.CELL_SIZE), 0 , cellCenter.z + (j * GridManager.CELL_SIZE));
                     gridManager.CalculateMousePositions(unitManager.m_Ghost, progressiveCellCenter, out mousePosition, out position, out endPosition);
 
                     unitManager.CreateUnit(unitManager.m_Ghost.m_UnitType, absUnit.Rotations.Normal, position, endPosition);
