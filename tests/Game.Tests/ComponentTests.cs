@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The visual and helper components (J24, J25), each on objects of its own, over frames.</summary>
+    /// <summary>The visual and helper components, each on objects of its own, over frames.</summary>
     public class ComponentTests : IDisposable
     {
         readonly List<(string text, LogType type)> m_Log = new List<(string, LogType)>();
