@@ -10,7 +10,7 @@ public class TwoDEmo : MonoBehaviour
     public bool isOn;
     public float height;
     public Vector3 cellPos;
-    GameObject gonRise;
+    GameObject lastEmoticon;
     /// <summary>
     /// Moves the emitter height units above cellPos and spawns the first icon straight away.
     /// </summary>
@@ -22,8 +22,8 @@ public class TwoDEmo : MonoBehaviour
         transform.position = cellPos + Vector3.up * height;
         m_CurrentSprite = sp;
         timePerGeneration = 1.5f;
-        gonRise = Instantiate(emoticonsPrefab, transform, false);
-        gonRise.GetComponent<SpriteRenderer>().sprite = m_CurrentSprite;
+        lastEmoticon = Instantiate(emoticonsPrefab, transform, false);
+        lastEmoticon.GetComponent<SpriteRenderer>().sprite = m_CurrentSprite;
     }
 
     /// <summary>
@@ -36,7 +36,7 @@ public class TwoDEmo : MonoBehaviour
 
     public void DestroyG()
     {
-        Destroy(gonRise);
+        Destroy(lastEmoticon);
     }
 
     void Update()
@@ -48,8 +48,8 @@ public class TwoDEmo : MonoBehaviour
             if (tempTime >= timePerGeneration)
             {
                 tempTime = 0;
-                gonRise = Instantiate(emoticonsPrefab, transform, false);
-                gonRise.GetComponent<SpriteRenderer>().sprite = m_CurrentSprite;
+                lastEmoticon = Instantiate(emoticonsPrefab, transform, false);
+                lastEmoticon.GetComponent<SpriteRenderer>().sprite = m_CurrentSprite;
             }
         }
     }

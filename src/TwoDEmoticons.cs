@@ -16,8 +16,8 @@ public class TwoDEmoticons : MonoBehaviour
 
     private void OnEnable()
     {
-        GameObject gonRise = Instantiate(emoticonsPrefab, transform, false);
-        gonRise.GetComponent<SpriteRenderer>().sprite = m_CurrentSprite;
+        GameObject emoticon = Instantiate(emoticonsPrefab, transform, false);
+        emoticon.GetComponent<SpriteRenderer>().sprite = m_CurrentSprite;
 
 
     }
@@ -28,8 +28,8 @@ public class TwoDEmoticons : MonoBehaviour
         if (tempTime >= timePerGeneration)
         {
             tempTime = 0;
-            GameObject gonRise = Instantiate(emoticonsPrefab, transform, false);
-            gonRise.GetComponent<SpriteRenderer>().sprite = m_CurrentSprite;
+            GameObject emoticon = Instantiate(emoticonsPrefab, transform, false);
+            emoticon.GetComponent<SpriteRenderer>().sprite = m_CurrentSprite;
         }
     }
 
