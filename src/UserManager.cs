@@ -107,11 +107,11 @@ public class BackendManager : MonoBehaviour
         }
     }
 
-    private void UseByte(byte[] screesh)
+    private void LoadScreenShot(byte[] screenShotData)
     {
-        if (screesh != null)
+        if (screenShotData != null)
         {
-            tex.LoadImage(screesh);
+            tex.LoadImage(screenShotData);
             tex.Apply();
         }
     }
@@ -359,10 +359,10 @@ public class BackendManager : MonoBehaviour
                     Debug.Log("ServerResponse was: " + www.downloadHandler.text);
                 }
 
-                byte[] screesh = www.downloadHandler.data;
-                userCredentials.playerDetails.screesh = screesh;
+                byte[] screenShotData = www.downloadHandler.data;
+                userCredentials.playerDetails.screesh = screenShotData;
                 userCredentials.playerDetails.hasScreenShot = true;
-                Instance.UseByte(screesh);
+                Instance.LoadScreenShot(screenShotData);
             }
         }
     }
