@@ -525,8 +525,8 @@ public class UserCredentials
         {
             playerDetails.data.Add(data);
 
-            var str = JsonUtility.FromJson<UserCredentials>(PlayerPrefs.GetString("UserCredentials", ""));
-            if (str == null)
+            var stored = JsonUtility.FromJson<UserCredentials>(PlayerPrefs.GetString("UserCredentials", ""));
+            if (stored == null)
             {
                 new UserCredentials();
             }
@@ -538,8 +538,8 @@ public class UserCredentials
         {
             Debug.Log("Already has key");
             playerDetails.data[GetIndex(data.key)] = data;
-            var str = JsonUtility.FromJson<UserCredentials>(PlayerPrefs.GetString("UserCredentials", ""));
-            if (str == null)
+            var stored = JsonUtility.FromJson<UserCredentials>(PlayerPrefs.GetString("UserCredentials", ""));
+            if (stored == null)
             {
                 new UserCredentials();
             }
@@ -566,28 +566,28 @@ public class UserCredentials
 
     public int GetIndex(string key)
     {
-        int GotKey = 0;
+        int index = 0;
         for (int i = 0; i < playerDetails.data.Count; i++)
         {
             if (playerDetails.data[i].key == key)
             {
-                GotKey = i;
+                index = i;
             }
         }
-        return GotKey;
+        return index;
     }
 
     public string GetData(string key)
     {
-        string GotKey = "Empty";
+        string value = "Empty";
         for (int i = 0; i < playerDetails.data.Count; i++)
         {
             if (playerDetails.data[i].key == key)
             {
-                GotKey = playerDetails.data[i].data;
+                value = playerDetails.data[i].data;
             }
         }
-        return GotKey;
+        return value;
     }
 }
 
