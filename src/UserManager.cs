@@ -432,13 +432,13 @@ public class BackendManager : MonoBehaviour
                 {
                     www.SetRequestHeader("Content-Type", "application/json");
                     // Send POST request with the Parameters in the right place (not on the url)
-                    string personJson = JsonConvert.SerializeObject(parameters);
+                    string json = JsonConvert.SerializeObject(parameters);
                     if (Application.isEditor)
                     {
-                        Debug.Log("JSON going to Server: " + personJson);
+                        Debug.Log("JSON going to Server: " + json);
                     }
 
-                    var bodyRaw = Encoding.UTF8.GetBytes(personJson);
+                    var bodyRaw = Encoding.UTF8.GetBytes(json);
                     www.uploadHandler = new UploadHandlerRaw(bodyRaw);
                 }
                 yield return www.SendWebRequest();
