@@ -34,18 +34,18 @@ public class IconsNode : MonoBehaviour
 
     public bool IsAllDisabled()
     {
-        bool istrue = true;
+        bool allDisabled = true;
 
         for (int i = 0; i < iconRoot.childCount; i++)
         {
             if (iconRoot.GetChild(i).gameObject.activeSelf == true)
             {
-                istrue = false;
+                allDisabled = false;
                 break;
             }
         }
 
-        return istrue;
+        return allDisabled;
     }
 
     public void DisableAllIcons()
