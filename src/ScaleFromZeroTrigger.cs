@@ -16,7 +16,7 @@ public class ScaleFromZeroTrigger : MonoBehaviour
 
     public Vector3 initScale = Vector3.zero;
     public Vector3 endScale = Vector3.one;
-    Transform selfRect;
+    Transform selfTransform;
     public float scaleSpeed;
     public bool playOnEnable;
     public float heartBeatMagnitude;
@@ -24,7 +24,7 @@ public class ScaleFromZeroTrigger : MonoBehaviour
     public bool ignoreDisable;
     void Awake()
     {
-        selfRect = GetComponent<Transform>();
+        selfTransform = GetComponent<Transform>();
     }
 
     void OnEnable()
@@ -43,7 +43,7 @@ public class ScaleFromZeroTrigger : MonoBehaviour
         {
             onScale.Invoke();
         }
-        selfRect.localScale = initScale;
+        selfTransform.localScale = initScale;
         // Started by name, so StopCoroutine("ScaleAnim") could stop it. Calling this again while
         // it runs starts a second instance.
         StartCoroutine("ScaleAnim");
@@ -70,29 +70,29 @@ public class ScaleFromZeroTrigger : MonoBehaviour
         // Lerp with a factor of scaleSpeed*dt eases out and never lands exactly. The 0.02
         // threshold ends each phase, then the scale snaps to its target. Unscaled time keeps it
         // running while paused.
-        while (Vector3.Distance(selfRect.localScale, endScale * heartBeatMagnitude) > 0.02f)
+        while (Vector3.Distance(selfTransform.localScale, endScale * heartBeatMagnitude) > 0.02f)
         {
-            selfRect.localScale = Vector3.Lerp(selfRect.localScale, endScale * heartBeatMagnitude, scaleSpeed * Time.unscaledDeltaTime);
+            selfTransform.localScale = Vector3.Lerp(selfTransform.localScale, endScale * heartBeatMagnitude, scaleSpeed * Time.unscaledDeltaTime);
             yield return null;
         }
-        while (Vector3.Distance(selfRect.localScale, endScale) > 0.02f)
+        while (Vector3.Distance(selfTransform.localScale, endScale) > 0.02f)
         {
-            selfRect.localScale = Vector3.Lerp(selfRect.localScale, endScale, scaleSpeed * Time.unscaledDeltaTime);
+            selfTransform.localScale = Vector3.Lerp(selfTransform.localScale, endScale, scaleSpeed * Time.unscaledDeltaTime);
             yield return null;
         }
-        selfRect.localScale = endScale;
+        selfTransform.localScale = endScale;
         isTransitioning = false;
     }
 
     IEnumerator ReverseScaleAnim()
     {
         isTransitioning = true;
-        while (Vector3.Distance(selfRect.localScale, Vector3.zero) > 0.02f)
+        while (Vector3.Distance(selfTransform.localScale, Vector3.zero) > 0.02f)
         {
-            selfRect.localScale = Vector3.Lerp(selfRect.localScale, Vector3.zero, scaleSpeed * Time.unscaledDeltaTime);
+            selfTransform.localScale = Vector3.Lerp(selfTransform.localScale, Vector3.zero, scaleSpeed * Time.unscaledDeltaTime);
             yield return null;
         }
-        selfRect.localScale = Vector3.zero;
+        selfTransform.localScale = Vector3.zero;
         isTransitioning = false;
 
         // The object is deactivated only when ignoreDisable is true.
