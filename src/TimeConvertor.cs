@@ -38,65 +38,65 @@ public class TimeConvertor : MonoBehaviour
     /// </summary>
     public static string UpdateTimerLength(int yearTime, int monthTime, int dayTime, int hourTime, int minuteTime, int secondTime)
     {
-        bool hasDelayBeenSet = false;
-        string temp = "";
+        bool hasLeadingUnit = false;
+        string result = "";
         //The Year length is at least 1, Year:month:day 
         if (yearTime != 0)
         {
-            temp = yearTime.ToString("00");
-            hasDelayBeenSet = true;
+            result = yearTime.ToString("00");
+            hasLeadingUnit = true;
         }
-        if (!hasDelayBeenSet && monthTime != 0)
+        if (!hasLeadingUnit && monthTime != 0)
         {
-            temp = monthTime.ToString("00");
-            hasDelayBeenSet = true;
+            result = monthTime.ToString("00");
+            hasLeadingUnit = true;
         }
-        else if (hasDelayBeenSet)
+        else if (hasLeadingUnit)
         {
-            temp += ":" + monthTime.ToString("00");
+            result += ":" + monthTime.ToString("00");
         }
 
-        if (!hasDelayBeenSet && dayTime != 0)
+        if (!hasLeadingUnit && dayTime != 0)
         {
-            temp = dayTime.ToString("00");
-            hasDelayBeenSet = true;
+            result = dayTime.ToString("00");
+            hasLeadingUnit = true;
         }
-        else if (hasDelayBeenSet)
+        else if (hasLeadingUnit)
         {
-            temp += ":" + dayTime.ToString("00");
+            result += ":" + dayTime.ToString("00");
         }
 
         //The date is at least 1, day:hour:min
-        if (!hasDelayBeenSet && hourTime != 0)
+        if (!hasLeadingUnit && hourTime != 0)
         {
-            temp = hourTime.ToString("00");
-            hasDelayBeenSet = true;
+            result = hourTime.ToString("00");
+            hasLeadingUnit = true;
         }
-        else if (hasDelayBeenSet)
+        else if (hasLeadingUnit)
         {
-            temp = temp + ":" + hourTime.ToString("00");
-        }
-
-        if (!hasDelayBeenSet)
-        {
-            temp = minuteTime.ToString("00");
-            hasDelayBeenSet = true;
-        }
-        else if (hasDelayBeenSet)
-        {
-            temp = temp + ":" + minuteTime.ToString("00");
-        }
-        if (!hasDelayBeenSet)
-        {
-            temp = "00:" + secondTime.ToString("00");
-            hasDelayBeenSet = true;
-        }
-        else if (hasDelayBeenSet)
-        {
-            temp = temp + ":" + secondTime.ToString("00");
+            result = result + ":" + hourTime.ToString("00");
         }
 
-        return temp;
+        if (!hasLeadingUnit)
+        {
+            result = minuteTime.ToString("00");
+            hasLeadingUnit = true;
+        }
+        else if (hasLeadingUnit)
+        {
+            result = result + ":" + minuteTime.ToString("00");
+        }
+        if (!hasLeadingUnit)
+        {
+            result = "00:" + secondTime.ToString("00");
+            hasLeadingUnit = true;
+        }
+        else if (hasLeadingUnit)
+        {
+            result = result + ":" + secondTime.ToString("00");
+        }
+
+        return result;
     }
 
 }
