@@ -16,11 +16,11 @@ public class FadeOnEnable : MonoBehaviour
     IEnumerator FadeIn()
     {
         canvasGroup.alpha = 0f;
-        float temp = 0f;
-        while(temp < 1)
+        float alpha = 0f;
+        while(alpha < 1)
         {
-            temp += Time.deltaTime * fadeSpeed;
-            canvasGroup.alpha = temp;
+            alpha += Time.deltaTime * fadeSpeed;
+            canvasGroup.alpha = alpha;
             yield return null;
         }
         canvasGroup.alpha = 1f;
