@@ -37,15 +37,15 @@ public class ScaleSin : MonoBehaviour
     IEnumerator Scale()
     {
         transform.localScale = maxScale * Vector3.one;
-        float temp = 0;
-        // temp runs from -timeOfScalePlay up to 0. The scale is maxScale + temp*sin(temp), so the
+        float phase = 0;
+        // phase runs from -timeOfScalePlay up to 0. The scale is maxScale + phase*sin(phase), so the
         // wobble shrinks towards 0. Example with timeOfScalePlay 3: 3*sin(3) is about 0.42 above
         // maxScale at the start.
-        temp = -timeOfScalePlay;
-        while (temp <= 0)
+        phase = -timeOfScalePlay;
+        while (phase <= 0)
         {
-            temp += elasticScaleSpeed * Time.deltaTime;
-            transform.localScale = Vector3.one * (maxScale + temp * Mathf.Sin(temp));
+            phase += elasticScaleSpeed * Time.deltaTime;
+            transform.localScale = Vector3.one * (maxScale + phase * Mathf.Sin(phase));
             yield return null;
         }
     }
