@@ -19,12 +19,12 @@ public class TopColliders : MonoBehaviour
     public GameObject GetTopGO()
     {
 
-        RaycastHit[] hit;
-        hit = Physics.RaycastAll(point, Vector3.up,100);
-        System.Array.Sort(hit, (a, b) => a.distance.CompareTo(b.distance));
-        if (hit.Length > 0)
+        RaycastHit[] hits;
+        hits = Physics.RaycastAll(point, Vector3.up,100);
+        System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
+        if (hits.Length > 0)
         {
-            return hit[hit.Length - 1].collider.gameObject;
+            return hits[hits.Length - 1].collider.gameObject;
         }
         return null;
     }
