@@ -71,10 +71,10 @@ public class PlotData : MonoBehaviour
             if(colorRequests[i].color == color)
             {
                 colorRequests.RemoveAt(i);
-                ColorRequest cr = new ColorRequest();
-                cr.color = color;
-                cr.width = width;
-                colorRequests.Add(cr);
+                ColorRequest movedRequest = new ColorRequest();
+                movedRequest.color = color;
+                movedRequest.width = width;
+                colorRequests.Add(movedRequest);
                 outLineScript.enabled = true;
                 outLineScript.OutlineColor = color;
                 outLineScript.OutlineWidth = width;
@@ -84,10 +84,10 @@ public class PlotData : MonoBehaviour
         outLineScript.enabled = true;
         outLineScript.OutlineColor = color;
         outLineScript.OutlineWidth = width;
-        ColorRequest cr1 = new ColorRequest();
-        cr1.color = color;
-        cr1.width = width;
-        colorRequests.Add(cr1);
+        ColorRequest newRequest = new ColorRequest();
+        newRequest.color = color;
+        newRequest.width = width;
+        colorRequests.Add(newRequest);
     }
     /// <summary>
     /// Removes only the first request of that colour. The outline then falls back to the previous
