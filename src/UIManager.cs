@@ -25,8 +25,7 @@ public class UIManager : MonoBehaviour
 
         loading = GetScreen("Loading");
 
-        var landScreen = GetScreen("Login");
-        OpenScreen(landScreen);
+        OpenScreen(GetScreen("Login"));
 
         var userDetails = JsonUtility.FromJson<UserCredentials>(PlayerPrefs.GetString("UserCredentials", ""));
         if (userDetails != null && BackendManager.Instance.autoLogin)
