@@ -12,9 +12,9 @@ public class BuildingWorldUI : MonoBehaviour
     /// The level bars take the values in a different order, so the arguments are passed joy,
     /// pollution, health.
     /// </summary>
-    public void InitialiseLevelReachness(float health, float joy, float pollution, bool rockExtarctorIsNeighbour)
+    public void InitialiseLevelReachness(float health, float joy, float pollution, bool showPollution)
     {
-        levelReachnessUtil.InitialiseLevelReachnessUI(joy, pollution, health, rockExtarctorIsNeighbour);
+        levelReachnessUtil.InitialiseLevelReachnessUI(joy, pollution, health, showPollution);
     }
 
     void Start()
