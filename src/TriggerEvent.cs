@@ -1,3 +1,4 @@
+using LorroVel.nStations.FrameWork;
 using UnityEngine;
 
 /// <summary>
@@ -29,11 +30,11 @@ public class TriggerEvent : MonoBehaviour
     private void CheckForMouseUps()
     {
 
-        if (!Input.GetMouseButton(0))
+        if (!Input.GetMouseButton(UnityDefs.MOUSE_LEFT_BUTTON))
         {
             isLeftMouseButtonDragging = false;
         }
-        if (!Input.GetMouseButton(1))
+        if (!Input.GetMouseButton(UnityDefs.MOUSE_RIGHT_BUTTON))
         {
             isRightMouseButtonDragging = false;
         }
@@ -63,7 +64,7 @@ public class TriggerEvent : MonoBehaviour
         }
         // Pressing this button while another is already dragging hands the drag over to it at
         // once.
-        if (Input.GetMouseButtonDown(0))
+        if (Input.GetMouseButtonDown(UnityDefs.MOUSE_LEFT_BUTTON))
         {
             mouseOrigin = initialPointOfClick = Input.mousePosition;
             isLeftMouseButtonDragging = false;
@@ -75,7 +76,7 @@ public class TriggerEvent : MonoBehaviour
                 return;
             }
         }
-        if (Input.GetMouseButton(0))
+        if (Input.GetMouseButton(UnityDefs.MOUSE_LEFT_BUTTON))
         {
             // The distance is measured from the press point, not from the previous frame. Once
             // reached, this button becomes the only one dragging.
@@ -99,7 +100,7 @@ public class TriggerEvent : MonoBehaviour
         {
             return;
         }
-        if (Input.GetMouseButtonDown(1))
+        if (Input.GetMouseButtonDown(UnityDefs.MOUSE_RIGHT_BUTTON))
         {
             mouseOrigin = initialPointOfClick = Input.mousePosition;
             isRightMouseButtonDragging = false;
@@ -111,7 +112,7 @@ public class TriggerEvent : MonoBehaviour
                 return;
             }
         }
-        if (Input.GetMouseButton(1))
+        if (Input.GetMouseButton(UnityDefs.MOUSE_RIGHT_BUTTON))
         {
             if (Vector2.Distance(initialPointOfClick, Input.mousePosition) >= thresholdDistanceForRegisteringDrag)
             {
