@@ -59,34 +59,34 @@ public class SavingAnimation : MonoBehaviour
         if (!m_Animated) return;
         // Rotate the disc
 
-        float discSpeed = m_DiscSpeed * 360.0f * Time.deltaTime;
-		if (discSpeed > 360.0f)
+        float discAngle = m_DiscSpeed * 360.0f * Time.deltaTime;
+		if (discAngle > 360.0f)
 		{
-			discSpeed -= 360.0f;
+			discAngle -= 360.0f;
 		}
-		m_Disc.transform.Rotate(0.0f, 0.0f, -discSpeed);
+		m_Disc.transform.Rotate(0.0f, 0.0f, -discAngle);
 
         // Move the arrow
 
-        float delta = m_Arrow.transform.position.y + (m_ArrowSignal * m_ArrowFreq * m_ArrowSpeed * Time.deltaTime);
+        float arrowY = m_Arrow.transform.position.y + (m_ArrowSignal * m_ArrowFreq * m_ArrowSpeed * Time.deltaTime);
 		if (m_ArrowSignal < 0.0f)
 		{
-			if (delta < m_EndY)
+			if (arrowY < m_EndY)
 			{
-				float diff = Mathf.Abs(delta - m_EndY);
-				delta = m_EndY + diff;
+				float diff = Mathf.Abs(arrowY - m_EndY);
+				arrowY = m_EndY + diff;
 				m_ArrowSignal = 1.0f;
 			}
 		}
 		else
 		{
-			if (delta > m_StartY)
+			if (arrowY > m_StartY)
 			{
-				float diff = Mathf.Abs(delta - m_StartY);
-				delta = m_StartY - diff;
+				float diff = Mathf.Abs(arrowY - m_StartY);
+				arrowY = m_StartY - diff;
 				m_ArrowSignal = -1.0f;
 			}
 		}
-		m_Arrow.transform.position = new Vector3(m_Arrow.transform.position.x, delta, m_Arrow.transform.position.z);
+		m_Arrow.transform.position = new Vector3(m_Arrow.transform.position.x, arrowY, m_Arrow.transform.position.z);
     }
 }
