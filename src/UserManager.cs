@@ -107,11 +107,11 @@ public class BackendManager : MonoBehaviour
         }
     }
 
-    private void UseByte(byte[] screesh)
+    private void LoadScreenShot(byte[] screenShotData)
     {
-        if (screesh != null)
+        if (screenShotData != null)
         {
-            tex.LoadImage(screesh);
+            tex.LoadImage(screenShotData);
             tex.Apply();
         }
     }
@@ -359,10 +359,10 @@ public class BackendManager : MonoBehaviour
                     Debug.Log("ServerResponse was: " + www.downloadHandler.text);
                 }
 
-                byte[] screesh = www.downloadHandler.data;
-                userCredentials.playerDetails.screesh = screesh;
+                byte[] screenShotData = www.downloadHandler.data;
+                userCredentials.playerDetails.screesh = screenShotData;
                 userCredentials.playerDetails.hasScreenShot = true;
-                Instance.UseByte(screesh);
+                Instance.LoadScreenShot(screenShotData);
             }
         }
     }
@@ -432,13 +432,13 @@ public class BackendManager : MonoBehaviour
                 {
                     www.SetRequestHeader("Content-Type", "application/json");
                     // Send POST request with the Parameters in the right place (not on the url)
-                    string personJson = JsonConvert.SerializeObject(parameters);
+                    string json = JsonConvert.SerializeObject(parameters);
                     if (Application.isEditor)
                     {
-                        Debug.Log("JSON going to Server: " + personJson);
+                        Debug.Log("JSON going to Server: " + json);
                     }
 
-                    var bodyRaw = Encoding.UTF8.GetBytes(personJson);
+                    var bodyRaw = Encoding.UTF8.GetBytes(json);
                     www.uploadHandler = new UploadHandlerRaw(bodyRaw);
                 }
                 yield return www.SendWebRequest();
@@ -525,8 +525,8 @@ public class UserCredentials
         {
             playerDetails.data.Add(data);
 
-            var str = JsonUtility.FromJson<UserCredentials>(PlayerPrefs.GetString("UserCredentials", ""));
-            if (str == null)
+            var stored = JsonUtility.FromJson<UserCredentials>(PlayerPrefs.GetString("UserCredentials", ""));
+            if (stored == null)
             {
                 new UserCredentials();
             }
@@ -538,8 +538,8 @@ public class UserCredentials
         {
             Debug.Log("Already has key");
             playerDetails.data[GetIndex(data.key)] = data;
-            var str = JsonUtility.FromJson<UserCredentials>(PlayerPrefs.GetString("UserCredentials", ""));
-            if (str == null)
+            var stored = JsonUtility.FromJson<UserCredentials>(PlayerPrefs.GetString("UserCredentials", ""));
+            if (stored == null)
             {
                 new UserCredentials();
             }
@@ -566,28 +566,28 @@ public class UserCredentials
 
     public int GetIndex(string key)
     {
-        int GotKey = 0;
+        int index = 0;
         for (int i = 0; i < playerDetails.data.Count; i++)
         {
             if (playerDetails.data[i].key == key)
             {
-                GotKey = i;
+                index = i;
             }
         }
-        return GotKey;
+        return index;
     }
 
     public string GetData(string key)
     {
-        string GotKey = "Empty";
+        string value = "Empty";
         for (int i = 0; i < playerDetails.data.Count; i++)
         {
             if (playerDetails.data[i].key == key)
             {
-                GotKey = playerDetails.data[i].data;
+                value = playerDetails.data[i].data;
             }
         }
-        return GotKey;
+        return value;
     }
 }
 
