@@ -84,16 +84,16 @@ namespace LorroVel.nStations.Controllers
         /// </summary>
         public bool IsAllDisabled()
         {
-            bool hasActive = true;
+            bool allDisabled = true;
             for (int i = 0; i < iconRoot.childCount; i++)
             {
                 if (iconRoot.GetChild(i).gameObject.activeSelf)
                 {
-                    hasActive = false;
+                    allDisabled = false;
                     break;
                 }
             }
-            return hasActive;
+            return allDisabled;
         }
     }
 }
