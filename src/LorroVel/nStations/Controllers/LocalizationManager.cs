@@ -8,9 +8,8 @@ namespace LorroVel.nStations.Controllers {
     public UnityEngine.UI.Text m_Tutorial;
 
     public void SaveLanguage() {
-      LocalizationData locData = new LocalizationData();
       // Saves a new LocalizationData under the language name typed into the input field.
-      locData.SaveAs(m_LanguageInput.text, null);
+      new LocalizationData().SaveAs(m_LanguageInput.text, null);
     }
 
     public void LoadLanguage() {
