@@ -102,16 +102,16 @@ namespace LorroVel.nStations.Controllers
                 transform.RotateAround(transform.position, transform.right, -pos.y * turnSpeed); // Y movement is used to rotate around the local x axis
 
                 // Vertical angle (transform.eulerAngles.x)
-                float minMAxVerticalAngle = transform.eulerAngles.x;
+                float verticalAngle = transform.eulerAngles.x;
                 // Above the horizon the angle wraps to near 360; read it as negative so it clamps at minAngle
-                if (minMAxVerticalAngle > 180) minMAxVerticalAngle -= 360;
+                if (verticalAngle > 180) verticalAngle -= 360;
 
                 // Limit camera not to do a loop
-                if (minMAxVerticalAngle < minAngle) minMAxVerticalAngle = minAngle;
-                else if (minMAxVerticalAngle > maxAngle) minMAxVerticalAngle = maxAngle;
+                if (verticalAngle < minAngle) verticalAngle = minAngle;
+                else if (verticalAngle > maxAngle) verticalAngle = maxAngle;
 
                 // Used world Vector3.up to forcefully make the camera angle always keep looking to the ground, without it the rotation happens on the local axis and can end upside down
-                transform.eulerAngles = new Vector3(minMAxVerticalAngle, transform.eulerAngles.y, transform.eulerAngles.z);
+                transform.eulerAngles = new Vector3(verticalAngle, transform.eulerAngles.y, transform.eulerAngles.z);
                 // Yaw turns around world up rather than the local up axis, so the horizon stays
                 // level after the pitch clamp.
                 transform.RotateAround(transform.position, Vector3.up, pos.x * turnSpeed); // X moviment (y) is used to rotate around around the y axis in world space (horizontal)
