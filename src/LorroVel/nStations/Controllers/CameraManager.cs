@@ -187,20 +187,18 @@ namespace LorroVel.nStations.Controllers
 
                 // Range updated from the panning movement at above describe methods
                 float xRangePanning = transform.position.x;
-                float yRangePanning = transform.position.z;
-                // The y/z names are swapped: yRangePanning holds world Z and zRangePanning holds
-                // world Y, and the constructor below puts them back in X, Y, Z order.
-                float zRangePanning = transform.position.y;
+                float zRangePanning = transform.position.z;
+                float yRangePanning = transform.position.y;
                 // X and Z are clamped to a square of side 2 * maxPanningMovement around the world
                 // origin. Height was already clamped above.
                 if (xRangePanning < -maxPanningMovement) xRangePanning = -maxPanningMovement;
                 else if (xRangePanning > maxPanningMovement) xRangePanning = maxPanningMovement;
 
-                if (yRangePanning < -maxPanningMovement) yRangePanning = -maxPanningMovement;
-                else if (yRangePanning > maxPanningMovement) yRangePanning = maxPanningMovement;
+                if (zRangePanning < -maxPanningMovement) zRangePanning = -maxPanningMovement;
+                else if (zRangePanning > maxPanningMovement) zRangePanning = maxPanningMovement;
 
                 // Set Camera with adjusted Values.
-                transform.position = new Vector3(xRangePanning, zRangePanning, yRangePanning);
+                transform.position = new Vector3(xRangePanning, yRangePanning, zRangePanning);
 
                 // When several actions run at once, the cursor priority is pan, then rotate, then
                 // zoom.
