@@ -366,9 +366,9 @@ namespace LorroVel.nStations.Controllers
             // AdmLevel is divided by 100 and by 30 days. Example: 300 employed, happiness 50 and a
             // root of 4 give 60000 / 3000 = 20.
             float unitMultiplierFactor = Mathf.Sqrt(m_UnitManager.m_MultiPoints * m_UnitManager.m_AdmLevel);
-            int minValue = Mathf.RoundToInt((m_PopulationManager.m_EmployedCount * populationMultiplierFactor * unitMultiplierFactor) / 100.0f / 30.0f); // 30 days per month
+            int income = Mathf.RoundToInt((m_PopulationManager.m_EmployedCount * populationMultiplierFactor * unitMultiplierFactor) / 100.0f / 30.0f); // 30 days per month
             m_IncomeManager.UpdateExpenses(m_UnitManager.m_UnitCosts);
-            m_IncomeManager.UpdateIncome(minValue);
+            m_IncomeManager.UpdateIncome(income);
         }
 
 
