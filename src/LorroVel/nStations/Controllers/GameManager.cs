@@ -579,10 +579,10 @@ namespace LorroVel.nStations.Controllers
 
             // ReSharper disable once UseObjectOrCollectionInitializer
             Dictionary<System.Guid, BaseUnit> units = new Dictionary<System.Guid, BaseUnit>();
-            foreach (GameData.UnitPtr unitPtd in m_GameData.m_Units)
+            foreach (GameData.UnitPtr unitPtr in m_GameData.m_Units)
             {
                 // A duplicate unit id in the save would throw here and stop loading.
-                units.Add(unitPtd.m_Oid, m_UnitManager.Restore(unitPtd, humans, m_PopulationManager));
+                units.Add(unitPtr.m_Oid, m_UnitManager.Restore(unitPtr, humans, m_PopulationManager));
             }
 
             // An empty or missing mine record is replaced with a new ResourceUnit.
