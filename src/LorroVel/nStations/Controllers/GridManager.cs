@@ -187,7 +187,7 @@ namespace LorroVel.nStations.Controllers
         public class AverageBuildingHumanData
         {
             BaseUnit owner;
-            int averageHappiness;
+            int totalHappiness;
             int totalHuman;
             float waste;
             float market;
@@ -213,7 +213,7 @@ namespace LorroVel.nStations.Controllers
                 {
                     if (totalHuman != 0)
                     {
-                        return (averageHappiness * 100) / totalHuman;
+                        return (totalHappiness * 100) / totalHuman;
                     }
                     else
                     {
@@ -317,7 +317,7 @@ namespace LorroVel.nStations.Controllers
             {
                 totalHuman = 0;
                 waste = 0;
-                averageHappiness = 0;
+                totalHappiness = 0;
                 missingSchools.Clear();
                 foreach (Human.HappinessComponents hc in Enum.GetValues(typeof(Human.HappinessComponents)))
                 {
@@ -407,7 +407,7 @@ namespace LorroVel.nStations.Controllers
                     }
                 }
 
-                averageHappiness += human.m_Happiness;
+                totalHappiness += human.m_Happiness;
                 totalStudents[human.m_Schooling]++;
                 if (human.m_School != null)
                 {
