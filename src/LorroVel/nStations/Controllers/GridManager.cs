@@ -715,31 +715,31 @@ namespace LorroVel.nStations.Controllers
         }
 
         /// <summary>
-        /// The vectorInt argument is the parent (minimum x, z) cell. x and y give the footprint in
+        /// The parentCell argument is the parent (minimum x, z) cell. x and y give the footprint in
         /// cells, extending in the +x and +z directions. Ground only marks its own cell and does
         /// not change m_UnitType; a building marks every footprint cell and then links neighbours.
         /// </summary>
-        public void UpdateOccupation(Cell vectorInt, BaseUnit bu, UnitManager.UnitTypes unitType, int x, int y)
+        public void UpdateOccupation(Cell parentCell, BaseUnit bu, UnitManager.UnitTypes unitType, int x, int y)
         {
             Cell cell;
-            if (!m_Occupations.ContainsKey(vectorInt))
+            if (!m_Occupations.ContainsKey(parentCell))
             {
-                m_Occupations.Add(vectorInt, new Occupation());
+                m_Occupations.Add(parentCell, new Occupation());
             }
 
-            m_Occupations[vectorInt].m_ParentLink = vectorInt;
+            m_Occupations[parentCell].m_ParentLink = parentCell;
 
             if (unitType == UnitManager.UnitTypes.Ground)
             {
-                m_Occupations[vectorInt].m_Ground = (GroundUnit)bu;
+                m_Occupations[parentCell].m_Ground = (GroundUnit)bu;
             }
             else
             {
-                m_Occupations[vectorInt].m_Building = bu;
-                m_Occupations[vectorInt].m_UnitType = unitType;
+                m_Occupations[parentCell].m_Building = bu;
+                m_Occupations[parentCell].m_UnitType = unitType;
                 //Ocupa todas as posições lincadas ao building
                 List<Cell> linked = new List<Cell>();
-                linked.Add(vectorInt);
+                linked.Add(parentCell);
                 // With x or y equal to 0 only the parent cell is marked, but neighbours are still
                 // linked from it.
                 for (int i = 0; i < x; i++)
@@ -750,21 +750,21 @@ namespace LorroVel.nStations.Controllers
                         // the child cells point back to it through m_ParentLink.
                         if (!(i == 0 && j == 0))
                         {
-                            cell = new Cell(vectorInt.x + i, vectorInt.z + j);
+                            cell = new Cell(parentCell.x + i, parentCell.z + j);
                             if (!m_Occupations.ContainsKey(cell))
                             {
                                 m_Occupations.Add(cell, new Occupation());
                             }
 
-                                if (!m_Occupations[vectorInt].m_LinkedCells.Contains(cell))
+                                if (!m_Occupations[parentCell].m_LinkedCells.Contains(cell))
                                 {
-                                    m_Occupations[vectorInt].m_LinkedCells.Add(cell);
+                                    m_Occupations[parentCell].m_LinkedCells.Add(cell);
                                 }
 
-                                m_Occupations[cell].m_ParentLink = vectorInt;
+                                m_Occupations[cell].m_ParentLink = parentCell;
                                 m_Occupations[cell].m_UnitType = unitType;
                                 //use parent height
-                                m_Occupations[cell].m_Height = m_Occupations[vectorInt].m_Height;
+                                m_Occupations[cell].m_Height = m_Occupations[parentCell].m_Height;
                                 m_Occupations[cell].m_Building = bu;
                                 linked.Add(cell);
                             
