@@ -885,26 +885,25 @@ namespace LorroVel.nStations.Controllers
 
         public bool IsEmpty(Vector3 position)
         {
-            Cell vectorInt = V3toV2Int(position);
-            return IsEmpty(vectorInt);
+            return IsEmpty(V3toV2Int(position));
         }
 
         /// <summary>
         /// A cell counts as empty when it has no ground, even if an entry for it exists.
         /// </summary>
-        public bool IsEmpty(Cell vectorInt)
+        public bool IsEmpty(Cell cell)
         {
-            return !m_Occupations.ContainsKey(vectorInt) || !m_Occupations[vectorInt].m_HasGround;
+            return !m_Occupations.ContainsKey(cell) || !m_Occupations[cell].m_HasGround;
         }
 
         public bool HasEmpty(Vector3 position, int x, int z)
         {
-            Cell vectorInt = V3toV2Int(position);
+            Cell parentCell = V3toV2Int(position);
             for (int i = 0; i < x; i++)
             {
                 for (int j = 0; j < z; j++)
                 {
-                    Cell cell = new Cell(vectorInt.x + i, vectorInt.z + j);
+                    Cell cell = new Cell(parentCell.x + i, parentCell.z + j);
                     if (IsEmpty(cell))
                     {
                         return true;
@@ -916,12 +915,12 @@ namespace LorroVel.nStations.Controllers
 
         public bool HasGroundOnly(Vector3 position, int x, int z)
         {
-            Cell vectorInt = V3toV2Int(position);
+            Cell parentCell = V3toV2Int(position);
             for (int i = 0; i < x; i++)
             {
                 for (int j = 0; j < z; j++)
                 {
-                    Cell cell = new Cell(vectorInt.x + i, vectorInt.z + j);
+                    Cell cell = new Cell(parentCell.x + i, parentCell.z + j);
                     // After IsEmpty returns false the cell exists and has ground, so the second
                     // test never decides anything and the indexer is safe.
                     if (IsEmpty(cell) || !m_Occupations[cell].m_HasGround)
@@ -939,12 +938,12 @@ namespace LorroVel.nStations.Controllers
 
         public bool IsGroundReady(Vector3 position, int x, int z)
         {
-            Cell vectorInt = V3toV2Int(position);
+            Cell parentCell = V3toV2Int(position);
             for (int i = 0; i < x; i++)
             {
                 for (int j = 0; j < z; j++)
                 {
-                    Cell cell = new Cell(vectorInt.x + i, vectorInt.z + j);
+                    Cell cell = new Cell(parentCell.x + i, parentCell.z + j);
                     if (IsEmpty(cell) || !m_Occupations[cell].m_HasGround)
                     {
                         return false;
@@ -965,8 +964,8 @@ namespace LorroVel.nStations.Controllers
 
         public bool HasGroundAround(Vector3 position)
         {
-            Cell vectorInt = V3toV2Int(position);
-            return !IsEmpty(new Cell(vectorInt.x - 1, vectorInt.z)) || !IsEmpty(new Cell(vectorInt.x + 1, vectorInt.z)) || !IsEmpty(new Cell(vectorInt.x, vectorInt.z - 1)) || !IsEmpty(new Cell(vectorInt.x, vectorInt.z + 1));
+            Cell cell = V3toV2Int(position);
+            return !IsEmpty(new Cell(cell.x - 1, cell.z)) || !IsEmpty(new Cell(cell.x + 1, cell.z)) || !IsEmpty(new Cell(cell.x, cell.z - 1)) || !IsEmpty(new Cell(cell.x, cell.z + 1));
         }
 
         public List<Cell> GetNeighboors(Cell cell)
