@@ -873,12 +873,12 @@ namespace LorroVel.nStations.Controllers
             foreach (Cell cell in occupation.m_LinkedCells)
             {
                 // The indexer throws if a linked cell was removed from m_Occupations on its own.
-                Occupation newOccupation = m_Occupations[cell];
-                newOccupation.m_Building = null;
-                newOccupation.m_ParentLink = cell;
+                Occupation linkedOccupation = m_Occupations[cell];
+                linkedOccupation.m_Building = null;
+                linkedOccupation.m_ParentLink = cell;
                 //use parent height
-                newOccupation.m_Height = occupation.m_Height;
-                newOccupation.m_UnitType = UnitManager.UnitTypes.Ground;
+                linkedOccupation.m_Height = occupation.m_Height;
+                linkedOccupation.m_UnitType = UnitManager.UnitTypes.Ground;
             }
             occupation.m_LinkedCells.Clear();
         }
