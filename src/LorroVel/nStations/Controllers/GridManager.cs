@@ -557,10 +557,10 @@ namespace LorroVel.nStations.Controllers
                         {
                             Cell cell;
                         
-                            BuildingColliderScript s = hitInfo.collider.GetComponent<BuildingColliderScript>();
-                            if (s != null)
+                            BuildingColliderScript colliderScript = hitInfo.collider.GetComponent<BuildingColliderScript>();
+                            if (colliderScript != null)
                             {
-                                cell = s.GetPlotData()._cellData;
+                                cell = colliderScript.GetPlotData()._cellData;
                             }
                             else
                             {
@@ -587,15 +587,15 @@ namespace LorroVel.nStations.Controllers
                                 if (OnDestroyerMoved != null)
                                 {
                                     //Cell had changed?
-                                    if (s != null)
+                                    if (colliderScript != null)
                                     {
-                                        if (m_LastPlotSetted == false || m_LastPlotDataFound != s.GetPlotData())
+                                        if (m_LastPlotSetted == false || m_LastPlotDataFound != colliderScript.GetPlotData())
                                         {
                                             if (m_LastPlotDataFound != null)
                                             {
                                                 m_LastPlotDataFound.HighlightOff(Color.red);
                                             }
-                                            m_LastPlotDataFound = s.GetPlotData();
+                                            m_LastPlotDataFound = colliderScript.GetPlotData();
                                             if (m_LastPlotDataFound.outLineScript.enabled == false)
                                             {
                                                currentlySelectedPlotForDestruction = m_LastPlotDataFound;
@@ -609,9 +609,9 @@ namespace LorroVel.nStations.Controllers
                                     {
                                         m_LastCellFound = cell;
 
-                                        if (s != null)
+                                        if (colliderScript != null)
                                         {
-                                            m_LastPlotDataFound = s.GetPlotData();
+                                            m_LastPlotDataFound = colliderScript.GetPlotData();
                                         }
 
                                         OnDestroyerMoved(this, new CenterCellEventArgs(cell, m_Occupations.ContainsKey(cell) ? m_Occupations[m_Occupations[cell].m_ParentLink] : null));
@@ -620,7 +620,7 @@ namespace LorroVel.nStations.Controllers
                                 }
                             }
                         
-                            if (s == null && m_LastPlotDataFound != null)
+                            if (colliderScript == null && m_LastPlotDataFound != null)
                             {
                                 m_LastPlotDataFound.HighlightOff(Color.red);
                                 m_LastPlotDataFound = null;
