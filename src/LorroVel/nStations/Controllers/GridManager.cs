@@ -1033,23 +1033,23 @@ namespace LorroVel.nStations.Controllers
         /// filled grid can leave duplicates. Every non-empty Guid must be present in units, or the
         /// lookup throws.
         /// </summary>
-        public void Restore(Cell cell, GridOccupationPtr o, Dictionary<Guid, BaseUnit> units)
+        public void Restore(Cell cell, GridOccupationPtr occupationPtr, Dictionary<Guid, BaseUnit> units)
         {
             if (!m_Occupations.ContainsKey(cell))
             {
                 m_Occupations.Add(cell, new Occupation());
             }
-            m_Occupations[cell].m_Height = o.m_Height;
-            m_Occupations[cell].m_LinkedCells.AddRange(o.m_LinkedCells);
-            m_Occupations[cell].m_ParentLink = o.m_ParentLink;
-            m_Occupations[cell].m_UnitType = o.m_UnitType;
-            if (o.m_Ground != Guid.Empty)
+            m_Occupations[cell].m_Height = occupationPtr.m_Height;
+            m_Occupations[cell].m_LinkedCells.AddRange(occupationPtr.m_LinkedCells);
+            m_Occupations[cell].m_ParentLink = occupationPtr.m_ParentLink;
+            m_Occupations[cell].m_UnitType = occupationPtr.m_UnitType;
+            if (occupationPtr.m_Ground != Guid.Empty)
             {
-                m_Occupations[cell].m_Ground = (GroundUnit)units[o.m_Ground];
+                m_Occupations[cell].m_Ground = (GroundUnit)units[occupationPtr.m_Ground];
             }
-            if (o.m_Building != Guid.Empty)
+            if (occupationPtr.m_Building != Guid.Empty)
             {
-                m_Occupations[cell].m_Building = units[o.m_Building];
+                m_Occupations[cell].m_Building = units[occupationPtr.m_Building];
             }
         }
     }
