@@ -1068,9 +1068,9 @@ namespace LorroVel.nStations.Controllers
 			baseUnit.RemoveLinkedHumans();
 		}
 
-		public Human Restore(HumanPtr h, DateTime currDateTime)
+		public Human Restore(HumanPtr humanPtr, DateTime currDateTime)
 		{
-			Human human = new Human(h, currDateTime);
+			Human human = new Human(humanPtr, currDateTime);
 			AddHuman(human);
 			return human;
 		}
