@@ -1125,8 +1125,7 @@ namespace LorroVel.nStations.Controllers
 		{
 			if (sender is LiveableUnit)
 			{
-				LiveableUnit liveableUnit = (LiveableUnit)sender;
-				ShareApartments(liveableUnit);
+				ShareApartments((LiveableUnit)sender);
 			}
 			else if (sender is EducationUnit)
 			{
