@@ -794,9 +794,9 @@ namespace LorroVel.nStations.Controllers
 					{
 						List<Human> otherHumans = new List<Human>();
 						bool arriving = firstHuman.m_Family == null;
-						Family newFamily = arriving ? new Family(firstHuman, m_GameManager.m_CurrDate) : firstHuman.m_Family;
-						if (arriving) m_Families.Add(newFamily);
-						foreach (Human parent in newFamily.m_Parents)
+						Family family = arriving ? new Family(firstHuman, m_GameManager.m_CurrDate) : firstHuman.m_Family;
+						if (arriving) m_Families.Add(family);
+						foreach (Human parent in family.m_Parents)
 						{
 							if (!parent.Equals(firstHuman))
 							{
@@ -804,7 +804,7 @@ namespace LorroVel.nStations.Controllers
 								otherHumans.Add(parent);
 							}
 						}
-						foreach(Human kid in newFamily.m_Children)
+						foreach(Human kid in family.m_Children)
 						{
 							humans.Add(kid);
 							otherHumans.Add(kid);
