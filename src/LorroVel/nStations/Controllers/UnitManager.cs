@@ -206,36 +206,36 @@ namespace LorroVel.nStations.Controllers
 	{
     	get
     	{
-    		int totalFloorsAvailables = m_Unlocked.Count;
-    		if (totalFloorsAvailables < 2) {
+    		int unlockedCount = m_Unlocked.Count;
+    		if (unlockedCount < 2) {
 				return 1;
 			}
-    		if (totalFloorsAvailables < 5) {
+    		if (unlockedCount < 5) {
 				return 2;
 			}
-    		if (totalFloorsAvailables < 8) {
+    		if (unlockedCount < 8) {
 				return 3;
 			}
-    		if (totalFloorsAvailables < 12) {
+    		if (unlockedCount < 12) {
 				return 4;
 			}
-    		if (totalFloorsAvailables < 15) {
+    		if (unlockedCount < 15) {
 				return 5;
 			}
-    		if (totalFloorsAvailables < 18) {
+    		if (unlockedCount < 18) {
 				return 6;
 			}
-    		if (totalFloorsAvailables < 21) {
+    		if (unlockedCount < 21) {
 				return 7;
 			}
     		
-    		if (totalFloorsAvailables < 25) {
+    		if (unlockedCount < 25) {
 				return 10;
 			}
-    		if (totalFloorsAvailables < 30) {
+    		if (unlockedCount < 30) {
 				return 12;
 			}
-    		if (totalFloorsAvailables < 35) {
+    		if (unlockedCount < 35) {
 				return 15;
 			}
 
