@@ -370,15 +370,15 @@ namespace LorroVel.nStations.Controllers
 			}
 		}
 
-		public bool CanConstructObeyMaxCount(UnitTypes unitTypes)
+		public bool CanConstructObeyMaxCount(UnitTypes unitType)
 		{
-			bool hasMaxedFloors = false;
+			bool maxReached = false;
 			// Despite its name, this returns true when the type has already reached its maximum
 			// number of instances, which means it must not be built again.
-			if (m_Units.ContainsKey(unitTypes) && m_Units[unitTypes].Count >= DefaultUnitSettings.GetInstance().m_UnitSettings[unitTypes].m_MaxNumOfInstances) {
-				hasMaxedFloors = true;
+			if (m_Units.ContainsKey(unitType) && m_Units[unitType].Count >= DefaultUnitSettings.GetInstance().m_UnitSettings[unitType].m_MaxNumOfInstances) {
+				maxReached = true;
 			}
-			return hasMaxedFloors;
+			return maxReached;
 		}
 
 		public void UpdateUnlocksFromMaxCount()
