@@ -455,27 +455,27 @@ namespace LorroVel.nStations.Controllers
 
 		/// <summary>
 		/// Returns false while the type is locked, true when none of it is built, and otherwise the
-		/// result of the scan below; despite its name, allactive becomes true as soon as one unit
-		/// of the type is not active.
+		/// result of the scan below; anyInactive becomes true as soon as one unit of the type is
+		/// not active.
 		/// </summary>
-		public bool IsUnitEffectMissing(UnitTypes _unitType)
+		public bool IsUnitEffectMissing(UnitTypes unitType)
 		{
-			if (m_Unlocked.Contains(_unitType))
+			if (m_Unlocked.Contains(unitType))
 			{
 				// after it's Unlocked, 
-				if (m_Units.ContainsKey(_unitType)) // if i have this type of unit
+				if (m_Units.ContainsKey(unitType)) // if i have this type of unit
 				{
-					bool allactive = false;
+					bool anyInactive = false;
 					// start calculateing 
-					for (int i = 0; i < m_Units[_unitType].Count; i++)
+					for (int i = 0; i < m_Units[unitType].Count; i++)
 					{
-						if (!m_Units[_unitType][i].m_Active)
+						if (!m_Units[unitType][i].m_Active)
 						{
-							allactive = true;
+							anyInactive = true;
 							break;
 						}
 					}
-					return allactive;
+					return anyInactive;
 				}
 				else
 				{
