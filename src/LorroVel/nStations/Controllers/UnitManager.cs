@@ -683,21 +683,21 @@ namespace LorroVel.nStations.Controllers
 											// mining stops.
 											if ((2 * m_RequiredPerCycle[eu.m_ResourceType] + m_Available[eu.m_ResourceType] / 10) >= m_Extracted[eu.m_ResourceType])
 											{
-												int q = eu.DoExtraction();
-												int q1 = Mathf.RoundToInt(Mathf.Min(q, m_Available[eu.m_ResourceType]));
-												m_Extracted[eu.m_ResourceType] += q1;
-												m_Available[eu.m_ResourceType] -= q1;
+												int extraction = eu.DoExtraction();
+												int taken = Mathf.RoundToInt(Mathf.Min(extraction, m_Available[eu.m_ResourceType]));
+												m_Extracted[eu.m_ResourceType] += taken;
+												m_Available[eu.m_ResourceType] -= taken;
 												// When the extraction is larger than what remains, a
 												// new deposit is opened: the used-mine count rises
 												// (up to 1000) and available resets to the start
 												// amount before the rest is taken from it.
-												if (q1 < q && m_UsedMines[eu.m_ResourceType] < 1000)
+												if (taken < extraction && m_UsedMines[eu.m_ResourceType] < 1000)
 												{
 													m_UsedMines[eu.m_ResourceType]++;
 													m_Available[eu.m_ResourceType] = m_StartPoint[eu.m_ResourceType];
-													q -= q1;
-													m_Extracted[eu.m_ResourceType] += q;
-													m_Available[eu.m_ResourceType] -= q;
+													extraction -= taken;
+													m_Extracted[eu.m_ResourceType] += extraction;
+													m_Available[eu.m_ResourceType] -= extraction;
 												}
 											}
 											break;
