@@ -723,8 +723,7 @@ namespace LorroVel.nStations.Controllers
 											break;
 
 										case GroupTypes.Production:
-											ProductionUnit pu = (ProductionUnit)bu;
-											pu.Produce(this);
+											((ProductionUnit)bu).Produce(this);
 											break;											
 									}
 
