@@ -1510,7 +1510,7 @@ namespace LorroVel.nStations.Controllers
 		/// The keys must lead to a leaf; an inner node or a null placeholder has no item and throws
 		/// here.
 		/// </summary>
-		public void AddToTreeUnit(List<int> keys, GameObject g, BaseUnit cell)
+		public void AddToTreeUnit(List<int> keys, GameObject g, BaseUnit unit)
 		{
 			TreeUnit temp = buildingTreeUnit;
 
@@ -1518,12 +1518,12 @@ namespace LorroVel.nStations.Controllers
 				temp = temp.children[keys[i]];
 			}
 
-			if (!temp.item.cellInfoList.Contains(cell)) { // do not add if already added
-				temp.item.cellInfoList.Add(cell);
+			if (!temp.item.cellInfoList.Contains(unit)) { // do not add if already added
+				temp.item.cellInfoList.Add(unit);
 			}
 		}
 
-		public void RemoveFromTreeUnit(List<int> keys, GameObject g, BaseUnit cell)
+		public void RemoveFromTreeUnit(List<int> keys, GameObject g, BaseUnit unit)
 		{
 			TreeUnit temp = buildingTreeUnit;
 			
@@ -1531,7 +1531,7 @@ namespace LorroVel.nStations.Controllers
 				temp = temp.children[keys[i]];
 			}
 			
-			temp.item.cellInfoList.Remove(cell);
+			temp.item.cellInfoList.Remove(unit);
 
 			Destroy(g);
 		}
