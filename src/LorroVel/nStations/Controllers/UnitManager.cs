@@ -1608,9 +1608,9 @@ namespace LorroVel.nStations.Controllers
 		{
 			public List<BaseUnit> cellInfoList = new List<BaseUnit>() { };
 
-			public TreeItem(List<BaseUnit> cellInfoDicList)
+			public TreeItem(List<BaseUnit> cellInfoList)
 			{
-				this.cellInfoList = cellInfoDicList;
+				this.cellInfoList = cellInfoList;
 			}
 		}
 
