@@ -1801,58 +1801,58 @@ namespace LorroVel.nStations.Controllers
 
 		public BaseUnit Restore(GameData.UnitPtr unitPtr, Dictionary<Guid, Human> humans, PopulationManager populationManager)
 		{
-			Vector3 tmpPosition = unitPtr.m_Position.ToVector3();
+			Vector3 position = unitPtr.m_Position.ToVector3();
 			// Saved heights above -1 are replaced with the fixed ground or building height.
-			if (tmpPosition.y > -1f) {
-				tmpPosition.y = unitPtr.m_UnitType == UnitTypes.Ground ? -2.311481f : -2f;
+			if (position.y > -1f) {
+				position.y = unitPtr.m_UnitType == UnitTypes.Ground ? -2.311481f : -2f;
 			}
 
-			BaseUnit destRec = CreateUnit(unitPtr.m_UnitType, tmpPosition, true);
+			BaseUnit unit = CreateUnit(unitPtr.m_UnitType, position, true);
 
-			destRec.m_Oid = unitPtr.m_Oid;
-			destRec.m_Level = unitPtr.m_Level;
+			unit.m_Oid = unitPtr.m_Oid;
+			unit.m_Level = unitPtr.m_Level;
 			if (unitPtr.m_LastCapacity > 0) {
-				destRec.m_Capacity = unitPtr.m_LastCapacity;
+				unit.m_Capacity = unitPtr.m_LastCapacity;
 			}
 
-			if (destRec is MultiFloorUnit && unitPtr.m_Floors > 1) {
-				((MultiFloorUnit)destRec).m_NumberOfFloors = unitPtr.m_Floors;
+			if (unit is MultiFloorUnit && unitPtr.m_Floors > 1) {
+				((MultiFloorUnit)unit).m_NumberOfFloors = unitPtr.m_Floors;
 			}
 
-			destRec.FinishLoading();
+			unit.FinishLoading();
 			// A building's cell is its saved pivot, the occupation that is its own parent link.
 			foreach (KeyValuePair<GridManager.Cell, GameData.GridOccupationPtr> pair in m_GameData.m_Occupations) {
-				if (pair.Value.m_Building == unitPtr.m_Oid && pair.Value.m_ParentLink.Equals(pair.Key)) destRec.m_CellPosition = pair.Key;
+				if (pair.Value.m_Building == unitPtr.m_Oid && pair.Value.m_ParentLink.Equals(pair.Key)) unit.m_CellPosition = pair.Key;
 			}
 			// Capacity, level and floors have to be set before FillLists, which registers the unit
 			// with the population manager and the storage lists.
-			FillLists(unitPtr.m_UnitType, destRec);
+			FillLists(unitPtr.m_UnitType, unit);
 
 			// Guids missing from humans are skipped without error.
 			foreach (Guid g in unitPtr.m_Workers) {
 				if (humans.ContainsKey(g)) {
 					Human h = humans[g];
-					destRec.m_Workers.Add(h);
-					h.m_Work = destRec;
+					unit.m_Workers.Add(h);
+					h.m_Work = unit;
 					populationManager.m_UnEmployed.Remove(h);
 				}
 			}
 
-			switch (destRec.m_Group) {
+			switch (unit.m_Group) {
 				case GroupTypes.Liveable:
 					foreach (List<Guid> apto in unitPtr.m_Apartments) {
 						List<Human> floor = new List<Human>();
 						foreach (Guid g in apto) {
 							if (humans.ContainsKey(g)) {
 								Human h = humans[g];
-								h.m_House = (LiveableUnit)destRec;
+								h.m_House = (LiveableUnit)unit;
 								floor.Add(h);
 								populationManager.m_Homeless.Remove(h);
 							}
 						}
 
 						if (floor.Count > 0) {
-							((LiveableUnit)destRec).AddApto(floor);
+							((LiveableUnit)unit).AddApto(floor);
 						}
 					}
 					break;
@@ -1860,8 +1860,8 @@ namespace LorroVel.nStations.Controllers
 				case GroupTypes.Education:
 					foreach (Guid g in unitPtr.m_Students) {
 						if (humans.ContainsKey(g)) {
-							((EducationUnit)destRec).m_Students.Add(humans[g]);
-							humans[g].m_School = (EducationUnit)destRec;
+							((EducationUnit)unit).m_Students.Add(humans[g]);
+							humans[g].m_School = (EducationUnit)unit;
 							populationManager.m_UnSchooled[humans[g].m_Schooling].Remove(humans[g]);
 						}
 					}
@@ -1871,17 +1871,17 @@ namespace LorroVel.nStations.Controllers
 			if (unitPtr.m_LinkedHumans != null) {
 				foreach (Guid g in unitPtr.m_LinkedHumans) {
 					if (humans.ContainsKey(g)) {
-						destRec.AddLinkedHuman(humans[g]);
+						unit.AddLinkedHuman(humans[g]);
 
-						if (m_PopulationManager.m_UnAssignedHumans.ContainsKey(destRec.m_Group)) {
-							m_PopulationManager.m_UnAssignedHumans[destRec.m_Group].Remove(humans[g]);
+						if (m_PopulationManager.m_UnAssignedHumans.ContainsKey(unit.m_Group)) {
+							m_PopulationManager.m_UnAssignedHumans[unit.m_Group].Remove(humans[g]);
 						}
 					}
 				}
 			}
 
-			if (destRec is LiveableUnit) {
-				LiveableUnit lUnit = (LiveableUnit)destRec;
+			if (unit is LiveableUnit) {
+				LiveableUnit lUnit = (LiveableUnit)unit;
 
 				foreach (List<Human> ap in lUnit.Apartments) {
 					foreach (Human h in ap) {
@@ -1892,7 +1892,7 @@ namespace LorroVel.nStations.Controllers
 				}
 			}
 
-			return destRec;
+			return unit;
 		}
 
 		public void CreateGhost(UnitTypes unitType)
