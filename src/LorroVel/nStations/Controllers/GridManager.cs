@@ -187,7 +187,7 @@ namespace LorroVel.nStations.Controllers
         public class AverageBuildingHumanData
         {
             BaseUnit owner;
-            int averageHappiness;
+            int totalHappiness;
             int totalHuman;
             float waste;
             float market;
@@ -213,7 +213,7 @@ namespace LorroVel.nStations.Controllers
                 {
                     if (totalHuman != 0)
                     {
-                        return (averageHappiness * 100) / totalHuman;
+                        return (totalHappiness * 100) / totalHuman;
                     }
                     else
                     {
@@ -317,7 +317,7 @@ namespace LorroVel.nStations.Controllers
             {
                 totalHuman = 0;
                 waste = 0;
-                averageHappiness = 0;
+                totalHappiness = 0;
                 missingSchools.Clear();
                 foreach (Human.HappinessComponents hc in Enum.GetValues(typeof(Human.HappinessComponents)))
                 {
@@ -407,7 +407,7 @@ namespace LorroVel.nStations.Controllers
                     }
                 }
 
-                averageHappiness += human.m_Happiness;
+                totalHappiness += human.m_Happiness;
                 totalStudents[human.m_Schooling]++;
                 if (human.m_School != null)
                 {
@@ -557,10 +557,10 @@ namespace LorroVel.nStations.Controllers
                         {
                             Cell cell;
                         
-                            BuildingColliderScript s = hitInfo.collider.GetComponent<BuildingColliderScript>();
-                            if (s != null)
+                            BuildingColliderScript colliderScript = hitInfo.collider.GetComponent<BuildingColliderScript>();
+                            if (colliderScript != null)
                             {
-                                cell = s.GetPlotData()._cellData;
+                                cell = colliderScript.GetPlotData()._cellData;
                             }
                             else
                             {
@@ -587,15 +587,15 @@ namespace LorroVel.nStations.Controllers
                                 if (OnDestroyerMoved != null)
                                 {
                                     //Cell had changed?
-                                    if (s != null)
+                                    if (colliderScript != null)
                                     {
-                                        if (m_LastPlotSetted == false || m_LastPlotDataFound != s.GetPlotData())
+                                        if (m_LastPlotSetted == false || m_LastPlotDataFound != colliderScript.GetPlotData())
                                         {
                                             if (m_LastPlotDataFound != null)
                                             {
                                                 m_LastPlotDataFound.HighlightOff(Color.red);
                                             }
-                                            m_LastPlotDataFound = s.GetPlotData();
+                                            m_LastPlotDataFound = colliderScript.GetPlotData();
                                             if (m_LastPlotDataFound.outLineScript.enabled == false)
                                             {
                                                currentlySelectedPlotForDestruction = m_LastPlotDataFound;
@@ -609,9 +609,9 @@ namespace LorroVel.nStations.Controllers
                                     {
                                         m_LastCellFound = cell;
 
-                                        if (s != null)
+                                        if (colliderScript != null)
                                         {
-                                            m_LastPlotDataFound = s.GetPlotData();
+                                            m_LastPlotDataFound = colliderScript.GetPlotData();
                                         }
 
                                         OnDestroyerMoved(this, new CenterCellEventArgs(cell, m_Occupations.ContainsKey(cell) ? m_Occupations[m_Occupations[cell].m_ParentLink] : null));
@@ -620,7 +620,7 @@ namespace LorroVel.nStations.Controllers
                                 }
                             }
                         
-                            if (s == null && m_LastPlotDataFound != null)
+                            if (colliderScript == null && m_LastPlotDataFound != null)
                             {
                                 m_LastPlotDataFound.HighlightOff(Color.red);
                                 m_LastPlotDataFound = null;
@@ -715,31 +715,31 @@ namespace LorroVel.nStations.Controllers
         }
 
         /// <summary>
-        /// The vectorInt argument is the parent (minimum x, z) cell. x and y give the footprint in
+        /// The parentCell argument is the parent (minimum x, z) cell. x and y give the footprint in
         /// cells, extending in the +x and +z directions. Ground only marks its own cell and does
         /// not change m_UnitType; a building marks every footprint cell and then links neighbours.
         /// </summary>
-        public void UpdateOccupation(Cell vectorInt, BaseUnit bu, UnitManager.UnitTypes unitType, int x, int y)
+        public void UpdateOccupation(Cell parentCell, BaseUnit bu, UnitManager.UnitTypes unitType, int x, int y)
         {
             Cell cell;
-            if (!m_Occupations.ContainsKey(vectorInt))
+            if (!m_Occupations.ContainsKey(parentCell))
             {
-                m_Occupations.Add(vectorInt, new Occupation());
+                m_Occupations.Add(parentCell, new Occupation());
             }
 
-            m_Occupations[vectorInt].m_ParentLink = vectorInt;
+            m_Occupations[parentCell].m_ParentLink = parentCell;
 
             if (unitType == UnitManager.UnitTypes.Ground)
             {
-                m_Occupations[vectorInt].m_Ground = (GroundUnit)bu;
+                m_Occupations[parentCell].m_Ground = (GroundUnit)bu;
             }
             else
             {
-                m_Occupations[vectorInt].m_Building = bu;
-                m_Occupations[vectorInt].m_UnitType = unitType;
+                m_Occupations[parentCell].m_Building = bu;
+                m_Occupations[parentCell].m_UnitType = unitType;
                 //Ocupa todas as posições lincadas ao building
                 List<Cell> linked = new List<Cell>();
-                linked.Add(vectorInt);
+                linked.Add(parentCell);
                 // With x or y equal to 0 only the parent cell is marked, but neighbours are still
                 // linked from it.
                 for (int i = 0; i < x; i++)
@@ -750,21 +750,21 @@ namespace LorroVel.nStations.Controllers
                         // the child cells point back to it through m_ParentLink.
                         if (!(i == 0 && j == 0))
                         {
-                            cell = new Cell(vectorInt.x + i, vectorInt.z + j);
+                            cell = new Cell(parentCell.x + i, parentCell.z + j);
                             if (!m_Occupations.ContainsKey(cell))
                             {
                                 m_Occupations.Add(cell, new Occupation());
                             }
 
-                                if (!m_Occupations[vectorInt].m_LinkedCells.Contains(cell))
+                                if (!m_Occupations[parentCell].m_LinkedCells.Contains(cell))
                                 {
-                                    m_Occupations[vectorInt].m_LinkedCells.Add(cell);
+                                    m_Occupations[parentCell].m_LinkedCells.Add(cell);
                                 }
 
-                                m_Occupations[cell].m_ParentLink = vectorInt;
+                                m_Occupations[cell].m_ParentLink = parentCell;
                                 m_Occupations[cell].m_UnitType = unitType;
                                 //use parent height
-                                m_Occupations[cell].m_Height = m_Occupations[vectorInt].m_Height;
+                                m_Occupations[cell].m_Height = m_Occupations[parentCell].m_Height;
                                 m_Occupations[cell].m_Building = bu;
                                 linked.Add(cell);
                             
@@ -873,38 +873,37 @@ namespace LorroVel.nStations.Controllers
             foreach (Cell cell in occupation.m_LinkedCells)
             {
                 // The indexer throws if a linked cell was removed from m_Occupations on its own.
-                Occupation newOccupation = m_Occupations[cell];
-                newOccupation.m_Building = null;
-                newOccupation.m_ParentLink = cell;
+                Occupation linkedOccupation = m_Occupations[cell];
+                linkedOccupation.m_Building = null;
+                linkedOccupation.m_ParentLink = cell;
                 //use parent height
-                newOccupation.m_Height = occupation.m_Height;
-                newOccupation.m_UnitType = UnitManager.UnitTypes.Ground;
+                linkedOccupation.m_Height = occupation.m_Height;
+                linkedOccupation.m_UnitType = UnitManager.UnitTypes.Ground;
             }
             occupation.m_LinkedCells.Clear();
         }
 
         public bool IsEmpty(Vector3 position)
         {
-            Cell vectorInt = V3toV2Int(position);
-            return IsEmpty(vectorInt);
+            return IsEmpty(V3toV2Int(position));
         }
 
         /// <summary>
         /// A cell counts as empty when it has no ground, even if an entry for it exists.
         /// </summary>
-        public bool IsEmpty(Cell vectorInt)
+        public bool IsEmpty(Cell cell)
         {
-            return !m_Occupations.ContainsKey(vectorInt) || !m_Occupations[vectorInt].m_HasGround;
+            return !m_Occupations.ContainsKey(cell) || !m_Occupations[cell].m_HasGround;
         }
 
         public bool HasEmpty(Vector3 position, int x, int z)
         {
-            Cell vectorInt = V3toV2Int(position);
+            Cell parentCell = V3toV2Int(position);
             for (int i = 0; i < x; i++)
             {
                 for (int j = 0; j < z; j++)
                 {
-                    Cell cell = new Cell(vectorInt.x + i, vectorInt.z + j);
+                    Cell cell = new Cell(parentCell.x + i, parentCell.z + j);
                     if (IsEmpty(cell))
                     {
                         return true;
@@ -916,12 +915,12 @@ namespace LorroVel.nStations.Controllers
 
         public bool HasGroundOnly(Vector3 position, int x, int z)
         {
-            Cell vectorInt = V3toV2Int(position);
+            Cell parentCell = V3toV2Int(position);
             for (int i = 0; i < x; i++)
             {
                 for (int j = 0; j < z; j++)
                 {
-                    Cell cell = new Cell(vectorInt.x + i, vectorInt.z + j);
+                    Cell cell = new Cell(parentCell.x + i, parentCell.z + j);
                     // After IsEmpty returns false the cell exists and has ground, so the second
                     // test never decides anything and the indexer is safe.
                     if (IsEmpty(cell) || !m_Occupations[cell].m_HasGround)
@@ -939,12 +938,12 @@ namespace LorroVel.nStations.Controllers
 
         public bool IsGroundReady(Vector3 position, int x, int z)
         {
-            Cell vectorInt = V3toV2Int(position);
+            Cell parentCell = V3toV2Int(position);
             for (int i = 0; i < x; i++)
             {
                 for (int j = 0; j < z; j++)
                 {
-                    Cell cell = new Cell(vectorInt.x + i, vectorInt.z + j);
+                    Cell cell = new Cell(parentCell.x + i, parentCell.z + j);
                     if (IsEmpty(cell) || !m_Occupations[cell].m_HasGround)
                     {
                         return false;
@@ -965,8 +964,8 @@ namespace LorroVel.nStations.Controllers
 
         public bool HasGroundAround(Vector3 position)
         {
-            Cell vectorInt = V3toV2Int(position);
-            return !IsEmpty(new Cell(vectorInt.x - 1, vectorInt.z)) || !IsEmpty(new Cell(vectorInt.x + 1, vectorInt.z)) || !IsEmpty(new Cell(vectorInt.x, vectorInt.z - 1)) || !IsEmpty(new Cell(vectorInt.x, vectorInt.z + 1));
+            Cell cell = V3toV2Int(position);
+            return !IsEmpty(new Cell(cell.x - 1, cell.z)) || !IsEmpty(new Cell(cell.x + 1, cell.z)) || !IsEmpty(new Cell(cell.x, cell.z - 1)) || !IsEmpty(new Cell(cell.x, cell.z + 1));
         }
 
         public List<Cell> GetNeighboors(Cell cell)
@@ -1034,23 +1033,23 @@ namespace LorroVel.nStations.Controllers
         /// filled grid can leave duplicates. Every non-empty Guid must be present in units, or the
         /// lookup throws.
         /// </summary>
-        public void Restore(Cell cell, GridOccupationPtr o, Dictionary<Guid, BaseUnit> units)
+        public void Restore(Cell cell, GridOccupationPtr occupationPtr, Dictionary<Guid, BaseUnit> units)
         {
             if (!m_Occupations.ContainsKey(cell))
             {
                 m_Occupations.Add(cell, new Occupation());
             }
-            m_Occupations[cell].m_Height = o.m_Height;
-            m_Occupations[cell].m_LinkedCells.AddRange(o.m_LinkedCells);
-            m_Occupations[cell].m_ParentLink = o.m_ParentLink;
-            m_Occupations[cell].m_UnitType = o.m_UnitType;
-            if (o.m_Ground != Guid.Empty)
+            m_Occupations[cell].m_Height = occupationPtr.m_Height;
+            m_Occupations[cell].m_LinkedCells.AddRange(occupationPtr.m_LinkedCells);
+            m_Occupations[cell].m_ParentLink = occupationPtr.m_ParentLink;
+            m_Occupations[cell].m_UnitType = occupationPtr.m_UnitType;
+            if (occupationPtr.m_Ground != Guid.Empty)
             {
-                m_Occupations[cell].m_Ground = (GroundUnit)units[o.m_Ground];
+                m_Occupations[cell].m_Ground = (GroundUnit)units[occupationPtr.m_Ground];
             }
-            if (o.m_Building != Guid.Empty)
+            if (occupationPtr.m_Building != Guid.Empty)
             {
-                m_Occupations[cell].m_Building = units[o.m_Building];
+                m_Occupations[cell].m_Building = units[occupationPtr.m_Building];
             }
         }
     }

@@ -206,36 +206,36 @@ namespace LorroVel.nStations.Controllers
 	{
     	get
     	{
-    		int totalFloorsAvailables = m_Unlocked.Count;
-    		if (totalFloorsAvailables < 2) {
+    		int unlockedCount = m_Unlocked.Count;
+    		if (unlockedCount < 2) {
 				return 1;
 			}
-    		if (totalFloorsAvailables < 5) {
+    		if (unlockedCount < 5) {
 				return 2;
 			}
-    		if (totalFloorsAvailables < 8) {
+    		if (unlockedCount < 8) {
 				return 3;
 			}
-    		if (totalFloorsAvailables < 12) {
+    		if (unlockedCount < 12) {
 				return 4;
 			}
-    		if (totalFloorsAvailables < 15) {
+    		if (unlockedCount < 15) {
 				return 5;
 			}
-    		if (totalFloorsAvailables < 18) {
+    		if (unlockedCount < 18) {
 				return 6;
 			}
-    		if (totalFloorsAvailables < 21) {
+    		if (unlockedCount < 21) {
 				return 7;
 			}
     		
-    		if (totalFloorsAvailables < 25) {
+    		if (unlockedCount < 25) {
 				return 10;
 			}
-    		if (totalFloorsAvailables < 30) {
+    		if (unlockedCount < 30) {
 				return 12;
 			}
-    		if (totalFloorsAvailables < 35) {
+    		if (unlockedCount < 35) {
 				return 15;
 			}
 
@@ -370,15 +370,15 @@ namespace LorroVel.nStations.Controllers
 			}
 		}
 
-		public bool CanConstructObeyMaxCount(UnitTypes unitTypes)
+		public bool CanConstructObeyMaxCount(UnitTypes unitType)
 		{
-			bool hasMaxedFloors = false;
+			bool maxReached = false;
 			// Despite its name, this returns true when the type has already reached its maximum
 			// number of instances, which means it must not be built again.
-			if (m_Units.ContainsKey(unitTypes) && m_Units[unitTypes].Count >= DefaultUnitSettings.GetInstance().m_UnitSettings[unitTypes].m_MaxNumOfInstances) {
-				hasMaxedFloors = true;
+			if (m_Units.ContainsKey(unitType) && m_Units[unitType].Count >= DefaultUnitSettings.GetInstance().m_UnitSettings[unitType].m_MaxNumOfInstances) {
+				maxReached = true;
 			}
-			return hasMaxedFloors;
+			return maxReached;
 		}
 
 		public void UpdateUnlocksFromMaxCount()
@@ -455,27 +455,27 @@ namespace LorroVel.nStations.Controllers
 
 		/// <summary>
 		/// Returns false while the type is locked, true when none of it is built, and otherwise the
-		/// result of the scan below; despite its name, allactive becomes true as soon as one unit
-		/// of the type is not active.
+		/// result of the scan below; anyInactive becomes true as soon as one unit of the type is
+		/// not active.
 		/// </summary>
-		public bool IsUnitEffectMissing(UnitTypes _unitType)
+		public bool IsUnitEffectMissing(UnitTypes unitType)
 		{
-			if (m_Unlocked.Contains(_unitType))
+			if (m_Unlocked.Contains(unitType))
 			{
 				// after it's Unlocked, 
-				if (m_Units.ContainsKey(_unitType)) // if i have this type of unit
+				if (m_Units.ContainsKey(unitType)) // if i have this type of unit
 				{
-					bool allactive = false;
+					bool anyInactive = false;
 					// start calculateing 
-					for (int i = 0; i < m_Units[_unitType].Count; i++)
+					for (int i = 0; i < m_Units[unitType].Count; i++)
 					{
-						if (!m_Units[_unitType][i].m_Active)
+						if (!m_Units[unitType][i].m_Active)
 						{
-							allactive = true;
+							anyInactive = true;
 							break;
 						}
 					}
-					return allactive;
+					return anyInactive;
 				}
 				else
 				{
@@ -683,21 +683,21 @@ namespace LorroVel.nStations.Controllers
 											// mining stops.
 											if ((2 * m_RequiredPerCycle[eu.m_ResourceType] + m_Available[eu.m_ResourceType] / 10) >= m_Extracted[eu.m_ResourceType])
 											{
-												int q = eu.DoExtraction();
-												int q1 = Mathf.RoundToInt(Mathf.Min(q, m_Available[eu.m_ResourceType]));
-												m_Extracted[eu.m_ResourceType] += q1;
-												m_Available[eu.m_ResourceType] -= q1;
+												int extraction = eu.DoExtraction();
+												int taken = Mathf.RoundToInt(Mathf.Min(extraction, m_Available[eu.m_ResourceType]));
+												m_Extracted[eu.m_ResourceType] += taken;
+												m_Available[eu.m_ResourceType] -= taken;
 												// When the extraction is larger than what remains, a
 												// new deposit is opened: the used-mine count rises
 												// (up to 1000) and available resets to the start
 												// amount before the rest is taken from it.
-												if (q1 < q && m_UsedMines[eu.m_ResourceType] < 1000)
+												if (taken < extraction && m_UsedMines[eu.m_ResourceType] < 1000)
 												{
 													m_UsedMines[eu.m_ResourceType]++;
 													m_Available[eu.m_ResourceType] = m_StartPoint[eu.m_ResourceType];
-													q -= q1;
-													m_Extracted[eu.m_ResourceType] += q;
-													m_Available[eu.m_ResourceType] -= q;
+													extraction -= taken;
+													m_Extracted[eu.m_ResourceType] += extraction;
+													m_Available[eu.m_ResourceType] -= extraction;
 												}
 											}
 											break;
@@ -723,8 +723,7 @@ namespace LorroVel.nStations.Controllers
 											break;
 
 										case GroupTypes.Production:
-											ProductionUnit pu = (ProductionUnit)bu;
-											pu.Produce(this);
+											((ProductionUnit)bu).Produce(this);
 											break;											
 									}
 
@@ -1511,7 +1510,7 @@ namespace LorroVel.nStations.Controllers
 		/// The keys must lead to a leaf; an inner node or a null placeholder has no item and throws
 		/// here.
 		/// </summary>
-		public void AddToTreeUnit(List<int> keys, GameObject g, BaseUnit cell)
+		public void AddToTreeUnit(List<int> keys, GameObject g, BaseUnit unit)
 		{
 			TreeUnit temp = buildingTreeUnit;
 
@@ -1519,12 +1518,12 @@ namespace LorroVel.nStations.Controllers
 				temp = temp.children[keys[i]];
 			}
 
-			if (!temp.item.cellInfoList.Contains(cell)) { // do not add if already added
-				temp.item.cellInfoList.Add(cell);
+			if (!temp.item.cellInfoList.Contains(unit)) { // do not add if already added
+				temp.item.cellInfoList.Add(unit);
 			}
 		}
 
-		public void RemoveFromTreeUnit(List<int> keys, GameObject g, BaseUnit cell)
+		public void RemoveFromTreeUnit(List<int> keys, GameObject g, BaseUnit unit)
 		{
 			TreeUnit temp = buildingTreeUnit;
 			
@@ -1532,7 +1531,7 @@ namespace LorroVel.nStations.Controllers
 				temp = temp.children[keys[i]];
 			}
 			
-			temp.item.cellInfoList.Remove(cell);
+			temp.item.cellInfoList.Remove(unit);
 
 			Destroy(g);
 		}
@@ -1609,9 +1608,9 @@ namespace LorroVel.nStations.Controllers
 		{
 			public List<BaseUnit> cellInfoList = new List<BaseUnit>() { };
 
-			public TreeItem(List<BaseUnit> cellInfoDicList)
+			public TreeItem(List<BaseUnit> cellInfoList)
 			{
-				this.cellInfoList = cellInfoDicList;
+				this.cellInfoList = cellInfoList;
 			}
 		}
 
@@ -1802,58 +1801,58 @@ namespace LorroVel.nStations.Controllers
 
 		public BaseUnit Restore(GameData.UnitPtr unitPtr, Dictionary<Guid, Human> humans, PopulationManager populationManager)
 		{
-			Vector3 tmpPosition = unitPtr.m_Position.ToVector3();
+			Vector3 position = unitPtr.m_Position.ToVector3();
 			// Saved heights above -1 are replaced with the fixed ground or building height.
-			if (tmpPosition.y > -1f) {
-				tmpPosition.y = unitPtr.m_UnitType == UnitTypes.Ground ? -2.311481f : -2f;
+			if (position.y > -1f) {
+				position.y = unitPtr.m_UnitType == UnitTypes.Ground ? -2.311481f : -2f;
 			}
 
-			BaseUnit destRec = CreateUnit(unitPtr.m_UnitType, tmpPosition, true);
+			BaseUnit unit = CreateUnit(unitPtr.m_UnitType, position, true);
 
-			destRec.m_Oid = unitPtr.m_Oid;
-			destRec.m_Level = unitPtr.m_Level;
+			unit.m_Oid = unitPtr.m_Oid;
+			unit.m_Level = unitPtr.m_Level;
 			if (unitPtr.m_LastCapacity > 0) {
-				destRec.m_Capacity = unitPtr.m_LastCapacity;
+				unit.m_Capacity = unitPtr.m_LastCapacity;
 			}
 
-			if (destRec is MultiFloorUnit && unitPtr.m_Floors > 1) {
-				((MultiFloorUnit)destRec).m_NumberOfFloors = unitPtr.m_Floors;
+			if (unit is MultiFloorUnit && unitPtr.m_Floors > 1) {
+				((MultiFloorUnit)unit).m_NumberOfFloors = unitPtr.m_Floors;
 			}
 
-			destRec.FinishLoading();
+			unit.FinishLoading();
 			// A building's cell is its saved pivot, the occupation that is its own parent link.
 			foreach (KeyValuePair<GridManager.Cell, GameData.GridOccupationPtr> pair in m_GameData.m_Occupations) {
-				if (pair.Value.m_Building == unitPtr.m_Oid && pair.Value.m_ParentLink.Equals(pair.Key)) destRec.m_CellPosition = pair.Key;
+				if (pair.Value.m_Building == unitPtr.m_Oid && pair.Value.m_ParentLink.Equals(pair.Key)) unit.m_CellPosition = pair.Key;
 			}
 			// Capacity, level and floors have to be set before FillLists, which registers the unit
 			// with the population manager and the storage lists.
-			FillLists(unitPtr.m_UnitType, destRec);
+			FillLists(unitPtr.m_UnitType, unit);
 
 			// Guids missing from humans are skipped without error.
 			foreach (Guid g in unitPtr.m_Workers) {
 				if (humans.ContainsKey(g)) {
 					Human h = humans[g];
-					destRec.m_Workers.Add(h);
-					h.m_Work = destRec;
+					unit.m_Workers.Add(h);
+					h.m_Work = unit;
 					populationManager.m_UnEmployed.Remove(h);
 				}
 			}
 
-			switch (destRec.m_Group) {
+			switch (unit.m_Group) {
 				case GroupTypes.Liveable:
 					foreach (List<Guid> apto in unitPtr.m_Apartments) {
 						List<Human> floor = new List<Human>();
 						foreach (Guid g in apto) {
 							if (humans.ContainsKey(g)) {
 								Human h = humans[g];
-								h.m_House = (LiveableUnit)destRec;
+								h.m_House = (LiveableUnit)unit;
 								floor.Add(h);
 								populationManager.m_Homeless.Remove(h);
 							}
 						}
 
 						if (floor.Count > 0) {
-							((LiveableUnit)destRec).AddApto(floor);
+							((LiveableUnit)unit).AddApto(floor);
 						}
 					}
 					break;
@@ -1861,8 +1860,8 @@ namespace LorroVel.nStations.Controllers
 				case GroupTypes.Education:
 					foreach (Guid g in unitPtr.m_Students) {
 						if (humans.ContainsKey(g)) {
-							((EducationUnit)destRec).m_Students.Add(humans[g]);
-							humans[g].m_School = (EducationUnit)destRec;
+							((EducationUnit)unit).m_Students.Add(humans[g]);
+							humans[g].m_School = (EducationUnit)unit;
 							populationManager.m_UnSchooled[humans[g].m_Schooling].Remove(humans[g]);
 						}
 					}
@@ -1872,17 +1871,17 @@ namespace LorroVel.nStations.Controllers
 			if (unitPtr.m_LinkedHumans != null) {
 				foreach (Guid g in unitPtr.m_LinkedHumans) {
 					if (humans.ContainsKey(g)) {
-						destRec.AddLinkedHuman(humans[g]);
+						unit.AddLinkedHuman(humans[g]);
 
-						if (m_PopulationManager.m_UnAssignedHumans.ContainsKey(destRec.m_Group)) {
-							m_PopulationManager.m_UnAssignedHumans[destRec.m_Group].Remove(humans[g]);
+						if (m_PopulationManager.m_UnAssignedHumans.ContainsKey(unit.m_Group)) {
+							m_PopulationManager.m_UnAssignedHumans[unit.m_Group].Remove(humans[g]);
 						}
 					}
 				}
 			}
 
-			if (destRec is LiveableUnit) {
-				LiveableUnit lUnit = (LiveableUnit)destRec;
+			if (unit is LiveableUnit) {
+				LiveableUnit lUnit = (LiveableUnit)unit;
 
 				foreach (List<Human> ap in lUnit.Apartments) {
 					foreach (Human h in ap) {
@@ -1893,7 +1892,7 @@ namespace LorroVel.nStations.Controllers
 				}
 			}
 
-			return destRec;
+			return unit;
 		}
 
 		public void CreateGhost(UnitTypes unitType)
