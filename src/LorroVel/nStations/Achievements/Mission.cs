@@ -252,16 +252,15 @@ namespace LorroVel.nStations.Achievements
                         .m_Goal.SetUnitQt(UnitManager.UnitTypes.Ground, 2)
                         .SetUnitQt(UnitManager.UnitTypes.WaterTower, 1)
                         .SetUnitQt(UnitManager.UnitTypes.WindPowerPlant, 1);
-                    // Filed under key -1, which equals Trophy.Ids.None, so it unlocks at the first
-                    // UnLock(None) call.
-                    missions.Add((Trophy.Ids)(-1), new List<Mission> { firstMission });
+                    // Filed under Trophy.Ids.None, so it unlocks at the first UnLock(None) call.
+                    missions.Add(Trophy.Ids.None, new List<Mission> { firstMission });
 
                     Mission secondMission = new Mission(Ids.FirstStructures, Trophy.Ids.MyFirstGround);
                     secondMission
                         .SetReward(10)
                         .m_Goal.SetUnitQt(UnitManager.UnitTypes.Administration, 1)
                         .SetUnitQt(UnitManager.UnitTypes.Apartments, 1);
-                    missions.Add((Trophy.Ids)(0), new List<Mission> { secondMission });
+                    missions.Add(Trophy.Ids.MyFirstGround, new List<Mission> { secondMission });
 
                     Mission thirdMission = new Mission(Ids.APlaceToLive, Trophy.Ids.ImAlive);
                     thirdMission
@@ -282,7 +281,7 @@ namespace LorroVel.nStations.Achievements
 
                     // Both missions sit under one key, so one trophy unlocks them together. They
                     // then start in list order.
-                    missions.Add((Trophy.Ids)(3), new List<Mission> { thirdMission, fourthMission });
+                    missions.Add(Trophy.Ids.ImAlive, new List<Mission> { thirdMission, fourthMission });
                 }
 
                 return missions;
