@@ -99,13 +99,13 @@ namespace LorroVel.nStations.Achievements
 
                 if (m_GameData.m_DismissedMissions.Count > 0)
                 {
-                    foreach (var uMissionDismissed in m_GameData.m_DismissedMissions)
+                    foreach (var dismissedMissionId in m_GameData.m_DismissedMissions)
                     {
 
                         Mission found = null;
                         foreach (var uMission in m_UnlockedMissions)
                         {
-                            if (uMission.m_Id == uMissionDismissed)
+                            if (uMission.m_Id == dismissedMissionId)
                             {
                                 found = uMission;
                                 break;
