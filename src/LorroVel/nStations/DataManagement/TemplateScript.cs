@@ -15,12 +15,12 @@ public class TemplateScript : MonoBehaviour {
     public Text playedTimeText;
     public Toggle isOnlineToggle;
 
-    private UnityAction uA;
+    private UnityAction m_ClickAction;
     /// <summary>
     /// Fills every field of the list entry from summaryData and replaces any click action stored by
     /// an earlier call. Labels come from the localization data followed by ": " and the value.
     /// </summary>
-    public void SetData (SummaryData summaryData, UnityAction uA, Sprite sp) {
+    public void SetData (SummaryData summaryData, UnityAction clickAction, Sprite sp) {
         colonyNameText.text = summaryData.m_ColonyName;
         moneyText.text = LocalizationData.GetInstance ().GetMessage (LocalizationData.Message.Messages.HUD_Money, false).Text + ": " + summaryData.m_Money.ToString ();
         populationText.text = LocalizationData.GetInstance ().GetMessage (LocalizationData.Message.Messages.HUD_Population, false).Text + ": " + summaryData.m_Population.ToString ();
@@ -30,7 +30,7 @@ public class TemplateScript : MonoBehaviour {
         // The play time is stored in seconds and is formatted by TimeConvertor before display.
         playedTimeText.text = LocalizationData.GetInstance ().GetMessage (LocalizationData.Message.Messages.HUD_PlayedTime, false).Text + ": " + TimeConvertor.DigitalTimeConverter (summaryData.m_TimePlayedInSec);
         buttonImage.sprite = sp;
-        this.uA = uA;
+        this.m_ClickAction = clickAction;
         // The online toggle is reset to off every time the entry is filled.
         this.isOnlineToggle.isOn = false;
     }
@@ -38,7 +38,7 @@ public class TemplateScript : MonoBehaviour {
     public void OnBtnClick () {
         // The null-conditional call means a click before SetData has run, or after it was given a
         // null action, does nothing.
-        this.uA?.Invoke ();
+        this.m_ClickAction?.Invoke ();
     }
 }
 }
