@@ -305,17 +305,16 @@ namespace LorroVel.nStations.DataManagement
             if (!Directory.Exists(GameData.m_Folder))
                 Directory.CreateDirectory(GameData.m_Folder);
             
-            List<SummaryData> colonyNames = new List<SummaryData>();
+            List<SummaryData> summaries = new List<SummaryData>();
             foreach (string file in (from f in Directory.GetFiles(GameData.m_Folder) orderby f ascending select f))
             {
                 if (!file.EndsWith("/.dat") && !file.EndsWith("\\.dat") && file.EndsWith(".dat") && file.Trim().Length > 4)
                 {
-                    string cn = Path.GetFileNameWithoutExtension(file);
-                    SummaryData sd = SummaryData.GetSummaryData(cn.Replace(".dat",""));
-                    colonyNames.Add(sd);
+                    string colonyName = Path.GetFileNameWithoutExtension(file);
+                    summaries.Add(SummaryData.GetSummaryData(colonyName.Replace(".dat","")));
                 }
             }
-            return colonyNames;
+            return summaries;
         }
 
         public void Save()
