@@ -314,7 +314,7 @@ namespace LorroVel.nStations.Persons {
       if(m_Schooling != Schooling.Baby) {
         counter += 1;
         var auxSchool = m_School == null || m_House == null ? 40 + (int)m_Schooling : Mathf.RoundToInt(
-          (float)gameManager.m_UnitManager.ValidateDistance(m_School, m_House,
+          gameManager.m_UnitManager.ValidateDistance(m_School, m_House,
           DefaultUnitSettings.GetInstance().m_MultiFloorCapacitySettings[m_School.m_UnitType].m_GoodRange,
           DefaultUnitSettings.GetInstance().m_MultiFloorCapacitySettings[m_School.m_UnitType].m_MaxRange) * m_School.m_OpFactor);
         if(auxSchool > 100) auxSchool = 100;
@@ -344,7 +344,7 @@ namespace LorroVel.nStations.Persons {
               auxHouse = 30;
               break;
           }
-        auxHouse = Mathf.RoundToInt((float)auxHouse * m_House.m_OpFactor / 1.2f);
+        auxHouse = Mathf.RoundToInt(auxHouse * m_House.m_OpFactor / 1.2f);
         if(auxHouse > 100) auxHouse = 100;
         auxMax += auxHouse;
       }
@@ -357,7 +357,7 @@ namespace LorroVel.nStations.Persons {
           var recAux = 0;
           foreach(var baseUnit in gameManager.m_UnitManager.m_UnitGroups[GroupTypes.Joy]) {
             var recUnit = (JoyUnit)baseUnit;
-            var auxDistToRec = gameManager.m_UnitManager.ValidateDistance(m_House, recUnit, Mathf.RoundToInt((float)recUnit.m_RecreationSettings.Range * recUnit.m_OpFactor / 2.0f), Mathf.RoundToInt((float)recUnit.m_RecreationSettings.Range * recUnit.m_OpFactor));
+            var auxDistToRec = gameManager.m_UnitManager.ValidateDistance(m_House, recUnit, Mathf.RoundToInt(recUnit.m_RecreationSettings.Range * recUnit.m_OpFactor / 2.0f), Mathf.RoundToInt(recUnit.m_RecreationSettings.Range * recUnit.m_OpFactor));
             if(auxDistToRec > 0) {
               var happinessRecAux = Mathf.RoundToInt(gameManager.m_PopulationManager.CalculateHappinessRange(auxDistToRec, recUnit.m_RecreationSettings.MinHappiness, recUnit.m_RecreationSettings.MaxHappiness) * baseUnit.m_OpFactor);
               if(recAux < happinessRecAux) recAux = happinessRecAux;
@@ -389,8 +389,8 @@ namespace LorroVel.nStations.Persons {
           foreach(var baseUnit in gameManager.m_UnitManager.m_UnitGroups[GroupTypes.HealthCare]) {
             var unitSettings = DefaultUnitSettings.GetInstance().m_MultiFloorCapacitySettings[baseUnit.m_UnitType];
             var auxDistToRecovery = gameManager.m_UnitManager.ValidateDistance(m_House, baseUnit,
-                Mathf.RoundToInt((float)unitSettings.m_GoodRange * baseUnit.m_OpFactor),
-                Mathf.RoundToInt((float)unitSettings.m_MaxRange * baseUnit.m_OpFactor),
+                Mathf.RoundToInt(unitSettings.m_GoodRange * baseUnit.m_OpFactor),
+                Mathf.RoundToInt(unitSettings.m_MaxRange * baseUnit.m_OpFactor),
                 gameManager.m_UnitManager.GetIncreaseByUnitType(UnitTypes.CommunicationTower)
                 );
             if(auxDistToRecovery > 0) {
@@ -457,7 +457,7 @@ namespace LorroVel.nStations.Persons {
       CalculateSchooling();
       if(m_Schooling < oldSchooling) m_Schooling = oldSchooling;
       var oldAge = m_Age;
-      m_Age = (int)newAge;
+      m_Age = newAge;
       if(m_Age > 65) {
         if(m_Age > 100)
           m_Dead = true;
