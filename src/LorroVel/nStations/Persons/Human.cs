@@ -217,12 +217,12 @@ namespace LorroVel.nStations.Persons {
         if(chance > 100 - human.m_Age / 8 + 6) return MaritalStatus.Widow;
         return MaritalStatus.Single;
       }
-      var chanceMale = m_Random.Next(100);
+      var elderChance = m_Random.Next(100);
       // Integer division: 50/35 and 70/35 both give 1, 80/35 and 85/35 both give 2. So at age 80
       // the threshold is 20, and any chance above 20 gives Married.
-      if((human.m_Gender == Genders.Female ? 50 : 70) / 35 * (100 - human.m_Age) < chanceMale) return MaritalStatus.Married;
-      if((human.m_Gender == Genders.Female ? 80 : 85) / 35 * (100 - human.m_Age) < chanceMale) return MaritalStatus.Divorced;
-      if(chanceMale > 100 - (100 - human.m_Age) / 7) return MaritalStatus.Single;
+      if((human.m_Gender == Genders.Female ? 50 : 70) / 35 * (100 - human.m_Age) < elderChance) return MaritalStatus.Married;
+      if((human.m_Gender == Genders.Female ? 80 : 85) / 35 * (100 - human.m_Age) < elderChance) return MaritalStatus.Divorced;
+      if(elderChance > 100 - (100 - human.m_Age) / 7) return MaritalStatus.Single;
       return MaritalStatus.Widow;
     }
 
@@ -301,14 +301,14 @@ namespace LorroVel.nStations.Persons {
     public int CalculateHappiness(GameManager gameManager) {
       var isolated = 0;
       var counter = 0;
-      var auxMax = 0;
+      var scoreSum = 0;
 
       m_Happiness = 0;
       // Necessities
       // 1. Job
       if(m_ShouldWork) {
         counter += 1;
-        auxMax += m_Work != null ? 100 : 0;
+        scoreSum += m_Work != null ? 100 : 0;
       }
       // 2. Education
       if(m_Schooling != Schooling.Baby) {
@@ -318,7 +318,7 @@ namespace LorroVel.nStations.Persons {
           DefaultUnitSettings.GetInstance().m_MultiFloorCapacitySettings[m_School.m_UnitType].m_GoodRange,
           DefaultUnitSettings.GetInstance().m_MultiFloorCapacitySettings[m_School.m_UnitType].m_MaxRange) * m_School.m_OpFactor);
         if(auxSchool > 100) auxSchool = 100;
-        auxMax += auxSchool;
+        scoreSum += auxSchool;
       }
       // 3. Housing
       counter += 1;
@@ -346,14 +346,14 @@ namespace LorroVel.nStations.Persons {
           }
         auxHouse = Mathf.RoundToInt(auxHouse * m_House.m_OpFactor / 1.2f);
         if(auxHouse > 100) auxHouse = 100;
-        auxMax += auxHouse;
+        scoreSum += auxHouse;
       }
 
       // Other components of happiness
       // Recriation
       if(gameManager.m_UnitManager.m_Unlocked.Contains(UnitTypes.RecreationPark)) {
         if(m_House != null && gameManager.m_UnitManager.m_UnitGroups.ContainsKey(GroupTypes.Joy)) {
-          var distanceAux = 0;
+          var unitsInRange = 0;
           var recAux = 0;
           foreach(var baseUnit in gameManager.m_UnitManager.m_UnitGroups[GroupTypes.Joy]) {
             var recUnit = (JoyUnit)baseUnit;
@@ -361,16 +361,16 @@ namespace LorroVel.nStations.Persons {
             if(auxDistToRec > 0) {
               var happinessRecAux = Mathf.RoundToInt(gameManager.m_PopulationManager.CalculateHappinessRange(auxDistToRec, recUnit.m_RecreationSettings.MinHappiness, recUnit.m_RecreationSettings.MaxHappiness) * baseUnit.m_OpFactor);
               if(recAux < happinessRecAux) recAux = happinessRecAux;
-              distanceAux += 1;
+              unitsInRange += 1;
             }
           }
-          if(distanceAux > 0) {
+          if(unitsInRange > 0) {
             // Each Joy unit in range adds the square of the count. Three reachable parks add 9 to
             // the best park score, and the total is capped at 100.
-            recAux += Mathf.RoundToInt(Mathf.Pow(distanceAux, 2));
+            recAux += Mathf.RoundToInt(Mathf.Pow(unitsInRange, 2));
             if(recAux > 100) recAux = 100;
             counter += 1;
-            auxMax += recAux;
+            scoreSum += recAux;
             this[HappinessComponents.Joy] = recAux;
           }
           else
@@ -384,7 +384,7 @@ namespace LorroVel.nStations.Persons {
       if(gameManager.m_UnitManager.m_Unlocked.Contains(UnitTypes.HealthClinic)) {
         if(m_House != null && gameManager.m_UnitManager.m_UnitGroups.ContainsKey(GroupTypes.HealthCare)) {
           var healthAux = 0;
-          var distanceAux = 0;
+          var unitsInRange = 0;
           // Hospital
           foreach(var baseUnit in gameManager.m_UnitManager.m_UnitGroups[GroupTypes.HealthCare]) {
             var unitSettings = DefaultUnitSettings.GetInstance().m_MultiFloorCapacitySettings[baseUnit.m_UnitType];
@@ -395,7 +395,7 @@ namespace LorroVel.nStations.Persons {
                 );
             if(auxDistToRecovery > 0) {
               if(auxDistToRecovery > healthAux) healthAux = auxDistToRecovery;
-              distanceAux += 1;
+              unitsInRange += 1;
             }
           }
           // Unhealthy
@@ -406,10 +406,10 @@ namespace LorroVel.nStations.Persons {
             isolated += 1;
           }
           else {
-            healthAux += Mathf.RoundToInt(Mathf.Pow(distanceAux, 2));
+            healthAux += Mathf.RoundToInt(Mathf.Pow(unitsInRange, 2));
             if(healthAux > 100) healthAux = 100;
             counter += 1;
-            auxMax += healthAux;
+            scoreSum += healthAux;
             if(healthAux > 95)
               m_DiseasePossibility = Human.DiseasePossibility.None;
             else if(healthAux > 70)
@@ -426,8 +426,8 @@ namespace LorroVel.nStations.Persons {
       }
       else
         m_DiseasePossibility = Human.DiseasePossibility.None;
-      // With counter 3, auxMax 240 and one isolated service: 240 / 3 - 10 = 70.
-      var resultingHappiness = counter == 0 ? 50 : Mathf.Max(auxMax / counter - (isolated * 10), 0);
+      // With counter 3, scoreSum 240 and one isolated service: 240 / 3 - 10 = 70.
+      var resultingHappiness = counter == 0 ? 50 : Mathf.Max(scoreSum / counter - (isolated * 10), 0);
       m_Happiness = Mathf.Clamp(resultingHappiness, 1, 100);
       return resultingHappiness;
     }
