@@ -77,7 +77,7 @@ namespace LorroVel.nStations.Persons {
       return ((Family)obj).m_Oid.Equals(m_Oid);
     }
     public override int GetHashCode() {
-      return m_Oid.GetHashCode(); ;
+      return m_Oid.GetHashCode();
     }
 
     public void Remove(Human human) {

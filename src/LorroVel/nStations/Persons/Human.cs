@@ -493,7 +493,7 @@ namespace LorroVel.nStations.Persons {
       return ((Human)obj).m_Oid.Equals(m_Oid);
     }
     public override int GetHashCode() {
-      return m_Oid.GetHashCode(); ;
+      return m_Oid.GetHashCode();
     }
     #endregion
 
