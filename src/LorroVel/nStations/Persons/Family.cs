@@ -63,13 +63,13 @@ namespace LorroVel.nStations.Persons {
     /// Lists the humans as parents of a new family and marks them married into it.
     /// </summary>
     public static Family DoMarriage(params Human[] parents) {
-      var tempRet = new Family();
+      var family = new Family();
       foreach(var human in parents) {
-        tempRet.m_Parents.Add(human);
-        human.m_Family = tempRet;
+        family.m_Parents.Add(human);
+        human.m_Family = family;
         human.m_MaritalStatus = Human.MaritalStatus.Married;
       }
-      return tempRet;
+      return family;
     }
 
     public override bool Equals(object obj) {
@@ -93,8 +93,8 @@ namespace LorroVel.nStations.Persons {
       foreach(var parent in m_Parents) {
         parent.m_Family = null;
       }
-      foreach(var children in m_Children) {
-        children.m_Family = null;
+      foreach(var child in m_Children) {
+        child.m_Family = null;
       }
       m_Parents.Clear();
       m_Children.Clear();
