@@ -103,7 +103,7 @@ namespace LorroVel.nStations.Units
             m_Position = position;
             // Cells are 5 world units wide, e.g. x = 12.4 gives 2.48, so cell 2. Mathf.RoundToInt
             // rounds halves to even, so 12.5 also gives cell 2.
-            m_CellPosition = new GridManager.Cell(Mathf.RoundToInt(position.x / 5f), Mathf.RoundToInt(position.z / 5f));
+            m_CellPosition = new GridManager.Cell(Mathf.RoundToInt(position.x / GridManager.CELL_SIZE), Mathf.RoundToInt(position.z / GridManager.CELL_SIZE));
 
             // Runs after the position and cell are updated, so overrides see the new values.
             _doMove();
