@@ -618,11 +618,11 @@ namespace LorroVel.nStations.Units
             {
                 if (this is LiveableUnit)
                 {
-                    m_IsFullCapacity = ((LiveableUnit)this).m_NumOfOccupiedApartments >= ((LiveableUnit)this).m_Capacity;
+                    m_IsFullCapacity = ((LiveableUnit)this).m_NumOfOccupiedApartments >= m_Capacity;
                 }
                 else if (this is EducationUnit)
                 {
-                    m_IsFullCapacity = ((EducationUnit)this).m_Students.Count >= ((EducationUnit)this).m_Capacity;
+                    m_IsFullCapacity = ((EducationUnit)this).m_Students.Count >= m_Capacity;
                 }
                 else m_IsFullCapacity = m_LinkedHumansCapacity.Count >= m_Capacity;
             }
