@@ -207,14 +207,14 @@ namespace LorroVel.nStations.Units
                 {
                     // Full recipe amounts are used when every ingredient is in surplus; otherwise
                     // they are scaled by the ratio.
-                    m_WorkTable[item.Key] = (int)newState == 0 ? item.Value : Mathf.RoundToInt(item.Value * lastMax);
+                    m_WorkTable[item.Key] = newState == ProductionStates.OK ? item.Value : Mathf.RoundToInt(item.Value * lastMax);
                 }
 
                 // This will be the production if we had infinite space.
                 var sum = 0;
                 foreach (var item in m_ProductionSettings.m_Production)
                 {
-                    sum += Mathf.RoundToInt((int)newState == 0 ? item.Value * m_OpFactor : item.Value * m_OpFactor * lastMax);
+                    sum += Mathf.RoundToInt(newState == ProductionStates.OK ? item.Value * m_OpFactor : item.Value * m_OpFactor * lastMax);
                 }
 
                 // Do we have enough space for all these goods?
