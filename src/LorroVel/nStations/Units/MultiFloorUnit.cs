@@ -201,9 +201,9 @@ namespace LorroVel.nStations.Units
                 case Stages.AddingFloor:
                     // A full part is appended as the floor being added, and the existing parts are
                     // kept.
-                    var go1 = RequestGameObject(PrefabParts.Full, newStage, m_Level);
-                    go1.SetActive(true);
-                    m_Floors.Add(go1);
+                    var addedFloor = RequestGameObject(PrefabParts.Full, newStage, m_Level);
+                    addedFloor.SetActive(true);
+                    m_Floors.Add(addedFloor);
                     break;
                 case Stages.RemovingFloor:
                     lock (m_Floors)
@@ -212,9 +212,9 @@ namespace LorroVel.nStations.Units
                         // at the end, and it is dropped first.
                         if (m_Floors.Count != m_NumberOfFloors)
                         {
-                            var go2 = m_Floors[m_Floors.Count - 1];
-                            go2.SetActive(false);
-                            Destroy(go2);
+                            var extraFloor = m_Floors[m_Floors.Count - 1];
+                            extraFloor.SetActive(false);
+                            Destroy(extraFloor);
                             m_Floors.RemoveAt(m_Floors.Count - 1);
                         }
                         // The last floor is swapped for a fresh full part and not removed, so the
