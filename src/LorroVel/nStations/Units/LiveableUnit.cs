@@ -57,10 +57,10 @@ namespace LorroVel.nStations.Units
         }
 
         /// <summary>
-        /// This hides the base Remove rather than overriding it, so a call made through a
-        /// base-class reference will not reach this method.
+        /// Takes the person out of the first apartment that holds them and counts them off
+        /// m_NumOfPersons.
         /// </summary>
-        public new void Remove(Human human)
+        public void Remove(Human human)
         {
             List<Human> toRemove = null;
             foreach (List<Human> apto in m_Apartments)
