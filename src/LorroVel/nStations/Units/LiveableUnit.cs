@@ -143,21 +143,21 @@ namespace LorroVel.nStations.Units
             string info = base.ToString();
             info += "\nNumOfApartments: " + m_NumOfApartmentsPerFloor;
             info += "\nOccupied: " + m_NumOfOccupiedApartments;
-            int ap = 1;
-            // largestPerson is worked out during the loop but never appears in the text that is
+            int aptoNumber = 1;
+            // mostResidents is worked out during the loop but never appears in the text that is
             // returned.
-            int largestPerson = 0;
+            int mostResidents = 0;
             foreach (List<Human> apto in Apartments)
             {
-                info += "\nApto Number: " + ap++;
-                int p = 1;
-                if (apto.Count > largestPerson)
+                info += "\nApto Number: " + aptoNumber++;
+                int humanNumber = 1;
+                if (apto.Count > mostResidents)
                 {
-                    largestPerson = apto.Count;
+                    mostResidents = apto.Count;
                 }
                 foreach (Human human in apto)
                 {
-                    info += "\nHuman: " + p++ + " -> " + human.m_Oid;
+                    info += "\nHuman: " + humanNumber++ + " -> " + human.m_Oid;
                 }
             }
             return info;
