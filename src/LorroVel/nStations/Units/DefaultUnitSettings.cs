@@ -47,7 +47,7 @@ namespace LorroVel.nStations.Units
             Populate();
         }
 
-        private static readonly object m_Started = new object();
+        private static readonly object m_InstanceLock = new object();
         private static DefaultUnitSettings m_Instance = null;
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace LorroVel.nStations.Units
         /// </summary>
         public static DefaultUnitSettings GetInstance()
         {
-            lock (m_Started)
+            lock (m_InstanceLock)
             {
                 if (m_Instance == null)
                 {
