@@ -278,11 +278,11 @@ namespace LorroVel.nStations.Units
                     // serialised with the reset.
                     lock (this)
                     {
-                        foreach (object value in Enum.GetValues(typeof(ProductionUnit.ProductTypes)))
+                        foreach (ProductionUnit.ProductTypes value in Enum.GetValues(typeof(ProductionUnit.ProductTypes)))
                         {
-                            if (ContainsKey((ProductionUnit.ProductTypes)value))
+                            if (ContainsKey(value))
                             {
-                                this[(ProductionUnit.ProductTypes)value] = 0;
+                                this[value] = 0;
                             }
                         }
                     }
