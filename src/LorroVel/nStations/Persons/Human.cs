@@ -217,12 +217,12 @@ namespace LorroVel.nStations.Persons {
         if(chance > 100 - human.m_Age / 8 + 6) return MaritalStatus.Widow;
         return MaritalStatus.Single;
       }
-      var chanceMale = m_Random.Next(100);
+      var elderChance = m_Random.Next(100);
       // Integer division: 50/35 and 70/35 both give 1, 80/35 and 85/35 both give 2. So at age 80
       // the threshold is 20, and any chance above 20 gives Married.
-      if((human.m_Gender == Genders.Female ? 50 : 70) / 35 * (100 - human.m_Age) < chanceMale) return MaritalStatus.Married;
-      if((human.m_Gender == Genders.Female ? 80 : 85) / 35 * (100 - human.m_Age) < chanceMale) return MaritalStatus.Divorced;
-      if(chanceMale > 100 - (100 - human.m_Age) / 7) return MaritalStatus.Single;
+      if((human.m_Gender == Genders.Female ? 50 : 70) / 35 * (100 - human.m_Age) < elderChance) return MaritalStatus.Married;
+      if((human.m_Gender == Genders.Female ? 80 : 85) / 35 * (100 - human.m_Age) < elderChance) return MaritalStatus.Divorced;
+      if(elderChance > 100 - (100 - human.m_Age) / 7) return MaritalStatus.Single;
       return MaritalStatus.Widow;
     }
 
@@ -301,24 +301,24 @@ namespace LorroVel.nStations.Persons {
     public int CalculateHappiness(GameManager gameManager) {
       var isolated = 0;
       var counter = 0;
-      var auxMax = 0;
+      var scoreSum = 0;
 
       m_Happiness = 0;
       // Necessities
       // 1. Job
       if(m_ShouldWork) {
         counter += 1;
-        auxMax += m_Work != null ? 100 : 0;
+        scoreSum += m_Work != null ? 100 : 0;
       }
       // 2. Education
       if(m_Schooling != Schooling.Baby) {
         counter += 1;
         var auxSchool = m_School == null || m_House == null ? 40 + (int)m_Schooling : Mathf.RoundToInt(
-          (float)gameManager.m_UnitManager.ValidateDistance(m_School, m_House,
+          gameManager.m_UnitManager.ValidateDistance(m_School, m_House,
           DefaultUnitSettings.GetInstance().m_MultiFloorCapacitySettings[m_School.m_UnitType].m_GoodRange,
           DefaultUnitSettings.GetInstance().m_MultiFloorCapacitySettings[m_School.m_UnitType].m_MaxRange) * m_School.m_OpFactor);
         if(auxSchool > 100) auxSchool = 100;
-        auxMax += auxSchool;
+        scoreSum += auxSchool;
       }
       // 3. Housing
       counter += 1;
@@ -344,33 +344,33 @@ namespace LorroVel.nStations.Persons {
               auxHouse = 30;
               break;
           }
-        auxHouse = Mathf.RoundToInt((float)auxHouse * m_House.m_OpFactor / 1.2f);
+        auxHouse = Mathf.RoundToInt(auxHouse * m_House.m_OpFactor / 1.2f);
         if(auxHouse > 100) auxHouse = 100;
-        auxMax += auxHouse;
+        scoreSum += auxHouse;
       }
 
       // Other components of happiness
       // Recriation
       if(gameManager.m_UnitManager.m_Unlocked.Contains(UnitTypes.RecreationPark)) {
         if(m_House != null && gameManager.m_UnitManager.m_UnitGroups.ContainsKey(GroupTypes.Joy)) {
-          var distanceAux = 0;
+          var unitsInRange = 0;
           var recAux = 0;
           foreach(var baseUnit in gameManager.m_UnitManager.m_UnitGroups[GroupTypes.Joy]) {
             var recUnit = (JoyUnit)baseUnit;
-            var auxDistToRec = gameManager.m_UnitManager.ValidateDistance(m_House, recUnit, Mathf.RoundToInt((float)recUnit.m_RecreationSettings.Range * recUnit.m_OpFactor / 2.0f), Mathf.RoundToInt((float)recUnit.m_RecreationSettings.Range * recUnit.m_OpFactor));
+            var auxDistToRec = gameManager.m_UnitManager.ValidateDistance(m_House, recUnit, Mathf.RoundToInt(recUnit.m_RecreationSettings.Range * recUnit.m_OpFactor / 2.0f), Mathf.RoundToInt(recUnit.m_RecreationSettings.Range * recUnit.m_OpFactor));
             if(auxDistToRec > 0) {
               var happinessRecAux = Mathf.RoundToInt(gameManager.m_PopulationManager.CalculateHappinessRange(auxDistToRec, recUnit.m_RecreationSettings.MinHappiness, recUnit.m_RecreationSettings.MaxHappiness) * baseUnit.m_OpFactor);
               if(recAux < happinessRecAux) recAux = happinessRecAux;
-              distanceAux += 1;
+              unitsInRange += 1;
             }
           }
-          if(distanceAux > 0) {
+          if(unitsInRange > 0) {
             // Each Joy unit in range adds the square of the count. Three reachable parks add 9 to
             // the best park score, and the total is capped at 100.
-            recAux += Mathf.RoundToInt(Mathf.Pow(distanceAux, 2));
+            recAux += Mathf.RoundToInt(Mathf.Pow(unitsInRange, 2));
             if(recAux > 100) recAux = 100;
             counter += 1;
-            auxMax += recAux;
+            scoreSum += recAux;
             this[HappinessComponents.Joy] = recAux;
           }
           else
@@ -384,18 +384,18 @@ namespace LorroVel.nStations.Persons {
       if(gameManager.m_UnitManager.m_Unlocked.Contains(UnitTypes.HealthClinic)) {
         if(m_House != null && gameManager.m_UnitManager.m_UnitGroups.ContainsKey(GroupTypes.HealthCare)) {
           var healthAux = 0;
-          var distanceAux = 0;
+          var unitsInRange = 0;
           // Hospital
           foreach(var baseUnit in gameManager.m_UnitManager.m_UnitGroups[GroupTypes.HealthCare]) {
             var unitSettings = DefaultUnitSettings.GetInstance().m_MultiFloorCapacitySettings[baseUnit.m_UnitType];
             var auxDistToRecovery = gameManager.m_UnitManager.ValidateDistance(m_House, baseUnit,
-                Mathf.RoundToInt((float)unitSettings.m_GoodRange * baseUnit.m_OpFactor),
-                Mathf.RoundToInt((float)unitSettings.m_MaxRange * baseUnit.m_OpFactor),
+                Mathf.RoundToInt(unitSettings.m_GoodRange * baseUnit.m_OpFactor),
+                Mathf.RoundToInt(unitSettings.m_MaxRange * baseUnit.m_OpFactor),
                 gameManager.m_UnitManager.GetIncreaseByUnitType(UnitTypes.CommunicationTower)
                 );
             if(auxDistToRecovery > 0) {
               if(auxDistToRecovery > healthAux) healthAux = auxDistToRecovery;
-              distanceAux += 1;
+              unitsInRange += 1;
             }
           }
           // Unhealthy
@@ -406,10 +406,10 @@ namespace LorroVel.nStations.Persons {
             isolated += 1;
           }
           else {
-            healthAux += Mathf.RoundToInt(Mathf.Pow(distanceAux, 2));
+            healthAux += Mathf.RoundToInt(Mathf.Pow(unitsInRange, 2));
             if(healthAux > 100) healthAux = 100;
             counter += 1;
-            auxMax += healthAux;
+            scoreSum += healthAux;
             if(healthAux > 95)
               m_DiseasePossibility = Human.DiseasePossibility.None;
             else if(healthAux > 70)
@@ -426,8 +426,8 @@ namespace LorroVel.nStations.Persons {
       }
       else
         m_DiseasePossibility = Human.DiseasePossibility.None;
-      // With counter 3, auxMax 240 and one isolated service: 240 / 3 - 10 = 70.
-      var resultingHappiness = counter == 0 ? 50 : Mathf.Max(auxMax / counter - (isolated * 10), 0);
+      // With counter 3, scoreSum 240 and one isolated service: 240 / 3 - 10 = 70.
+      var resultingHappiness = counter == 0 ? 50 : Mathf.Max(scoreSum / counter - (isolated * 10), 0);
       m_Happiness = Mathf.Clamp(resultingHappiness, 1, 100);
       return resultingHappiness;
     }
@@ -457,7 +457,7 @@ namespace LorroVel.nStations.Persons {
       CalculateSchooling();
       if(m_Schooling < oldSchooling) m_Schooling = oldSchooling;
       var oldAge = m_Age;
-      m_Age = (int)newAge;
+      m_Age = newAge;
       if(m_Age > 65) {
         if(m_Age > 100)
           m_Dead = true;
@@ -493,7 +493,7 @@ namespace LorroVel.nStations.Persons {
       return ((Human)obj).m_Oid.Equals(m_Oid);
     }
     public override int GetHashCode() {
-      return m_Oid.GetHashCode(); ;
+      return m_Oid.GetHashCode();
     }
     #endregion
 

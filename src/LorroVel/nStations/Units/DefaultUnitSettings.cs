@@ -47,7 +47,7 @@ namespace LorroVel.nStations.Units
             Populate();
         }
 
-        private static readonly object m_Started = new object();
+        private static readonly object m_InstanceLock = new object();
         private static DefaultUnitSettings m_Instance = null;
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace LorroVel.nStations.Units
         /// </summary>
         public static DefaultUnitSettings GetInstance()
         {
-            lock (m_Started)
+            lock (m_InstanceLock)
             {
                 if (m_Instance == null)
                 {
@@ -278,11 +278,11 @@ namespace LorroVel.nStations.Units
                     // serialised with the reset.
                     lock (this)
                     {
-                        foreach (object value in Enum.GetValues(typeof(ProductionUnit.ProductTypes)))
+                        foreach (ProductionUnit.ProductTypes value in Enum.GetValues(typeof(ProductionUnit.ProductTypes)))
                         {
-                            if (ContainsKey((ProductionUnit.ProductTypes)value))
+                            if (ContainsKey(value))
                             {
-                                this[(ProductionUnit.ProductTypes)value] = 0;
+                                this[value] = 0;
                             }
                         }
                     }
