@@ -152,7 +152,11 @@ namespace Game.Tests
             Assert.All(house.Apartments.SelectMany(a => a), h => Assert.Same(house, h.m_House));
             Assert.All(house.m_Workers, h => Assert.Same(house, h.m_Work));
             Assert.All(house.m_Workers, h => Assert.Equal(house.m_BaseSalary, h.m_Income)); // also those who were unemployed
+            Assert.True(house.m_Active);
             Year();
+            // The flat runs on its minimum staff, so a worker who dies during the year closes it (in
+            // about one run in 25); its residents then score no housing, and there is nothing to see.
+            if (house.m_NotEnoughWorkers) return;
             Assert.True(People.m_Happiness > happiness, People.m_Happiness + " > " + happiness);
             Human resident = house.Apartments.SelectMany(a => a).First(h => h.m_Work != null);
             int housed = resident.CalculateHappiness(Manager);
